@@ -1,0 +1,186 @@
+// Stand-in for Steamworks.NET : a signed-in platform service in memory; the user comes from STEAM_USER_NAME / STEAM_USER_ID.
+using System;
+using System.Collections.Generic;
+
+namespace Steamworks
+{
+    public partial struct CSteamID : IEquatable<CSteamID>
+    {
+        public ulong m_SteamID;
+
+        public CSteamID(ulong id)
+        {
+            m_SteamID = id;
+        }
+
+        public bool Equals(CSteamID other) => m_SteamID == other.m_SteamID;
+        public override bool Equals(object obj) => obj is CSteamID other && Equals(other);
+        public override int GetHashCode() => m_SteamID.GetHashCode();
+        public override string ToString() => m_SteamID.ToString();
+    }
+
+    public partial struct GameOverlayActivated_t
+    {
+        public byte m_bActive;
+    }
+
+    public static partial class SteamAPI
+    {
+        // Host: false plays a machine without the Steam client, where Init fails.
+        public static bool ClientRunning { get; set; } = true;
+
+        internal static bool Initialized { get; private set; }
+        // Callbacks wait here until RunCallbacks, as Steam delivers them.
+        private static readonly Queue<Action> s_Pending = new Queue<Action>();
+
+        public static bool Init()
+        {
+            Initialized = ClientRunning;
+            return Initialized;
+        }
+
+        public static void Shutdown()
+        {
+            Initialized = false;
+            s_Pending.Clear();
+        }
+
+        public static void RunCallbacks()
+        {
+            while (s_Pending.Count > 0)
+            {
+                s_Pending.Dequeue()();
+            }
+        }
+
+        internal static void Post<T>(T data)
+        {
+            if (Initialized)
+            {
+                s_Pending.Enqueue(() => Callback<T>.Dispatch(data));
+            }
+        }
+    }
+
+    // A handler for one kind of callback; it stays registered while something holds it (Steam drops collected ones).
+    public sealed partial class Callback<T>
+    {
+        public delegate void DispatchDelegate(T param);
+
+        private static readonly List<WeakReference<Callback<T>>> s_Registered = new List<WeakReference<Callback<T>>>();
+        private readonly DispatchDelegate m_Func;
+
+        private Callback(DispatchDelegate func)
+        {
+            m_Func = func;
+        }
+
+        public static Callback<T> Create(DispatchDelegate func)
+        {
+            var callback = new Callback<T>(func);
+            s_Registered.Add(new WeakReference<Callback<T>>(callback));
+            return callback;
+        }
+
+        internal static void Dispatch(T data)
+        {
+            s_Registered.RemoveAll(r => !r.TryGetTarget(out _));
+            foreach (WeakReference<Callback<T>> reference in s_Registered.ToArray())
+            {
+                if (reference.TryGetTarget(out Callback<T> callback))
+                {
+                    callback.m_Func(data);
+                }
+            }
+        }
+    }
+
+    public static partial class SteamUser
+    {
+        public static CSteamID GetSteamID()
+        {
+            return new CSteamID(ulong.TryParse(Environment.GetEnvironmentVariable("STEAM_USER_ID"), out ulong id) ? id : 76561190000000001UL);
+        }
+    }
+
+    public static partial class SteamFriends
+    {
+        private static readonly Dictionary<string, string> s_RichPresence = new Dictionary<string, string>();
+
+        public static string GetPersonaName()
+        {
+            string name = Environment.GetEnvironmentVariable("STEAM_USER_NAME");
+            return string.IsNullOrEmpty(name) ? "Player" : name;
+        }
+
+        public static bool SetRichPresence(string pchKey, string pchValue)
+        {
+            if (string.IsNullOrEmpty(pchValue))
+            {
+                s_RichPresence.Remove(pchKey);
+            }
+            else
+            {
+                s_RichPresence[pchKey] = pchValue;
+            }
+            return true;
+        }
+
+        // Only the signed-in user's own presence is known here.
+        public static string GetFriendRichPresence(CSteamID steamIDFriend, string pchKey)
+        {
+            return steamIDFriend.Equals(SteamUser.GetSteamID()) && s_RichPresence.TryGetValue(pchKey, out string value) ? value : "";
+        }
+
+        // Opens the overlay: GameOverlayActivated_t (active) reaches the handlers at the next RunCallbacks.
+        public static void ActivateGameOverlay(string pchDialog)
+        {
+            SteamAPI.Post(new GameOverlayActivated_t { m_bActive = 1 });
+        }
+    }
+
+    public static partial class SteamUserStats
+    {
+        private static readonly HashSet<string> s_Achieved = new HashSet<string>();
+
+        public static bool RequestCurrentStats()
+        {
+            return SteamAPI.Initialized;
+        }
+
+        public static bool GetAchievement(string pchName, out bool pbAchieved)
+        {
+            pbAchieved = s_Achieved.Contains(pchName);
+            return SteamAPI.Initialized;
+        }
+
+        public static bool SetAchievement(string pchName)
+        {
+            if (!SteamAPI.Initialized)
+            {
+                return false;
+            }
+            s_Achieved.Add(pchName);
+            return true;
+        }
+
+        public static bool StoreStats()
+        {
+            return SteamAPI.Initialized;
+        }
+
+        // No stats are kept besides achievements, so bAchievementsToo decides whether anything is cleared.
+        public static bool ResetAllStats(bool bAchievementsToo)
+        {
+            if (!SteamAPI.Initialized)
+            {
+                return false;
+            }
+            if (bAchievementsToo)
+            {
+                s_Achieved.Clear();
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Unity's CanvasScaler : keeps its scaling settings.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public partial class CanvasScaler : UIBehaviour
+    {
+        public enum ScreenMatchMode
+        {
+            MatchWidthOrHeight = 0,
+            Expand = 1,
+            Shrink = 2
+        }
+
+        public ScreenMatchMode screenMatchMode { get; set; }
+    }
+}
