@@ -201,8 +201,10 @@ public class Actor : MonoBehaviour
             if (actorInfo.skins.Count > actorInfo.currentSkin) anim.runtimeAnimatorController = actorInfo.skins[actorInfo.currentSkin];
             else if (actorInfo.controllerController != null) anim.runtimeAnimatorController = actorInfo.controllerController;
         }
+        ResetTransform();
         if (rend)
         {
+            rend.DOKill();
             rend.enabled = true;
             rend.color = Color.white;
         }
@@ -372,6 +374,8 @@ public class Actor : MonoBehaviour
         else if (!wasDead)
         {
             dead = true;
+            // A hit during the invulnerability blink must not leave the sprite hidden.
+            if (rend) rend.enabled = true;
             Death();
         }
     }
@@ -1034,9 +1038,9 @@ public class Actor : MonoBehaviour
     /// </summary>
     public void DoVisualJump(float height = 0.3f, float time = 0.3f, AnimationCurve curve = null)
     {
-        if (!rend) return;
         InitializeComponents();
-        Transform visual = rend.transform;
+        Transform visual = GetVisual();
+        if (!visual) return;
         jumpTween?.Kill();
         visual.localPosition = visualBasePosition;
         if (shadow) shadow.localScale = shadowBaseScale;
@@ -1058,12 +1062,22 @@ public class Actor : MonoBehaviour
     public void ResetTransform()
     {
         jumpTween?.Kill();
-        if (!rend) return;
-        rend.transform.DOKill();
-        rend.transform.localPosition = visualBasePosition;
-        rend.transform.localScale = initialScale;
-        rend.transform.localRotation = Quaternion.identity;
         if (shadow) shadow.localScale = shadowBaseScale;
+        Transform visual = GetVisual();
+        if (!visual) return;
+        visual.DOKill();
+        visual.localPosition = visualBasePosition;
+        visual.localScale = initialScale;
+        visual.localRotation = Quaternion.identity;
+    }
+
+    /// <summary>
+    /// The sprite's own transform when it is a child; a sprite on the root moves with the body and
+    /// is left alone.
+    /// </summary>
+    Transform GetVisual()
+    {
+        return rend && rend.transform != transform ? rend.transform : null;
     }
 
     /// <summary>

@@ -41,7 +41,7 @@ public class AviaoCombateBehavior : MonoBehaviour
 	{
 		// Each strike point is a random position within radius of the aircraft at the moment of
 		// spawning.
-		Vector3 point = Singleton<GameManager>.Instance.GetRandomPosition(base.transform.position, radius, useEndOfFrame: false, isOffScreen: false, 0.1f);
+		Vector3 point = Singleton<GameManager>.Instance.GetRandomPosition(base.transform.position, radius, normalized: false, onlyGround: false, 0.1f);
 		if (location != null)
 		{
 			// The marker is shown first, and the missile only arrives after waitTime.

@@ -1,11 +1,6 @@
 using System.Collections;
 using DG.Tweening;
 using UnityEngine;
-public enum BossState
-{
-    IDLE,
-    CHASING,
-}
 public class Boss : Enemy
 {
     public BossState state;

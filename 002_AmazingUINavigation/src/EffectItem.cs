@@ -104,7 +104,7 @@ public class EffectItem : Item
     /// <summary>
     /// Marks the item airborne at once so it cannot be collected during the countdown.
     /// </summary>
-    public void DespawnF(float time)
+    public void DespawnF(float time = 0)
     {
         onAir = true;
         StartCoroutine(Despawn(time));

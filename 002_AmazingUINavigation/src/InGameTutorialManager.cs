@@ -23,7 +23,7 @@ public class InGameTutorialManager : Singleton<InGameTutorialManager>
         }
         Singleton<UIManager>.Instance.OpenTutorialMenu(Tutorials[index]);
         // Marks the tutorial done as soon as it opens, so closing it early still counts as seen.
-        SaveManager.SaveBool("tutorial_" + Tutorials[index].tutorialId, Value: true);
+        SaveManager.SaveBool("tutorial_" + Tutorials[index].tutorialId, value: true);
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ public class Relic : ScriptableObject
     public string GetText(UnlockState unlockState)
     {
         // Locked relics show how to unlock them instead of their effect.
-        if (unlockState == UnlockState.locked)
+        if (unlockState == UnlockState.LOCKED)
         {
             return GetUnlockText();
         }

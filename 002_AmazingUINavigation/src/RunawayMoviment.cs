@@ -28,7 +28,7 @@ public class RunawayMoviment : Moviment
             }
             else
             {
-                waypoint = Singleton<GameManager>.Instance.GetRandomGroundPosition(actor.player.center.position);
+                waypoint = Singleton<GameManager>.Instance.GetRandomGroundPosition(actor.player.center.position, 4f);
             }
 
             float timer = 0f;

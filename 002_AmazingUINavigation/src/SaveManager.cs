@@ -31,7 +31,7 @@ public static class SaveManager
     /// The add logic lives in the chosen system, so read-modify-write behaviour depends on which
     /// one is active.
     /// </summary>
-    public static void AddInt(string key, int valueToAdd, int defaultValue = 0)
+    public static void AddInt(string key, int valueToAdd = 1, int defaultValue = 0)
     {
         saveSystem.AddInt(key, valueToAdd, defaultValue);
     }

@@ -47,7 +47,7 @@ public class Skill : ScriptableObject
     [Header("Projectile")]
     public Projectile projectilePrefab;
     public bool aimIsMovingDir;
-    public bool alignDirection = true;
+    public bool alignDirection;
     public bool randomRotation;
     public bool radial;
     public bool cone;

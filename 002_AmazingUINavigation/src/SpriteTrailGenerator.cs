@@ -50,7 +50,7 @@ public class SpriteTrailGenerator : MonoBehaviour
     /// Overwrites every inspector setting with the given values, then restarts the trail from zero
     /// elapsed time.
     /// </summary>
-    public void SetupAndStart(Color trailColor, float duration, float spawnFrequency, float fadeTime, SpriteRenderer spriteRenderer, bool ownerParent, float punchScale, float punchScaleTime)
+    public void SetupAndStart(Color trailColor, float duration, float spawnFrequency, float fadeTime, SpriteRenderer spriteRenderer, bool ownerParent, float punchScale = 0, float punchScaleTime = 0)
     {
         this.targetRenderer = spriteRenderer;
         this.trailColor = trailColor;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 /// Handle to stat modifiers put on an actor by Actor.StatusBuff; Remove takes exactly those off
 /// again.
 /// </summary>
-[System.Serializable]
 public class UpgradeStatData
 {
     public Actor actor;

@@ -15,10 +15,10 @@ public static class Utils
 
     /// <summary>
     /// Positive angles rotate counterclockwise. Rotating (1,0) by 90 gives (0,1), or (0,-1) when
-    /// clockwise.
+    /// leftDir is set.
     /// </summary>
-    public static Vector2 RotateVector(Vector2 vector, float angle, bool clockwise) {
-        float mutiplier = (clockwise) ? -1f : 1f;
+    public static Vector2 RotateVector(Vector2 vector, float angle, bool leftDir = false) {
+        float mutiplier = (leftDir) ? -1f : 1f;
         float angleInRadians = angle * Mathf.Deg2Rad * mutiplier;
         float newX = vector.x * Mathf.Cos(angleInRadians) - vector.y * Mathf.Sin(angleInRadians);
         float newY = vector.x * Mathf.Sin(angleInRadians) + vector.y * Mathf.Cos(angleInRadians);

@@ -48,7 +48,7 @@ namespace UnityEngine
                 cameras.RemoveAll(c => c == null);
                 foreach (var c in cameras)
                 {
-                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera"))
+                    if (c.enabled && c.gameObject.activeInHierarchy && c.CompareTag("MainCamera"))
                     {
                         return c;
                     }

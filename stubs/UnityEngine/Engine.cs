@@ -45,6 +45,8 @@ namespace UnityEngine
             QuitRequested = false;
             Application.SetPersistentDataPath(persistentDataPath);
             PlayerPrefs.Reload();
+            Input.Reset();
+            Screen.Reset();
         }
 
         // One frame: fixed steps, Update, posted continuations, coroutines, Invoke timers, LateUpdate, end of frame.

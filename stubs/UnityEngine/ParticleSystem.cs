@@ -12,14 +12,6 @@ namespace UnityEngine
         RandomColor = 4
     }
 
-    public enum ParticleSystemCurveMode
-    {
-        Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
-        TwoConstants = 3
-    }
-
     public enum ParticleSystemStopAction
     {
         None = 0,
@@ -43,15 +35,11 @@ namespace UnityEngine
         internal ParticleSystemStopAction stopAction;
         internal MinMaxCurve startLifetime = 5f;
         internal MinMaxCurve startSpeed = 5f;
-        internal MinMaxCurve startSize = 1f;
         internal MinMaxCurve startRotation;
         internal MinMaxGradient startColor = Color.white;
-        internal bool emissionEnabled = true;
         internal MinMaxCurve rateOverTime = 10f;
-        internal bool velocityEnabled;
         internal MinMaxCurve velocityX;
         internal MinMaxCurve velocityY;
-        internal MinMaxCurve velocityZ;
 
         [System.NonSerialized] bool playing;
         [System.NonSerialized] bool paused;
@@ -187,28 +175,19 @@ namespace UnityEngine
 
         public partial struct MinMaxCurve
         {
-            public ParticleSystemCurveMode mode { get; set; }
             public float constantMin { get; set; }
             public float constantMax { get; set; }
-            public AnimationCurve curve { get; set; }
-            public float curveMultiplier { get; set; }
 
             public MinMaxCurve(float constant)
             {
-                mode = ParticleSystemCurveMode.Constant;
                 constantMin = constant;
                 constantMax = constant;
-                curve = null;
-                curveMultiplier = 1f;
             }
 
             public MinMaxCurve(float min, float max)
             {
-                mode = ParticleSystemCurveMode.TwoConstants;
                 constantMin = min;
                 constantMax = max;
-                curve = null;
-                curveMultiplier = 1f;
             }
 
             public float constant
@@ -286,7 +265,6 @@ namespace UnityEngine
             public ParticleSystemStopAction stopAction { get => ps.stopAction; set => ps.stopAction = value; }
             public MinMaxCurve startLifetime { get => ps.startLifetime; set => ps.startLifetime = value; }
             public MinMaxCurve startSpeed { get => ps.startSpeed; set => ps.startSpeed = value; }
-            public MinMaxCurve startSize { get => ps.startSize; set => ps.startSize = value; }
             public MinMaxCurve startRotation { get => ps.startRotation; set => ps.startRotation = value; }
             // 2D systems rotate about z: the same setting as startRotation.
             public MinMaxCurve startRotationZ { get => ps.startRotation; set => ps.startRotation = value; }
@@ -302,7 +280,6 @@ namespace UnityEngine
                 this.ps = ps;
             }
 
-            public bool enabled { get => ps.emissionEnabled; set => ps.emissionEnabled = value; }
             public MinMaxCurve rateOverTime { get => ps.rateOverTime; set => ps.rateOverTime = value; }
         }
 
@@ -315,10 +292,8 @@ namespace UnityEngine
                 this.ps = ps;
             }
 
-            public bool enabled { get => ps.velocityEnabled; set => ps.velocityEnabled = value; }
             public MinMaxCurve x { get => ps.velocityX; set => ps.velocityX = value; }
             public MinMaxCurve y { get => ps.velocityY; set => ps.velocityY = value; }
-            public MinMaxCurve z { get => ps.velocityZ; set => ps.velocityZ = value; }
         }
     }
 
@@ -328,7 +303,7 @@ namespace UnityEngine
     }
 
     // Hidden per-frame watcher that ends non-looping systems and runs their stop action.
-    internal sealed class ParticleSystemTicker : MonoBehaviour
+    internal sealed partial class ParticleSystemTicker : MonoBehaviour
     {
         static ParticleSystemTicker instance;
         static readonly List<ParticleSystem> running = new List<ParticleSystem>();

@@ -23,7 +23,7 @@ namespace UnityEngine
             }
         }
 
-        // Like Unity, reading material gives this renderer its own copy of the shared one.
+        // Like Unity, reading material gives this renderer its own copy of the material it was given.
         public Material material
         {
             get
@@ -35,11 +35,7 @@ namespace UnityEngine
                 }
                 return shared;
             }
-            set
-            {
-                shared = value;
-                instance = value;
-            }
+            set => sharedMaterial = value;
         }
     }
 

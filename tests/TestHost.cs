@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+using PrireliaPorting;
+using UnityEngine;
+using Xunit;
+
+// The engine, the save layer and the game's singletons are static: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Unity's part for the tests: a reset engine over a fresh data folder, and the boot scene's objects.
+/// </summary>
+public static class TestHost
+{
+    const string EmptySave = "{\"stringDictionary\":[],\"intDictionary\":[],\"floatDictionary\":[],\"boolDictionary\":[]}";
+
+    /// <summary>A reset engine with persistentDataPath in a fresh folder (or the given one), and an empty save in memory.</summary>
+    public static string Reset(string dataPath = null)
+    {
+        dataPath = dataPath ?? Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"))).FullName;
+        Engine.Reset(dataPath);
+        LocalPlayerPrefs.Deserialize(Encoding.UTF8.GetBytes(EmptySave));
+        LocalPlayerPrefs.initialized = false;
+        PrireliaManager.INSTANCE = null;
+        SaveManager.Use(new NewSaveSystem());
+        return dataPath;
+    }
+
+    /// <summary>What the boot scene holds: the porting layer that loads the save, and BootScene.</summary>
+    public static GameObject Boot(bool withBootScene = true)
+    {
+        var go = new GameObject("Boot");
+        go.AddComponent<PrireliaManager>();
+        if (withBootScene) go.AddComponent<BootScene>();
+        return go;
+    }
+
+    /// <summary>Runs frames (and lets background tasks go on) until the condition holds.</summary>
+    public static bool Wait(Func<bool> condition, float realSeconds = 5f)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(realSeconds);
+        while (!condition())
+        {
+            if (DateTime.UtcNow > end) return false;
+            Engine.Frame();
+            Thread.Sleep(5);
+        }
+        return true;
+    }
+}
