@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -7,14 +6,11 @@ using WelroVik.AmazingUINavigation.Examples;
 using Xunit;
 
 // Job 41: the gamepad-navigation library on a grid of buttons, driven by the engine's frame loop.
-[Collection("Engine")]
 public class NavigationTests
 {
     private static EventSystem Setup()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "navtests-" + Path.GetRandomFileName());
-        Directory.CreateDirectory(dir);
-        Engine.Reset(dir);
+        TestHost.Reset();
         return new GameObject("EventSystem", typeof(EventSystem)).GetComponent<EventSystem>();
     }
 

@@ -552,7 +552,7 @@ public class Actor : MonoBehaviour
 
     bool CanUseSkills()
     {
-        if (dead || status == null || status.IsDead()) return false;
+        if (dead || status == null) return false;
         GameManager gameManager = Singleton<GameManager>.Instance;
         return gameManager == null || !gameManager.gameFinished;
     }

@@ -62,6 +62,8 @@ public static class SimplePool
             return obj;
         }
 
+        // A reused object leaves whatever it was attached to in its last life.
+        obj.transform.SetParent(null);
         obj.transform.position = pos;
         obj.transform.rotation = rot;
         obj.SetActive(true);

@@ -1,6 +1,0 @@
-using Xunit;
-
-[CollectionDefinition("Engine", DisableParallelization = true)]
-public class EngineCollection
-{
-}
