@@ -25,7 +25,7 @@ public class FrogEvent : BaseEvent
 
         yield return InitializeEventUI();
 
-        frog = Instantiate(frogPrefab);
+        frog = GameObject.Instantiate(frogPrefab);
         frog.Setup(() => {
             win = true;
         });
@@ -75,7 +75,7 @@ public class FrogEvent : BaseEvent
         // reference is usually a destroyed object and this check skips it.
         if (frog != null)
         {
-            Destroy(frog.gameObject);
+            GameObject.Destroy(frog.gameObject);
         }
 
         uiManager.eventUi.gameObject.SetActive(false);

@@ -40,7 +40,7 @@ public class GiftFindEvent : BaseEvent
 
         yield return InitializeEventUI();
 
-        rotationAnchor = Instantiate(rotationAnchorPrefab, anchorSpawnPosition, Quaternion.identity);
+        rotationAnchor = GameObject.Instantiate(rotationAnchorPrefab, anchorSpawnPosition, Quaternion.identity);
 
         items = new List<GameObject>();
 
@@ -48,7 +48,7 @@ public class GiftFindEvent : BaseEvent
         // example 3 boxes in round 3 when maxRounds is 3.
         for (int i = 0; i < maxRounds + 1; i++)
         {
-            GameObject newGift = Instantiate(eventGiftPrefab.gameObject, Vector2.up * 100, Quaternion.identity, rotationAnchor.transform);
+            GameObject newGift = GameObject.Instantiate(eventGiftPrefab.gameObject, Vector2.up * 100, Quaternion.identity, rotationAnchor.transform);
 
             newGift.SetActive(false);
             items.Add(newGift);
@@ -217,11 +217,11 @@ public class GiftFindEvent : BaseEvent
             if (item != null)
             {
                 yield return item.transform.DOScale(0, 0.15f).WaitForCompletion();
-                Destroy(item.gameObject);
+                GameObject.Destroy(item.gameObject);
             }
         }
 
-        Destroy(rotationAnchor);
+        GameObject.Destroy(rotationAnchor);
 
         // A timeout while choosing leaves round at or below maxRounds, so it counts as a defeat.
         if (round <= maxRounds)

@@ -55,7 +55,7 @@ public class ItemQueueEvent : BaseEvent
             collectedItens += value;
         };
 
-        itemBasket = Instantiate(itemQueueBasketPrefab, basketSpawnPosition, Quaternion.identity);
+        itemBasket = GameObject.Instantiate(itemQueueBasketPrefab, basketSpawnPosition, Quaternion.identity);
             // A fresh UnityEvent replaces any listeners from the prefab, so only this run's score
             // is added.
             itemBasket.OnScoreQueue = new UnityEvent<int>();
@@ -70,7 +70,7 @@ public class ItemQueueEvent : BaseEvent
         {
             foreach(Player player in Singleton<PlayersManager>.Instance.playerList)
             {
-                ItemQueue item = Instantiate(itemQueuePrefab, player.transform.position, Quaternion.identity);
+                ItemQueue item = GameObject.Instantiate(itemQueuePrefab, player.transform.position, Quaternion.identity);
                 item.Setup(player);
                 itemQueues.Add(item);
 
@@ -87,7 +87,7 @@ public class ItemQueueEvent : BaseEvent
 
             Vector3 itemSpawnPosition = Singleton<GameManager>.Instance.GetRandomGroundPosition(basketSpawnPosition, itemMaxSpawnRadius, itemMinSpawnRadius);
 
-            ItemQueueFollower questItemInGame = Instantiate(questItem, itemSpawnPosition, Quaternion.identity);
+            ItemQueueFollower questItemInGame = GameObject.Instantiate(questItem, itemSpawnPosition, Quaternion.identity);
 
             questItemInGame.SetupReference(itemQueues);
 
@@ -137,7 +137,7 @@ public class ItemQueueEvent : BaseEvent
         {
             foreach(ItemQueue itemQueue in itemQueues)
             {
-                Destroy(itemQueue.gameObject);
+                GameObject.Destroy(itemQueue.gameObject);
                 
             }
         }

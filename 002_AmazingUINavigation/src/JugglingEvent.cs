@@ -32,7 +32,7 @@ public class JugglingEvent : BaseEvent
 
         Vector3 spawnPos = Singleton<GameManager>.Instance.GetRandomGroundPosition(Singleton<PlayersManager>.Instance.GetRandomCharacter().center.position, 4f);
 
-        SoccerBall soccerBall = Instantiate(soccerBallPrefab, spawnPos, Quaternion.identity);
+        SoccerBall soccerBall = GameObject.Instantiate(soccerBallPrefab, spawnPos, Quaternion.identity);
         soccerBall.onJuggling.AddListener(action);
 
         while (elapsedTime < eventTime)

@@ -122,7 +122,7 @@ public class SimpleBoxLevel : MonoBehaviour
             child.gameObject.SetActive(false);
         }
         // characterIndex must be a valid child index of characters; only that child stays visible.
-        characters.transform.GetChild(skill[0].skill.characterIndex).gameObject.SetActive(true);
+        characters.transform.GetChild((int)skill[0].skill.characterIndex).gameObject.SetActive(true);
     }
     public void Initialize(PassiveUpgrade passiveUpgrade)
     {

@@ -12,15 +12,22 @@ using Newtonsoft.Json.Linq;
 
 namespace StubServer
 {
-    // Paths (the host part of the game's URLs is replaced through GAME_SERVER_URL):
-    //   POST /partidas/                                         a match's StatisticsData JSON, kept; answers {"id": n}
+    // Paths (GAME_SERVER_URL replaces the host of the game's URLs, the path is kept):
+    //   POST /partidas/  a match's StatisticsData JSON, kept; answers {"id": n}
     //   GET  /ranking/{version}/{stage}/{coop}/{steamId}/{difficulty}  {"minha_posicao": row or null, "ranking": [rows]}
-    //   GET  /score                                             every kept match as a SendJson-shaped array, best first
-    //   GET  /status                                            {"status": Version}
+    //   GET  /score      every kept match in the older SendJson shape, best first (a top-level array)
+    //   GET  /status     {"status": Version}
     public partial class GameServer
     {
         // Rows in a ranking answer.
         const int RankingSize = 10;
+
+        // What a ranking row carries of a kept match (StatisticsData field names, posicao added).
+        static readonly string[] RowFields = { "version", "steam_name", "steam_id", "multiplayer", "stage", "difficulty", "win", "wave", "total_seconds", "end_time_text", "final_level", "characters_damage_data" };
+
+        // The older SendJson names for some of the same fields.
+        static readonly string[] SummaryFields = { "versao", "nome", "nome_pc", "start_time", "end_time", "win", "coop", "final_level", "stage", "wave", "enemies_quantity" };
+        static readonly string[] SummarySources = { "version", "steam_name", "nome_pc", "start_time", "end_time_text", "win", "multiplayer", "final_level", "stage", "wave", "enemies_quantity" };
 
         readonly List<JObject> matches = new List<JObject>();
         HttpListener listener;
@@ -45,11 +52,25 @@ namespace StubServer
                 probe.Stop();
             }
             string url = "http://127.0.0.1:" + port + "/";
-            listener = new HttpListener();
-            listener.Prefixes.Add(url);
-            listener.Start();
-            HttpListener current = listener;
-            Task.Run(() => Listen(current));
+            HttpListener current = listener = new HttpListener();
+            current.Prefixes.Add(url);
+            current.Start();
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context;
+                    try
+                    {
+                        context = await current.GetContextAsync().ConfigureAwait(false);
+                    }
+                    catch (Exception)
+                    {
+                        return; // stopped
+                    }
+                    Answer(context);
+                }
+            });
             return url;
         }
 
@@ -59,35 +80,17 @@ namespace StubServer
             listener = null;
         }
 
-        async Task Listen(HttpListener current)
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await current.GetContextAsync().ConfigureAwait(false);
-                }
-                catch (Exception)
-                {
-                    return; // stopped
-                }
-                Answer(context);
-            }
-        }
-
         void Answer(HttpListenerContext context)
         {
             string[] path = context.Request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
-            bool get = context.Request.HttpMethod == "GET";
+            string method = context.Request.HttpMethod;
             int status = 200;
             JToken body;
             try
             {
-                if (context.Request.HttpMethod == "POST" && path[0] == "partidas")
+                if (method == "POST" && path[0] == "partidas")
                 {
-                    string text = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                    JObject match = JObject.Parse(text);
+                    JObject match = JObject.Parse(new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd());
                     lock (matches)
                     {
                         matches.Add(match);
@@ -95,15 +98,15 @@ namespace StubServer
                     }
                     status = 201;
                 }
-                else if (get && path[0] == "ranking" && path.Length == 6)
+                else if (method == "GET" && path[0] == "ranking" && path.Length == 6)
                 {
                     body = Ranking(path[1], path[2], path[3], path[4], path[5]);
                 }
-                else if (get && path[0] == "score")
+                else if (method == "GET" && path[0] == "score")
                 {
-                    body = new JArray(Ordered(Matches).Select(Summary));
+                    body = new JArray(Ordered(Matches).Select(m => Pick(m, SummaryFields, SummarySources)));
                 }
-                else if (get && path[0] == "status")
+                else if (method == "GET" && path[0] == "status")
                 {
                     body = new JObject { ["status"] = Version };
                 }
@@ -126,7 +129,7 @@ namespace StubServer
             context.Response.Close();
         }
 
-        // Each player's best match for this version, stage, mode and difficulty, numbered from 1.
+        // Each player's (steam_id's) best match for this version, stage, mode and difficulty, numbered from 1.
         JObject Ranking(string version, string stage, string coop, string steamId, string difficulty)
         {
             IEnumerable<JObject> same = Matches.Where(m => (string)m["version"] == version && (string)m["stage"] == stage
@@ -134,7 +137,7 @@ namespace StubServer
             List<JObject> rows = Ordered(Ordered(same).GroupBy(m => (string)m["steam_id"]).Select(g => g.First()))
                 .Select((m, i) =>
                 {
-                    var row = (JObject)m.DeepClone();
+                    JObject row = Pick(m, RowFields, RowFields);
                     row["posicao"] = i + 1;
                     return row;
                 })
@@ -153,23 +156,18 @@ namespace StubServer
                 .ThenBy(m => (bool?)m["win"] == true ? (double?)m["total_seconds"] ?? 0 : -((double?)m["wave"] ?? 0));
         }
 
-        // A kept match under the field names of the older summary (SendJson).
-        static JObject Summary(JObject m)
+        // The fields of m named in from, under the names in to; fields m lacks are left out.
+        static JObject Pick(JObject m, string[] to, string[] from)
         {
-            return new JObject
+            var picked = new JObject();
+            for (int i = 0; i < to.Length; i++)
             {
-                ["versao"] = m["version"],
-                ["nome"] = m["steam_name"],
-                ["nome_pc"] = m["nome_pc"],
-                ["start_time"] = m["start_time"],
-                ["end_time"] = m["end_time_text"],
-                ["win"] = m["win"],
-                ["coop"] = m["multiplayer"],
-                ["final_level"] = m["final_level"],
-                ["stage"] = m["stage"],
-                ["wave"] = m["wave"],
-                ["enemies_quantity"] = m["enemies_quantity"]
-            };
+                if (m[from[i]] != null && m[from[i]].Type != JTokenType.Null)
+                {
+                    picked[to[i]] = m[from[i]];
+                }
+            }
+            return picked;
         }
     }
 }
