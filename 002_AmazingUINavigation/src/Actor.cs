@@ -604,7 +604,7 @@ public class Actor : MonoBehaviour
     {
         while (true)
         {
-            yield return new WaitForSeconds(status.randomSkillminMaxValues.RandomBetween());
+            yield return new WaitForSeconds(Mathf.Max(0.1f, status.randomSkillminMaxValues.RandomBetween()));
             if (!CanUseSkills() || Skills.Count == 0) continue;
             List<SkillStruct> options = new List<SkillStruct>(Skills);
             if (status.dontRepeatPreviousRandom && options.Count > 1) options.Remove(previousRandomSkill);

@@ -7,6 +7,8 @@ public class MeleeeProjectile : Projectile
     public override void Initialize(SkillActivateInfo info)
     {
         base.Initialize(info);
+        // Despawn turned the collider off in this pooled object's last life.
+        if (col) col.enabled = true;
         unreflectable = true;
         StartCoroutine(LifeCoroutine());
     }

@@ -9,6 +9,8 @@ public class MissileLineProjectile : Projectile
     public override void Initialize(SkillActivateInfo info)
     {
         base.Initialize(info);
+        // Despawn turned the collider off in this pooled object's last life.
+        if (col) col.enabled = true;
         if (rb) rb.linearVelocity = GetDir().normalized * skill.GetRandomSpeed(skillLevel);
         StartCoroutine(LifeCoroutine());
     }

@@ -16,6 +16,8 @@ public class MissileProjectile : Projectile
     public override void Initialize(SkillActivateInfo info)
     {
         base.Initialize(info);
+        // Despawn turned the collider off in this pooled object's last life.
+        if (col) col.enabled = true;
         target = null;
         speed = skill.GetRandomSpeed(skillLevel);
         if (rb) rb.linearVelocity = GetDir().normalized * speed;

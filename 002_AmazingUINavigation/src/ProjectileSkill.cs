@@ -17,6 +17,10 @@ public class ProjectileSkill : Skill
     {
         GameObject instance = SimplePool.Spawn(projectilePrefab.gameObject, info.own.center.position, projectilePrefab.transform.rotation);
         Projectile projectile = instance.GetComponent<Projectile>();
+        // Despawn turned the collider off in this pooled object's last life; subclasses that start
+        // without it turn it off again in Initialize.
+        Collider2D collider = instance.GetComponent<Collider2D>();
+        if (collider) collider.enabled = true;
         info.dir = dir;
         projectile.Initialize(info);
         if (projectile.GetType() == typeof(Projectile))

@@ -1,0 +1,231 @@
+using System.Collections.Generic;
+using PrireliaPorting;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.UI;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// Unity's part for the scenes of the start: each setup creates the objects its scene holds and sets
+/// their fields, as the scene files would.
+/// </summary>
+public static class Scenes
+{
+    /// <summary>The game's input actions: the asset of the UI modules and of the cutscene's PlayerInput.</summary>
+    public static InputActions Controls { get; private set; }
+
+    /// <summary>The first-launch language picker, while its scene is open.</summary>
+    public static MenuComponent LanguagePicker { get; private set; }
+
+    public static void Register()
+    {
+        Controls = new InputActions();
+        Engine.RegisterScene("Boot", Boot, 0);
+        Engine.RegisterScene("FirstLaunch", FirstLaunch, 1);
+        Engine.RegisterScene("TitleScreen", TitleScreen, 2);
+        Engine.RegisterScene("InitialCinematic", InitialCinematic, 3);
+        Engine.RegisterScene("Menu", Menu, 4);
+    }
+
+    /// <summary>
+    /// The host's bootstrap, like the editor helper that remembers the start scene: PlayerPrefs
+    /// "Scene" names the first-launch scene, then the boot scene opens.
+    /// </summary>
+    public static void Start()
+    {
+        PlayerPrefs.SetString("Scene", "FirstLaunch");
+        SceneManager.LoadScene("Boot");
+    }
+
+    // The porting layer that loads the save, and BootScene.
+    public static void Boot()
+    {
+        var go = new GameObject("Boot");
+        go.AddComponent<PrireliaManager>();
+        go.AddComponent<BootScene>();
+    }
+
+    // Language panel (Previous / Confirm / Next buttons under idioma) and splash photo.
+    public static void FirstLaunch()
+    {
+        var controller = new GameObject("FirstSceneController").AddComponent<FirstSceneController>();
+        controller.idioma = new GameObject("Idioma", typeof(RectTransform)).AddComponent<CanvasGroup>();
+        controller.photo = new GameObject("Photo", typeof(RectTransform)).AddComponent<CanvasGroup>();
+        MenuComponent language = Child("Language", controller.idioma.transform, 0, 100).AddComponent<MenuComponent>();
+        language.valueText = Child("LanguageText", language.transform, 0, 0).AddComponent<TextMeshProUGUI>();
+        language.onChangeItem = new UnityEvent<string, int>();
+        language.onChangeSliderValue = new UnityEvent<float>();
+        controller.Language = language;
+        LanguagePicker = language;
+        NewButton("PreviousLanguage", controller.idioma.transform, -200, 0, language.PreviousItem);
+        Button confirm = NewButton("Confirm", controller.idioma.transform, 0, 0, controller.ConfirmLanguage);
+        NewButton("NextLanguage", controller.idioma.transform, 200, 0, language.NextItem);
+        NewEventSystem(confirm.gameObject);
+    }
+
+    // Buttons, fish, birds; the intro and ending animations raise FinishInitial / FinishEnd.
+    public static void TitleScreen()
+    {
+        var title = new GameObject("TitleScreenManager", typeof(RectTransform)).AddComponent<TitleScreenManager>();
+        title.onPlay = new UnityEvent();
+        title.buttonsParent = Child("Buttons", title.transform, 0, 0);
+        Button play = NewButton("Play", title.buttonsParent.transform, 0, 0, title.Play);
+        NewButton("Discord", title.buttonsParent.transform, 0, -100, title.Discord);
+        NewButton("QQ", title.buttonsParent.transform, 0, -200, title.OpenQQ);
+        NewButton("Quit", title.buttonsParent.transform, 0, -300, title.Quit);
+        title.pressStart = Child("PressStart", title.transform, 0, -400).AddComponent<TextMeshProUGUI>();
+        for (int i = 0; i < 3; i++)
+        {
+            title.fishs.Add(Child("Fish" + i, title.transform, 0, 200));
+        }
+        GameObject prefabs = Child("Prefabs", title.transform, 0, 0);
+        prefabs.SetActive(false);
+        title.birdPrefab = Child("Bird", prefabs.transform, 0, 0);
+        title.birdPrefab.AddComponent<Image>();
+        title.birdParent = Child("Birds", title.transform, 0, 0).transform;
+        AnimationEnd.On(title.gameObject, 2f, title.FinishInitial);
+        title.endAnim = Child("EndAnim", title.transform, 0, 0);
+        AnimationEnd.On(title.endAnim, 1.5f, title.FinishEnd);
+        title.endAnim.SetActive(false);
+        NewEventSystem(play.gameObject);
+    }
+
+    // Holding Select fills the skip bar; the cinematic itself ends after 12 s.
+    public static void InitialCinematic()
+    {
+        var go = new GameObject("Cutscene");
+        var cutscene = go.AddComponent<CutsceneController>();
+        cutscene.skipBar = Child("SkipBar", go.transform, 0, 0).AddComponent<Slider>();
+        cutscene.skipBar.maxValue = 1f;
+        var input = go.AddComponent<PlayerInput>();
+        input.actions = Controls.asset;
+        input.defaultActionMap = "Player";
+        var select = new PlayerInput.ActionEvent { actionName = "Player/Select" };
+        select.AddListener(cutscene.OnSelectPress);
+        input.actionEvents.Add(select);
+        AnimationEnd.On(go, 12f, cutscene.EndCutscene);
+    }
+
+    // The lobby with its kept managers (save data, settings, audio) and its pages, closed.
+    public static void Menu()
+    {
+        var data = new GameObject("DataCarrier").AddComponent<DataCarrier>();
+        data.dontDestroyOnLoad = true;
+        data.characterInfo = GameData();
+        data.charactersToStartEnable.Add(CharacterEnum.Sid);
+        data.onCharacterUnlocked = new UnityEvent<CharacterEnum>();
+        data.onRelicUnlocked = new UnityEvent<Relic>();
+        data.onChangeMultiplayerState = new UnityEvent();
+        data.onChangeRelics = new UnityEvent();
+        var settings = new GameObject("SettingsManager").AddComponent<SettingsManager>();
+        settings.dontDestroyOnLoad = true;
+        settings.autoAim = new List<bool>();
+        settings.onChangeSkillsAlpha = new UnityEvent<float>();
+        settings.onChangeTurnOffProps = new UnityEvent<bool>();
+        new GameObject("AudioManager").AddComponent<AudioManager>().dontDestroyOnLoad = true;
+
+        var lobby = new GameObject("LobbyManager", typeof(RectTransform)).AddComponent<LobbyManager>();
+        lobby.blackScreen = Child("BlackScreen", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
+        lobby.noDevicesCG = Child("NoDevices", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
+        lobby.charactersMenu = Page<CharactersMenuPage>(lobby, "CharactersMenu");
+        lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
+        lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
+        lobby.relicManagerScreen = Page<RelicManager>(lobby, "Relics");
+        lobby.settingsMenu = Page<SettingsMenu>(lobby, "Settings");
+        lobby.creditScreen = Page<CreditsMenuPage>(lobby, "Credits");
+        lobby.unlockScreen = Page<UnlockScreen>(lobby, "Unlock");
+        lobby.storyScreen = Page<StoryMenuPage>(lobby, "Story");
+        lobby.tutorialScreen = Page<TutorialTipsCanvas>(lobby, "Tutorial");
+        lobby.bestiaryScreen = Page<BestiaryMenuPage>(lobby, "Bestiary");
+        InputSystemUIInputModule module = NewEventSystem(null).GetComponent<InputSystemUIInputModule>();
+        var selector = new GameObject("MultiplayerUISelector").AddComponent<MultiplayerUISelector>();
+        selector.inputActions = Controls.asset;
+        selector.inputSystemUIInputModule = module;
+    }
+
+    // The least game data the lobby reads: every character in CharacterEnum order, the empty relic
+    // entry 0, one stage and one story.
+    static CharacterInfo GameData()
+    {
+        var info = ScriptableObject.CreateInstance<CharacterInfo>();
+        for (var c = CharacterEnum.Sid; c <= CharacterEnum.LiuKong; c++)
+        {
+            var character = ScriptableObject.CreateInstance<Character>();
+            character.name = c.ToString();
+            character.characterEnum = c;
+            character.characterName = c.ToString();
+            info.characterList.Add(character);
+        }
+        info.relics.Add(new RelicInfo());
+        info.stages.Add(ScriptableObject.CreateInstance<StageSO>());
+        info.stories.Add(ScriptableObject.CreateInstance<Story>());
+        return info;
+    }
+
+    static T Page<T>(LobbyManager lobby, string name) where T : Component
+    {
+        GameObject go = Child(name, lobby.transform, 0, 0);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static GameObject Child(string name, Transform parent, float x, float y)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = new Vector3(x, y, 0f);
+        return go;
+    }
+
+    static Button NewButton(string name, Transform parent, float x, float y, UnityAction onClick)
+    {
+        var button = Child(name, parent, x, y).AddComponent<Button>();
+        button.onClick.AddListener(onClick);
+        return button;
+    }
+
+    // An EventSystem whose Input System UI module reads the game's UI actions.
+    static EventSystem NewEventSystem(GameObject firstSelected)
+    {
+        var go = new GameObject("EventSystem");
+        var events = go.AddComponent<EventSystem>();
+        go.AddComponent<InputSystemUIInputModule>().actionsAsset = Controls.asset;
+        events.firstSelectedGameObject = firstSelected;
+        return events;
+    }
+}
+
+/// <summary>
+/// Unity's Animator part: an animation that plays while its object is active and raises its event
+/// when it would end.
+/// </summary>
+public class AnimationEnd : MonoBehaviour
+{
+    public float length;
+    public UnityEvent onEnd = new UnityEvent();
+    private float played;
+
+    public static void On(GameObject go, float length, UnityAction onEnd)
+    {
+        var animation = go.AddComponent<AnimationEnd>();
+        animation.length = length;
+        animation.onEnd.AddListener(onEnd);
+    }
+
+    private void Update()
+    {
+        if (played >= length)
+        {
+            return;
+        }
+        played += Time.deltaTime;
+        if (played >= length)
+        {
+            onEnd.Invoke();
+        }
+    }
+}
