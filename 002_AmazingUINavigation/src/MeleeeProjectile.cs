@@ -9,7 +9,6 @@ public class MeleeeProjectile : Projectile
         base.Initialize(info);
         // Despawn turned the collider off in this pooled object's last life.
         if (col) col.enabled = true;
-        unreflectable = true;
         StartCoroutine(LifeCoroutine());
     }
 }

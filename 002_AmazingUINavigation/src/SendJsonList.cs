@@ -1,10 +1,7 @@
-using System.Collections.Generic;
-
 /// <summary>
-/// A list of match summaries kept as one serializable object.
+/// Serializable holder of match summaries that RankingManager keeps; no script reads its entries.
 /// </summary>
 [System.Serializable]
 public class SendJsonList
 {
-    public List<SendJson> stats = new List<SendJson>();
 }

@@ -9,7 +9,6 @@ public static class SimplePool
 {
     class Pool
     {
-        public GameObject prefab;
         public Stack<GameObject> inactive = new Stack<GameObject>();
     }
 
@@ -42,7 +41,7 @@ public static class SimplePool
     {
         if (!pools.TryGetValue(prefab, out Pool pool))
         {
-            pool = new Pool { prefab = prefab };
+            pool = new Pool();
             pools[prefab] = pool;
         }
 

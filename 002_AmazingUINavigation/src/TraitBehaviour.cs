@@ -10,7 +10,12 @@ public abstract class TraitBehaviour
         return this;
     }
 
+    /// <summary>
+    /// Drops the instance from PlayersManager.appliedTraits, so HasTrait finds the tier applied
+    /// after it.
+    /// </summary>
     public virtual void RemoveBehaviour()
     {
+        Singleton<PlayersManager>.Instance.appliedTraits.Remove(this);
     }
 }

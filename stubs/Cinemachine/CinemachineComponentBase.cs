@@ -10,6 +10,5 @@ namespace Cinemachine
     public partial class CinemachineBasicMultiChannelPerlin : CinemachineComponentBase
     {
         public float m_AmplitudeGain = 1f;
-        public float m_FrequencyGain = 1f;
     }
 }

@@ -7,12 +7,6 @@ namespace Cinemachine
     {
         public Transform m_Follow;
 
-        public Transform Follow
-        {
-            get { return m_Follow; }
-            set { m_Follow = value; }
-        }
-
         public CameraState State { get; private set; }
 
         // Pipeline components (noise, ...) live on this object or its children.

@@ -158,43 +158,9 @@ namespace DG.Tweening
             return Each(targetOrId, t => t.Kill(complete));
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in tweens.ToArray())
-            {
-                if (t.active)
-                {
-                    t.Kill(complete);
-                    n++;
-                }
-            }
-            return n;
-        }
-
         public static int Complete(object targetOrId, bool withCallbacks = false)
         {
             return Each(targetOrId, t => t.DoComplete(withCallbacks));
-        }
-
-        public static int Pause(object targetOrId)
-        {
-            return Each(targetOrId, t => t.Pause());
-        }
-
-        public static int Play(object targetOrId)
-        {
-            return Each(targetOrId, t => t.Play());
-        }
-
-        public static int Restart(object targetOrId)
-        {
-            return Each(targetOrId, t => t.Restart());
-        }
-
-        public static int Rewind(object targetOrId)
-        {
-            return Each(targetOrId, t => t.Rewind());
         }
 
         public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false)

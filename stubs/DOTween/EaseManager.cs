@@ -5,11 +5,6 @@ namespace DG.Tweening.Core.Easing
 {
     public static partial class EaseManager
     {
-        public static float Evaluate(Ease easeType, float time, float duration, float overshootOrAmplitude, float period)
-        {
-            return Evaluate(easeType, duration > 0f ? time / duration : 1f, overshootOrAmplitude);
-        }
-
         internal static float Evaluate(Ease ease, float t, float overshoot)
         {
             const float pi = (float)Math.PI;

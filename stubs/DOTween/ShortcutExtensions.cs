@@ -269,26 +269,6 @@ namespace DG.Tweening
             return DOTween.Complete(target, withCallbacks);
         }
 
-        public static int DOPause(this Component target)
-        {
-            return DOTween.Pause(target);
-        }
-
-        public static int DOPlay(this Component target)
-        {
-            return DOTween.Play(target);
-        }
-
-        public static int DORestart(this Component target)
-        {
-            return DOTween.Restart(target);
-        }
-
-        public static int DORewind(this Component target)
-        {
-            return DOTween.Rewind(target);
-        }
-
         public static bool DOIsTweening(this Component target, bool alsoCheckIfPlaying = false)
         {
             return DOTween.IsTweening(target, alsoCheckIfPlaying);

@@ -13,7 +13,7 @@ namespace DG.Tweening
         public object id;
         public object target;
 
-        internal TweenCallback onStart, onPlay, onUpdate, onStepComplete, onComplete, onKill, onRewind;
+        internal TweenCallback onStart, onStepComplete, onComplete, onKill;
         internal bool active = true, isPlaying = true, autoKill = true, isIndependentUpdate, isRelative, isSpeedBased;
         internal bool started, isComplete, muteCallbacks;
         internal UpdateType updateType;
@@ -114,7 +114,6 @@ namespace DG.Tweening
             started = true;
             OnStartup();
             Fire(onStart);
-            Fire(onPlay);
         }
 
         // Moves to a time past the delay: renders, fires step/update/complete callbacks, kills on completion.
@@ -160,7 +159,6 @@ namespace DG.Tweening
             {
                 Render(completedLoops, t);
             }
-            Fire(onUpdate);
             if (done && !isComplete && active)
             {
                 isComplete = true;
@@ -218,7 +216,6 @@ namespace DG.Tweening
             }
             GoBack(includeDelay);
             isPlaying = true;
-            Fire(onPlay);
         }
 
         internal void Rewind(bool includeDelay = true)
@@ -229,25 +226,6 @@ namespace DG.Tweening
             }
             GoBack(includeDelay);
             isPlaying = false;
-            Fire(onRewind);
-        }
-
-        internal void Goto(float to, bool andPlay)
-        {
-            if (!active || owner != null)
-            {
-                return;
-            }
-            if (!started)
-            {
-                delayElapsed = delay;
-                Startup();
-            }
-            SetElapsed(to);
-            if (active && !isComplete)
-            {
-                isPlaying = andPlay;
-            }
         }
 
         internal void Play()
@@ -255,7 +233,6 @@ namespace DG.Tweening
             if (active && !isPlaying && !isComplete)
             {
                 isPlaying = true;
-                Fire(onPlay);
             }
         }
 
@@ -384,15 +361,6 @@ namespace DG.Tweening
             items.Insert(i, item);
             lastAt = at;
             duration = Math.Max(duration, at + (tween != null ? Span(tween) : 0f));
-        }
-
-        internal void Shift(float by)
-        {
-            foreach (var i in items)
-            {
-                i.at += by;
-            }
-            duration += by;
         }
 
         internal override void Render(int loop, float t)

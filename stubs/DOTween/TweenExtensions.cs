@@ -71,28 +71,9 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
-        {
-            t.updateType = updateType;
-            t.isIndependentUpdate = isIndependentUpdate;
-            return t;
-        }
-
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onStart = action;
-            return t;
-        }
-
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onPlay = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onUpdate = action;
             return t;
         }
 
@@ -114,12 +95,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnRewind<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onRewind = action;
-            return t;
-        }
-
         public static Sequence Append(this Sequence s, Tween t)
         {
             s.Add(s.duration, t, null);
@@ -133,19 +108,6 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-        {
-            s.Add(atPosition, t, null);
-            return s;
-        }
-
-        public static Sequence Prepend(this Sequence s, Tween t)
-        {
-            s.Shift(Sequence.Span(t));
-            s.Add(0f, t, null);
-            return s;
-        }
-
         public static Sequence AppendInterval(this Sequence s, float interval)
         {
             s.lastAt = s.duration;
@@ -153,22 +115,9 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence PrependInterval(this Sequence s, float interval)
-        {
-            s.Shift(interval);
-            s.lastAt = 0f;
-            return s;
-        }
-
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
             s.Add(s.duration, null, callback);
-            return s;
-        }
-
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
-        {
-            s.Add(atPosition, null, callback);
             return s;
         }
     }
@@ -178,33 +127,6 @@ namespace DG.Tweening
         public static void Play(this Tween t)
         {
             t.Play();
-        }
-
-        public static void Pause(this Tween t)
-        {
-            t.Pause();
-        }
-
-        public static void TogglePause(this Tween t)
-        {
-            if (t.isPlaying)
-            {
-                t.Pause();
-            }
-            else
-            {
-                t.Play();
-            }
-        }
-
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            t.Restart(includeDelay);
-        }
-
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            t.Rewind(includeDelay);
         }
 
         // Sends the tween to its end (not for infinite loops); withCallbacks: a sequence's own callbacks too.
@@ -218,55 +140,15 @@ namespace DG.Tweening
             t.Kill(complete);
         }
 
-        public static void Goto(this Tween t, float to, bool andPlay = false)
-        {
-            t.Goto(to, andPlay);
-        }
-
         public static bool IsActive(this Tween t)
         {
             return t != null && t.active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t.active && t.isPlaying;
-        }
-
-        public static bool IsComplete(this Tween t)
-        {
-            return t.isComplete;
-        }
-
-        public static float Duration(this Tween t, bool includeLoops = true)
-        {
-            return includeLoops && t.loops > 1 ? t.duration * t.loops : t.duration;
-        }
-
-        public static float Elapsed(this Tween t, bool includeLoops = true)
-        {
-            return includeLoops ? t.elapsed : t.elapsed - t.completedLoops * t.duration;
-        }
-
-        public static int Loops(this Tween t)
-        {
-            return t.loops;
-        }
-
-        public static int CompletedLoops(this Tween t)
-        {
-            return t.completedLoops;
         }
 
         // A coroutine yielding this waits until the tween completes or is killed.
         public static CustomYieldInstruction WaitForCompletion(this Tween t)
         {
             return new TweenWait(t, false);
-        }
-
-        public static CustomYieldInstruction WaitForKill(this Tween t)
-        {
-            return new TweenWait(t, true);
         }
     }
 

@@ -19,10 +19,6 @@ namespace UnityEngine.EventSystems
             m_EventSystem = eventSystem;
         }
 
-        public bool used { get; private set; }
-
-        public void Use() { used = true; }
-
         // Setting it selects the object in the event system, as a handler moving the focus does.
         public GameObject selectedObject
         {
@@ -51,18 +47,8 @@ namespace UnityEngine.EventSystems
 
     public partial class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
-
-        public Vector2 position { get; set; }
-        public InputButton button { get; set; }
     }
 }

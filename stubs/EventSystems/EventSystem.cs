@@ -85,12 +85,6 @@ namespace UnityEngine.EventSystems
             m_SelectionGuard = false;
         }
 
-        // Nothing is drawn, so no pointer is ever over the UI.
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
         protected override void OnEnable()
         {
             base.OnEnable();

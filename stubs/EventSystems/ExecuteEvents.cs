@@ -17,11 +17,6 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<ICancelHandler> cancelHandler = (h, e) => h.OnCancel(e);
         public static readonly EventFunction<ISelectHandler> selectHandler = (h, e) => h.OnSelect(e);
         public static readonly EventFunction<IDeselectHandler> deselectHandler = (h, e) => h.OnDeselect(e);
-        public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (h, e) => h.OnPointerClick(ValidateEventData<PointerEventData>(e));
-        public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, e) => h.OnPointerEnter(ValidateEventData<PointerEventData>(e));
-        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, e) => h.OnPointerExit(ValidateEventData<PointerEventData>(e));
-        public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, e) => h.OnPointerDown(ValidateEventData<PointerEventData>(e));
-        public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, e) => h.OnPointerUp(ValidateEventData<PointerEventData>(e));
 
         // Handlers of type T on the target: components that are live, and enabled when they are Behaviours.
         private static List<T> Handlers<T>(GameObject target) where T : class, IEventSystemHandler

@@ -17,13 +17,6 @@ namespace FMODUnity
 
         public bool IsNull => Guid.IsNull;
 
-        // Host: the reference to the event at this path ("event:/..."), its GUID made from the path.
-        public static EventReference Find(string path)
-        {
-            byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(path));
-            return new EventReference { Path = path, Guid = new FMOD.GUID(new global::System.Guid(hash)) };
-        }
-
         public override string ToString()
         {
             return !string.IsNullOrEmpty(Path) ? Path : IsNull ? "(none)" : "{" + Guid.Data1 + "}";

@@ -18,15 +18,6 @@ namespace FMOD
         public int Data3;
         public int Data4;
 
-        public GUID(Guid guid)
-        {
-            byte[] b = guid.ToByteArray();
-            Data1 = BitConverter.ToInt32(b, 0);
-            Data2 = BitConverter.ToInt32(b, 4);
-            Data3 = BitConverter.ToInt32(b, 8);
-            Data4 = BitConverter.ToInt32(b, 12);
-        }
-
         public bool IsNull => Data1 == 0 && Data2 == 0 && Data3 == 0 && Data4 == 0;
 
         public bool Equals(GUID other)
@@ -36,8 +27,6 @@ namespace FMOD
 
         public override bool Equals(object obj) => obj is GUID other && Equals(other);
         public override int GetHashCode() => Data1 ^ Data2 ^ Data3 ^ Data4;
-        public static bool operator ==(GUID a, GUID b) => a.Equals(b);
-        public static bool operator !=(GUID a, GUID b) => !a.Equals(b);
     }
 
     public partial struct VECTOR
@@ -50,7 +39,6 @@ namespace FMOD
     public partial struct ATTRIBUTES_3D
     {
         public VECTOR position;
-        public VECTOR velocity;
         public VECTOR forward;
         public VECTOR up;
     }

@@ -13,11 +13,7 @@ namespace FMOD.Studio
     public enum PLAYBACK_STATE
     {
         PLAYING,
-        SUSTAINING,
-        STOPPED,
-        STARTING,
-        STOPPING
-    }
+        STOPPED    }
 
     // What an event instance handle points at; copies of the handle share it.
     internal sealed partial class InstanceState
@@ -41,8 +37,6 @@ namespace FMOD.Studio
     {
         internal string path;
         internal GUID id;
-
-        public bool isValid() => !id.IsNull;
     }
 
     public partial struct EventInstance
@@ -91,12 +85,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getPlaybackState(out PLAYBACK_STATE state)
-        {
-            state = Live ? handle.state : PLAYBACK_STATE.STOPPED;
-            return Live ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
-
         public RESULT setVolume(float volume)
         {
             if (!Live)
@@ -105,12 +93,6 @@ namespace FMOD.Studio
             }
             handle.volume = volume;
             return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float volume)
-        {
-            volume = Live ? handle.volume : 0f;
-            return Live ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
 
         public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
@@ -143,12 +125,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getVolume(out float volume)
-        {
-            volume = handle?.volume ?? 0f;
-            return handle == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-
         public RESULT setPaused(bool paused)
         {
             if (handle == null)
@@ -157,12 +133,6 @@ namespace FMOD.Studio
             }
             handle.paused = paused;
             return RESULT.OK;
-        }
-
-        public RESULT getPaused(out bool paused)
-        {
-            paused = handle != null && handle.paused;
-            return handle == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
         }
 
         // Which events route through which bus is in the banks, which are not here, so every live event stops.

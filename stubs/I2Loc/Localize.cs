@@ -11,12 +11,6 @@ namespace I2.Loc
 
         public string mTerm = string.Empty;
 
-        public string Term
-        {
-            get { return mTerm; }
-            set { mTerm = value; }
-        }
-
         public void SetTerm(string primary)
         {
             mTerm = primary;

@@ -25,7 +25,6 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public InputActionMap actionMap { get; internal set; }
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
-        public bool enabled => m_Enabled;
 
         public event Action<CallbackContext> started;
         public event Action<CallbackContext> performed;
@@ -54,11 +53,6 @@ namespace UnityEngine.InputSystem
             }
             m_Enabled = false;
             phase = InputActionPhase.Disabled;
-        }
-
-        public TValue ReadValue<TValue>() where TValue : struct
-        {
-            return Convert<TValue>(m_Value);
         }
 
         // Host: a button or axis (float) goes to value; Started then Performed, or Performed again while held.
@@ -142,7 +136,6 @@ namespace UnityEngine.InputSystem
             }
 
             public InputAction action { get; }
-            public InputActionPhase phase => m_Phase;
             public bool started => m_Phase == InputActionPhase.Started;
             public bool performed => m_Phase == InputActionPhase.Performed;
             public bool canceled => m_Phase == InputActionPhase.Canceled;

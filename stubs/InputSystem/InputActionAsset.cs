@@ -8,13 +8,10 @@ namespace UnityEngine.InputSystem
 {
     public partial interface IInputActionCollection : IEnumerable<InputAction>
     {
-        void Enable();
-        void Disable();
     }
 
     public partial interface IInputActionCollection2 : IInputActionCollection
     {
-        InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false);
     }
 
     public partial class InputActionMap : IInputActionCollection2
@@ -29,10 +26,6 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public InputActionAsset asset { get; internal set; }
         public IReadOnlyList<InputAction> actions => m_Actions;
-        public bool enabled => m_Actions.Exists(a => a.enabled);
-
-        public InputAction this[string actionNameOrId] =>
-            FindAction(actionNameOrId) ?? throw new KeyNotFoundException("Cannot find action '" + actionNameOrId + "' in map '" + name + "'");
 
         // Host: builds the map (Unity's InputActionSetupExtensions.AddAction).
         public InputAction AddAction(string name)
@@ -69,11 +62,6 @@ namespace UnityEngine.InputSystem
     public partial class InputActionAsset : ScriptableObject, IInputActionCollection2
     {
         private readonly List<InputActionMap> m_Maps = new List<InputActionMap>();
-
-        public IReadOnlyList<InputActionMap> actionMaps => m_Maps;
-
-        public InputAction this[string actionNameOrId] =>
-            FindAction(actionNameOrId) ?? throw new KeyNotFoundException("Cannot find action '" + actionNameOrId + "' in '" + name + "'");
 
         // Host: builds the asset (Unity's InputActionSetupExtensions.AddActionMap).
         public InputActionMap AddActionMap(string name)

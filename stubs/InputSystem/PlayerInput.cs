@@ -63,11 +63,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public static PlayerInput Instantiate(GameObject prefab, int playerIndex = -1, string controlScheme = null, int splitScreenIndex = -1, InputDevice pairWithDevice = null)
-        {
-            return Instantiate(prefab, playerIndex, controlScheme, pairWithDevice == null ? null : new[] { pairWithDevice });
-        }
-
         internal static PlayerInput Instantiate(GameObject prefab, int playerIndex, string controlScheme, InputDevice[] pairWithDevices)
         {
             s_InitPlayerIndex = playerIndex;
@@ -262,11 +257,6 @@ namespace UnityEngine.InputSystem
         {
             public ActionEvent()
             {
-            }
-
-            public ActionEvent(InputAction action)
-            {
-                actionName = action.actionMap == null ? action.name : action.actionMap.name + "/" + action.name;
             }
 
             // "Map/Action" or "Action".

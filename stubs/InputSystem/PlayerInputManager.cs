@@ -25,11 +25,6 @@ namespace UnityEngine.InputSystem
             return Join(playerIndex, controlScheme, pairWithDevice == null ? null : new[] { pairWithDevice });
         }
 
-        public PlayerInput JoinPlayer(int playerIndex, int splitScreenIndex, string controlScheme, params InputDevice[] pairWithDevices)
-        {
-            return Join(playerIndex, controlScheme, pairWithDevices);
-        }
-
         private PlayerInput Join(int playerIndex, string controlScheme, InputDevice[] devices)
         {
             if (instance == null)

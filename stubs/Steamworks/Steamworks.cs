@@ -52,14 +52,6 @@ namespace Steamworks
                 s_Pending.Dequeue()();
             }
         }
-
-        internal static void Post<T>(T data)
-        {
-            if (Initialized)
-            {
-                s_Pending.Enqueue(() => Callback<T>.Dispatch(data));
-            }
-        }
     }
 
     // A handler for one kind of callback; it stays registered while something holds it (Steam drops collected ones).
@@ -80,18 +72,6 @@ namespace Steamworks
             var callback = new Callback<T>(func);
             s_Registered.Add(new WeakReference<Callback<T>>(callback));
             return callback;
-        }
-
-        internal static void Dispatch(T data)
-        {
-            s_Registered.RemoveAll(r => !r.TryGetTarget(out _));
-            foreach (WeakReference<Callback<T>> reference in s_Registered.ToArray())
-            {
-                if (reference.TryGetTarget(out Callback<T> callback))
-                {
-                    callback.m_Func(data);
-                }
-            }
         }
     }
 
@@ -124,18 +104,6 @@ namespace Steamworks
                 s_RichPresence[pchKey] = pchValue;
             }
             return true;
-        }
-
-        // Only the signed-in user's own presence is known here.
-        public static string GetFriendRichPresence(CSteamID steamIDFriend, string pchKey)
-        {
-            return steamIDFriend.Equals(SteamUser.GetSteamID()) && s_RichPresence.TryGetValue(pchKey, out string value) ? value : "";
-        }
-
-        // Opens the overlay: GameOverlayActivated_t (active) reaches the handlers at the next RunCallbacks.
-        public static void ActivateGameOverlay(string pchDialog)
-        {
-            SteamAPI.Post(new GameOverlayActivated_t { m_bActive = 1 });
         }
     }
 

@@ -23,12 +23,6 @@ namespace TMPro
             {
                 this.text = text;
             }
-
-            public OptionData(string text, Sprite image)
-            {
-                this.text = text;
-                this.image = image;
-            }
         }
 
         [Serializable]
@@ -55,11 +49,6 @@ namespace TMPro
         {
             get { return m_Value; }
             set { SetValue(value, true); }
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            SetValue(input, false);
         }
 
         private void SetValue(int input, bool sendCallback)
@@ -90,12 +79,6 @@ namespace TMPro
                 captionImage.sprite = shown != null ? shown.image : null;
                 captionImage.enabled = captionImage.sprite != null;
             }
-        }
-
-        public void AddOptions(List<OptionData> newOptions)
-        {
-            m_Options.AddRange(newOptions);
-            RefreshShownValue();
         }
 
         public void AddOptions(List<string> newOptions)

@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro's TMP_InputField : its text (cut to characterLimit) with onValueChanged on change, and the end-edit/submit events.
+// Stand-in for TextMeshPro's TMP_InputField : its text with onValueChanged on change.
 using System;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -12,23 +12,9 @@ namespace TMPro
         {
         }
 
-        [Serializable]
-        public partial class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public SubmitEvent onSubmit = new SubmitEvent();
 
         private string m_Text = string.Empty;
-        private int m_CharacterLimit;
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set { m_CharacterLimit = Math.Max(0, value); SetText(m_Text, true); }
-        }
 
         public string text
         {
@@ -39,10 +25,6 @@ namespace TMPro
         private void SetText(string input, bool sendCallback)
         {
             string newText = input ?? string.Empty;
-            if (m_CharacterLimit > 0 && newText.Length > m_CharacterLimit)
-            {
-                newText = newText.Substring(0, m_CharacterLimit);
-            }
             if (newText == m_Text)
             {
                 return;

@@ -1,11 +1,11 @@
-// Stand-in for Unity's UI Button : onClick fires on a left click or a submit while active and interactable.
+// Stand-in for Unity's UI Button : onClick fires on a submit while active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public partial class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public partial class Button : Selectable, ISubmitHandler
     {
         [Serializable]
         public partial class ButtonClickedEvent : UnityEvent
@@ -28,14 +28,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_OnClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                Press();
-            }
         }
 
         public virtual void OnSubmit(BaseEventData eventData)

@@ -4,9 +4,7 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
+        ScreenSpaceCamera    }
 
     public sealed partial class Canvas : Behaviour
     {
@@ -14,7 +12,6 @@ namespace UnityEngine
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
-        public bool overrideSorting { get; set; }
     }
 
     public sealed partial class CanvasGroup : Behaviour
@@ -28,7 +25,6 @@ namespace UnityEngine
         }
 
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     {
         public enum ScreenMatchMode
         {
-            MatchWidthOrHeight = 0,
             Expand = 1,
             Shrink = 2
         }

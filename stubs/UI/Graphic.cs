@@ -1,4 +1,4 @@
-// Stand-in for Unity's Graphic/MaskableGraphic : a UI element's colour and raycast flag, kept, never drawn.
+// Stand-in for Unity's Graphic/MaskableGraphic : a UI element's colour and material, kept, never drawn.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,20 +8,12 @@ namespace UnityEngine.UI
         [SerializeField]
         protected Color m_Color = Color.white;
         [SerializeField]
-        private bool m_RaycastTarget = true;
-        [SerializeField]
         protected Material m_Material;
 
         public virtual Color color
         {
             get { return m_Color; }
             set { m_Color = value; }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
         }
 
         public virtual Material material

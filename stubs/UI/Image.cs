@@ -1,25 +1,8 @@
-// Stand-in for Unity's UI Image : keeps its sprite, colour, fill and type; draws nothing.
+// Stand-in for Unity's UI Image : keeps its sprite, colour and fill; draws nothing.
 namespace UnityEngine.UI
 {
     public partial class Image : MaskableGraphic
     {
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
-        public enum FillMethod
-        {
-            Horizontal,
-            Vertical,
-            Radial90,
-            Radial180,
-            Radial360
-        }
-
         [SerializeField]
         private Sprite m_Sprite;
         [SerializeField]
@@ -30,10 +13,6 @@ namespace UnityEngine.UI
             get { return m_Sprite; }
             set { m_Sprite = value; }
         }
-
-        public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
-        public bool preserveAspect { get; set; }
 
         public float fillAmount
         {

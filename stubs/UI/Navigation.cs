@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI Navigation/ColorBlock : how a Selectable finds its neighbours, and its tint per state (kept).
+// Stand-in for Unity's UI Navigation : how a Selectable finds its neighbours.
 using System;
 
 namespace UnityEngine.UI
@@ -24,31 +24,6 @@ namespace UnityEngine.UI
         public static Navigation defaultNavigation
         {
             get { return new Navigation { mode = Mode.Automatic }; }
-        }
-    }
-
-    [Serializable]
-    public partial struct ColorBlock
-    {
-        public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
-        public Color pressedColor { get; set; }
-        public Color selectedColor { get; set; }
-        public Color disabledColor { get; set; }
-
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = Color.white,
-                    highlightedColor = Color.white,
-                    pressedColor = Color.white,
-                    selectedColor = Color.white,
-                    disabledColor = Color.white
-                };
-            }
         }
     }
 }

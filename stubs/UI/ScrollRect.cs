@@ -1,4 +1,4 @@
-// Stand-in for Unity's ScrollRect : keeps its content and scroll position (0..1 per axis), onValueChanged on change.
+// Stand-in for Unity's ScrollRect : keeps its scroll position (0..1 per axis), onValueChanged on change.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -12,7 +12,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public RectTransform content;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
@@ -30,12 +29,6 @@ namespace UnityEngine.UI
                 m_NormalizedPosition = clamped;
                 onValueChanged.Invoke(clamped);
             }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
         }
 
         public float verticalNormalizedPosition

@@ -4,26 +4,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public partial class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler,
-        IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public partial class Selectable : UIBehaviour, IMoveHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition
-        {
-            None,
-            ColorTint,
-            SpriteSwap,
-            Animation
-        }
-
         // Enabled Selectables, in the order they were enabled.
         private static readonly List<Selectable> s_Selectables = new List<Selectable>();
 
         [SerializeField]
         private Navigation m_Navigation = Navigation.defaultNavigation;
-        [SerializeField]
-        private Transition m_Transition = Transition.ColorTint;
-        [SerializeField]
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField]
         private bool m_Interactable = true;
         [SerializeField]
@@ -33,24 +20,6 @@ namespace UnityEngine.UI
         {
             get { return m_Navigation; }
             set { m_Navigation = value; }
-        }
-
-        public Transition transition
-        {
-            get { return m_Transition; }
-            set { m_Transition = value; }
-        }
-
-        public ColorBlock colors
-        {
-            get { return m_Colors; }
-            set { m_Colors = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
         }
 
         public bool interactable
@@ -210,31 +179,6 @@ namespace UnityEngine.UI
         }
 
         public virtual void OnDeselect(BaseEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-        }
-
-        // A press selects the control, as a click does in Unity.
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            if (IsInteractable() && m_Navigation.mode != Navigation.Mode.None && EventSystem.current != null)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            }
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
         {
         }
     }

@@ -11,7 +11,6 @@ namespace UnityEngine.UI
         {
             LeftToRight,
             RightToLeft,
-            BottomToTop,
             TopToBottom
         }
 
@@ -39,22 +38,10 @@ namespace UnityEngine.UI
             set { m_OnValueChanged = value; }
         }
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value, true); }
-        }
-
         public float maxValue
         {
             get { return m_MaxValue; }
             set { m_MaxValue = value; Set(m_Value, true); }
-        }
-
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
         }
 
         public virtual float value

@@ -11,7 +11,6 @@ namespace Cysharp.Threading.Tasks
     public enum DelayType
     {
         DeltaTime,
-        UnscaledDeltaTime,
         Realtime
     }
 

@@ -50,8 +50,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Count;
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Count;

@@ -26,12 +26,6 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public float speed { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return hash == shortNameHash || hash == fullPathHash;
-        }
     }
 
     public partial class Animator : Behaviour
@@ -58,27 +52,9 @@ namespace UnityEngine
             }
         }
 
-        T Get<T>(int id)
-        {
-            return parameters.TryGetValue(id, out object v) && v is T t ? t : default;
-        }
-
         public void SetBool(string name, bool value) => parameters[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => parameters[id] = value;
-        public bool GetBool(string name) => Get<bool>(StringToHash(name));
-        public bool GetBool(int id) => Get<bool>(id);
         public void SetFloat(string name, float value) => parameters[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => parameters[id] = value;
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
-        public float GetFloat(int id) => Get<float>(id);
-        public void SetInteger(string name, int value) => parameters[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => parameters[id] = value;
-        public int GetInteger(string name) => Get<int>(StringToHash(name));
-        public int GetInteger(int id) => Get<int>(id);
         public void SetTrigger(string name) => parameters[StringToHash(name)] = true;
-        public void SetTrigger(int id) => parameters[id] = true;
-        public void ResetTrigger(string name) => parameters[StringToHash(name)] = false;
-        public void ResetTrigger(int id) => parameters[id] = false;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {

@@ -9,29 +9,6 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
 
-        public float progress => isDone ? 1f : 0f;
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
-
-        // Subscribing after completion calls the handler at once, as Unity does.
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone)
-                {
-                    value?.Invoke(this);
-                }
-                else
-                {
-                    completedHandlers += value;
-                }
-            }
-            remove { completedHandlers -= value; }
-        }
-
         internal void Complete()
         {
             if (isDone)

@@ -14,25 +14,14 @@ namespace UnityEngine
             this.origin = origin;
             this.direction = direction.normalized;
         }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return origin + direction * distance;
-        }
     }
 
     public partial class Camera : Behaviour
     {
         static readonly List<Camera> cameras = new List<Camera>();
         float? aspectValue;
-
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public int cullingMask { get; set; } = -1;
-        public float depth { get; set; }
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
         public Camera()
@@ -64,11 +53,6 @@ namespace UnityEngine
         {
             get => aspectValue ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f);
             set => aspectValue = value;
-        }
-
-        public void ResetAspect()
-        {
-            aspectValue = null;
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position)

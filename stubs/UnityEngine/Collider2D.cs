@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D colliders : circle and box shapes placed by their transform, tested for overlap and rays by Physics2D.
+// Stand-in for Unity's 2D colliders : circle shapes (a bare Collider2D is a point) placed by their transform, tested for overlap and rays by Physics2D.
 namespace UnityEngine
 {
     public partial class Collider2D : Behaviour
@@ -168,22 +168,6 @@ namespace UnityEngine
             float r = radius * Mathf.Max(s.x, s.y);
             cachedMin = cachedCenter - new Vector2(r, r);
             cachedMax = cachedCenter + new Vector2(r, r);
-        }
-    }
-
-    // Axis-aligned: the transform's rotation is not applied.
-    public partial class BoxCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = Vector2.one;
-        public float edgeRadius { get; set; }
-
-        internal override void CacheShape()
-        {
-            base.CacheShape();
-            Vector2 s = WorldScale;
-            Vector2 half = new Vector2(size.x * s.x, size.y * s.y) * 0.5f + new Vector2(edgeRadius, edgeRadius);
-            cachedMin = cachedCenter - half;
-            cachedMax = cachedCenter + half;
         }
     }
 }

@@ -18,12 +18,6 @@ namespace UnityEngine
 
         public Transform transform => gameObjectRef?.transform;
 
-        public string tag
-        {
-            get { return gameObjectRef.tag; }
-            set { gameObjectRef.tag = value; }
-        }
-
         internal override string GetName()
         {
             return gameObjectRef != null ? gameObjectRef.name : base.GetName();
@@ -53,40 +47,14 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
 
-        public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-
-        public bool TryGetComponent<T>(out T component) => gameObjectRef.TryGetComponent(out component);
-
-        public bool TryGetComponent(Type type, out Component component) => gameObjectRef.TryGetComponent(type, out component);
-
         public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
 
-        public void GetComponents<T>(List<T> results) => gameObjectRef.GetComponents(results);
-
-        public Component[] GetComponents(Type type) => gameObjectRef.GetComponents(type);
-
         public T GetComponentInChildren<T>() => gameObjectRef.GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => gameObjectRef.GetComponentInChildren(type, includeInactive);
 
         public T[] GetComponentsInChildren<T>() => gameObjectRef.GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
 
-        public void GetComponentsInChildren<T>(List<T> results) => gameObjectRef.GetComponentsInChildren(false, results);
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => gameObjectRef.GetComponentsInChildren(includeInactive, results);
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObjectRef.GetComponentsInChildren(type, includeInactive);
-
         public T GetComponentInParent<T>() => gameObjectRef.GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive) => gameObjectRef.GetComponentInParent<T>(includeInactive);
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false) => gameObjectRef.GetComponentInParent(type, includeInactive);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObjectRef.GetComponentsInParent<T>(includeInactive);
     }
 }

@@ -6,25 +6,13 @@ namespace UnityEngine
     public static partial class Debug
     {
         public static void Log(object message) => Write(LogType.Log, message, null);
-        public static void Log(object message, Object context) => Write(LogType.Log, message, null);
         public static void LogWarning(object message) => Write(LogType.Warning, message, null);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, null);
         public static void LogError(object message) => Write(LogType.Error, message, null);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message, null);
 
         public static void LogException(Exception exception) => Write(LogType.Exception, exception?.GetType().Name + ": " + exception?.Message, exception?.StackTrace);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
 
         // Pausing the editor: nothing to pause here, so it is only logged.
         public static void Break() => Write(LogType.Log, "Debug.Break", null);
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
         {

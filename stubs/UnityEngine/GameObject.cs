@@ -83,8 +83,6 @@ namespace UnityEngine
             set { tagValue = value ?? "Untagged"; }
         }
 
-        public Scene scene => new Scene(transform.root.gameObject.sceneHandle);
-
         public bool CompareTag(string tag)
         {
             return tagValue == tag;
@@ -160,12 +158,6 @@ namespace UnityEngine
             return component != null;
         }
 
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -183,11 +175,6 @@ namespace UnityEngine
                     results.Add(t);
                 }
             }
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return components.FindAll(type.IsInstanceOfType).ToArray();
         }
 
         public T GetComponentInChildren<T>()
@@ -217,13 +204,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(type, includeInactive, list);
-            return list.Count > 0 ? list[0] : null;
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -236,11 +216,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
@@ -250,13 +225,6 @@ namespace UnityEngine
             {
                 results.Add((T)(object)c);
             }
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(type, includeInactive, list);
-            return list.ToArray();
         }
 
         private void CollectInChildren(Type type, bool includeInactive, List<Component> list)
@@ -298,91 +266,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            for (Transform t = transform; t != null; t = t.parentRef)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                Component found = t.gameObject.GetComponent(type);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transform; t != null; t = t.parentRef)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                foreach (Component c in t.gameObject.components)
-                {
-                    if (c is T x)
-                    {
-                        list.Add(x);
-                    }
-                }
-            }
-            return list.ToArray();
-        }
-
-        public static GameObject Find(string name)
-        {
-            if (string.IsNullOrEmpty(name))
-            {
-                return null;
-            }
-            string first = name.TrimStart('/');
-            int slash = first.IndexOf('/');
-            string head = slash < 0 ? first : first.Substring(0, slash);
-            foreach (GameObject go in Engine.gameObjects.ToArray())
-            {
-                if (!go || !go.activeInHierarchy || go.name != head)
-                {
-                    continue;
-                }
-                if (name.StartsWith("/") && go.transform.parentRef != null)
-                {
-                    continue;
-                }
-                if (slash < 0)
-                {
-                    return go;
-                }
-                Transform found = go.transform.Find(first.Substring(slash + 1));
-                if (found != null && found.gameObject.activeInHierarchy)
-                {
-                    return found.gameObject;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.gameObjects.FindAll(g => g && g.activeInHierarchy && g.tagValue == tag).ToArray();
         }
     }
 }

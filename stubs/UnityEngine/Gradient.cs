@@ -35,22 +35,10 @@ namespace UnityEngine
         GradientColorKey[] m_ColorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
         GradientAlphaKey[] m_AlphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
-        public GradientColorKey[] colorKeys
-        {
-            get => (GradientColorKey[])m_ColorKeys.Clone();
-            set => m_ColorKeys = Sorted(value, k => k.time);
-        }
-
         public GradientAlphaKey[] alphaKeys
         {
             get => (GradientAlphaKey[])m_AlphaKeys.Clone();
             set => m_AlphaKeys = Sorted(value, k => k.time);
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
         }
 
         public Color Evaluate(float time)

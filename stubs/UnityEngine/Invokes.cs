@@ -34,11 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool IsInvoking(MonoBehaviour target, string name)
-        {
-            return entries.Exists(e => !e.cancelled && e.target == (object)target && (name == null || e.name == name));
-        }
-
         public static void Clear()
         {
             entries.Clear();

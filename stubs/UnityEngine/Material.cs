@@ -5,10 +5,6 @@ namespace UnityEngine
 {
     public partial class Shader : Object
     {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
     }
 
     public partial class Material : Object
@@ -18,22 +14,11 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
         public Material(Material source)
         {
             name = source.name;
             shader = source.shader;
             values = new Dictionary<string, object>(source.values);
-        }
-
-        public Color color
-        {
-            get => GetColor("_Color");
-            set => SetColor("_Color", value);
         }
 
         public bool HasProperty(string name)
@@ -60,17 +45,10 @@ namespace UnityEngine
         {
             values[name] = value;
         }
-
-        public Color GetColor(string name)
-        {
-            return Get<Color>(name);
-        }
-
     }
 
     public partial class Sprite : Object
     {
         public Rect rect { get; set; }
-        public float pixelsPerUnit { get; set; } = 100f;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour : the base of game scripts: coroutines, Invoke timers, print.
+// Stand-in for Unity's MonoBehaviour : the base of game scripts: coroutines and Invoke timers.
 using System.Collections;
 using System.Reflection;
 
@@ -11,36 +11,9 @@ namespace UnityEngine
             return Coroutines.Start(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Messages.FindMethod(GetType(), methodName, value == null ? 0 : 1);
-            if (m == null)
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            var routine = m.Invoke(this, value == null ? null : new[] { value }) as IEnumerator;
-            return routine == null ? null : Coroutines.Start(this, routine, methodName);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.Stop(this, c => c.root == routine);
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             Coroutines.Stop(this, c => c == routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            Coroutines.Stop(this, c => c.methodName == methodName);
         }
 
         public void StopAllCoroutines()
@@ -58,29 +31,9 @@ namespace UnityEngine
             Invokes.Add(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke()
-        {
-            Invokes.Cancel(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             Invokes.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Invokes.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Invokes.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

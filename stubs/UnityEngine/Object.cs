@@ -114,11 +114,6 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, parent, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Instantiate(original, null, true, position, rotation);
@@ -127,31 +122,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
             return (T)Cloner.Instantiate(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, true, position, rotation);
         }
 
         public static void Destroy(Object obj)
@@ -164,14 +134,6 @@ namespace UnityEngine
             if (obj)
             {
                 Engine.ScheduleDestroy(obj, t);
-            }
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj)
-            {
-                Engine.DestroyNow(obj);
             }
         }
 
@@ -225,59 +187,14 @@ namespace UnityEngine
             return (T)FindAll(typeof(T), false).FirstOrDefault();
         }
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindAll(typeof(T), includeInactive).FirstOrDefault();
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindAll(type, false).FirstOrDefault();
-        }
-
-        public static Object FindObjectOfType(Type type, bool includeInactive)
-        {
-            return FindAll(type, includeInactive).FirstOrDefault();
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return FindAll(typeof(T), false).Cast<T>().ToArray();
-        }
-
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {
             return FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
         }
 
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return FindAll(type, false).ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-        {
-            return FindAll(type, includeInactive).ToArray();
-        }
-
         public static T FindFirstObjectByType<T>() where T : Object
         {
             return FindObjectOfType<T>();
-        }
-
-        public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
-        {
-            return FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        }
-
-        public static T FindAnyObjectByType<T>() where T : Object
-        {
-            return FindObjectOfType<T>();
-        }
-
-        public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
-        {
-            return FindObjectOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
         }
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object

@@ -6,9 +6,6 @@ namespace UnityEngine
     public enum ParticleSystemGradientMode
     {
         Color = 0,
-        Gradient = 1,
-        TwoColors = 2,
-        TwoGradients = 3,
         RandomColor = 4
     }
 
@@ -22,7 +19,6 @@ namespace UnityEngine
 
     public enum ParticleSystemStopBehavior
     {
-        StopEmittingAndClear = 0,
         StopEmitting = 1
     }
 
@@ -50,9 +46,6 @@ namespace UnityEngine
         public VelocityOverLifetimeModule velocityOverLifetime => new VelocityOverLifetimeModule(this);
 
         public bool isPlaying => playing && !paused && !Ended;
-        public bool isPaused => paused;
-        public bool isStopped => !isPlaying && !paused;
-        public bool isEmitting => isPlaying && (loop || Time.time - playStart < duration);
 
         bool Ended => !loop && Time.time - playStart >= duration + startLifetime.constantMax;
 
@@ -106,20 +99,6 @@ namespace UnityEngine
             {
                 Stopped();
             }
-        }
-
-        public void Pause(bool withChildren = true)
-        {
-            if (playing)
-            {
-                paused = true;
-            }
-            ForChildren(withChildren, ps => ps.Pause(false));
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            ForChildren(withChildren, ps => ps.Clear(false));
         }
 
         void ForChildren(bool withChildren, System.Action<ParticleSystem> action)
@@ -221,14 +200,6 @@ namespace UnityEngine
                 gradient = null;
             }
 
-            public MinMaxGradient(Gradient gradient)
-            {
-                mode = ParticleSystemGradientMode.Gradient;
-                colorMin = Color.white;
-                colorMax = Color.white;
-                this.gradient = gradient;
-            }
-
             public Color color
             {
                 get => colorMax;
@@ -243,11 +214,6 @@ namespace UnityEngine
             {
                 return new MinMaxGradient(color);
             }
-
-            public static implicit operator MinMaxGradient(Gradient gradient)
-            {
-                return new MinMaxGradient(gradient);
-            }
         }
 
         public partial struct MainModule
@@ -259,11 +225,6 @@ namespace UnityEngine
                 this.ps = ps;
             }
 
-            public float duration { get => ps.duration; set => ps.duration = value; }
-            public bool loop { get => ps.loop; set => ps.loop = value; }
-            public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
-            public ParticleSystemStopAction stopAction { get => ps.stopAction; set => ps.stopAction = value; }
-            public MinMaxCurve startLifetime { get => ps.startLifetime; set => ps.startLifetime = value; }
             public MinMaxCurve startSpeed { get => ps.startSpeed; set => ps.startSpeed = value; }
             public MinMaxCurve startRotation { get => ps.startRotation; set => ps.startRotation = value; }
             // 2D systems rotate about z: the same setting as startRotation.

@@ -24,10 +24,7 @@ namespace UnityEngine
         None = 0,
         FreezePositionX = 1,
         FreezePositionY = 2,
-        FreezeRotation = 4,
-        FreezePosition = 3,
-        FreezeAll = 7
-    }
+        FreezeRotation = 4    }
 
     public partial struct RaycastHit2D
     {
@@ -35,13 +32,6 @@ namespace UnityEngine
         public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => collider != null ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.collider != null;
-        }
     }
 
     public partial struct ContactPoint2D
@@ -57,17 +47,12 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Rigidbody2D otherRigidbody => otherCollider != null ? otherCollider.attachedRigidbody : null;
-        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider != null ? collider.gameObject : null;
-        public Transform transform => gameObject != null ? gameObject.transform : null;
         public ContactPoint2D[] contacts { get; internal set; }
     }
 
     public static partial class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
 
         // A top-down game: no gravity unless the code sets it.
         public static Vector2 gravity { get; set; } = Vector2.zero;
@@ -258,32 +243,6 @@ namespace UnityEngine
             foreach (var c in Candidates(layerMask))
             {
                 if (c.OverlapsCircle(point, radius))
-                {
-                    result.Add(c);
-                }
-            }
-            return result.ToArray();
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-        {
-            return OverlapCircle(point, 0f, layerMask);
-        }
-
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
-        {
-            var all = OverlapBoxAll(point, size, angle, layerMask);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        // The box is taken axis-aligned; angle is not applied.
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
-        {
-            var half = new Vector2(Mathf.Abs(size.x), Mathf.Abs(size.y)) * 0.5f;
-            var result = new List<Collider2D>();
-            foreach (var c in Candidates(layerMask))
-            {
-                if (c.OverlapsBox(point - half, point + half))
                 {
                     result.Add(c);
                 }

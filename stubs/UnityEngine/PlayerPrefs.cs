@@ -41,8 +41,6 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue) => Data.ints.TryGetValue(key, out int v) ? v : defaultValue;
 
-        public static int GetInt(string key) => GetInt(key, 0);
-
         public static string GetString(string key, string defaultValue) => Data.strings.TryGetValue(key, out string v) ? v : defaultValue;
 
         public static string GetString(string key) => GetString(key, string.Empty);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Random : seedable pseudo-random numbers (InitState sets the seed).
+// Stand-in for Unity's Random : pseudo-random numbers.
 using System;
 
 namespace UnityEngine
@@ -6,11 +6,6 @@ namespace UnityEngine
     public static partial class Random
     {
         static System.Random rng = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            rng = new System.Random(seed);
-        }
 
         // 0..1, both ends included.
         public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));

@@ -3,34 +3,10 @@ namespace UnityEngine
 {
     public partial class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1
-        }
-
         private Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
         private Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
         private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
         private Vector2 sizeDeltaValue = new Vector2(100f, 100f);
-
-        public Vector2 anchorMin
-        {
-            get { return anchorMinValue; }
-            set { KeepAnchored(() => anchorMinValue = value); }
-        }
-
-        public Vector2 anchorMax
-        {
-            get { return anchorMaxValue; }
-            set { KeepAnchored(() => anchorMaxValue = value); }
-        }
-
-        public Vector2 pivot
-        {
-            get { return pivotValue; }
-            set { KeepAnchored(() => pivotValue = value); }
-        }
 
         public Vector2 sizeDelta
         {
@@ -60,33 +36,6 @@ namespace UnityEngine
                 Vector2 size = Size();
                 return new Rect(-pivotValue.x * size.x, -pivotValue.y * size.y, size.x, size.y);
             }
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++)
-            {
-                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-            }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 parentSize = ParentRect().size;
-            Vector2 d = sizeDeltaValue;
-            int i = (int)axis;
-            d[i] = size - parentSize[i] * (anchorMaxValue[i] - anchorMinValue[i]);
-            sizeDelta = d;
         }
 
         private Vector2 Size()

@@ -18,11 +18,6 @@ namespace UnityEngine
             assets.Clear();
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static T Load<T>(string path) where T : Object
         {
             return (T)Load(path, typeof(T));
@@ -35,32 +30,6 @@ namespace UnityEngine
                 return null;
             }
             return Match(asset, systemTypeInstance);
-        }
-
-        public static Object[] LoadAll(string path)
-        {
-            return LoadAll(path, typeof(Object));
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            string folder = (path ?? "").TrimEnd('/');
-            var found = new List<Object>();
-            foreach (KeyValuePair<string, Object> pair in assets)
-            {
-                bool inside = folder.Length == 0 || pair.Key == folder || pair.Key.StartsWith(folder + "/");
-                Object match = inside && pair.Value ? Match(pair.Value, systemTypeInstance) : null;
-                if (match != null)
-                {
-                    found.Add(match);
-                }
-            }
-            return found.ToArray();
         }
 
         // A GameObject asset answers for its components too.

@@ -69,11 +69,6 @@ namespace UnityEngine
             }
         }
 
-        public void MovePosition(Vector2 position)
-        {
-            movePosition = position;
-        }
-
         internal void Simulate(float dt)
         {
             Vector2 f = force;

@@ -7,9 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
-    }
+        Single = 0    }
 
     public partial struct Scene : IEquatable<Scene>
     {
@@ -20,28 +18,13 @@ namespace UnityEngine.SceneManagement
             handleValue = handle;
         }
 
-        public int handle => handleValue;
-
         public string name => SceneManager.Info(handleValue)?.name;
-
-        public int buildIndex => SceneManager.Info(handleValue)?.buildIndex ?? -1;
-
-        public bool isLoaded => SceneManager.Info(handleValue)?.loaded ?? false;
-
-        public bool IsValid()
-        {
-            return SceneManager.Info(handleValue) != null;
-        }
 
         public bool Equals(Scene other) => handleValue == other.handleValue;
 
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
 
         public override int GetHashCode() => handleValue;
-
-        public static bool operator ==(Scene a, Scene b) => a.handleValue == b.handleValue;
-
-        public static bool operator !=(Scene a, Scene b) => a.handleValue != b.handleValue;
     }
 
     public static partial class SceneManager
@@ -152,16 +135,6 @@ namespace UnityEngine.SceneManagement
             Enqueue(registered.Find(r => r.buildIndex == sceneBuildIndex), "with build index " + sceneBuildIndex, mode, null);
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return Enqueue(registered.Find(r => r.name == sceneName), "'" + sceneName + "'", mode, new AsyncOperation());
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return Enqueue(registered.Find(r => r.buildIndex == sceneBuildIndex), "with build index " + sceneBuildIndex, mode, new AsyncOperation());
-        }
-
         private static AsyncOperation Enqueue(Registration scene, string what, LoadSceneMode mode, AsyncOperation op)
         {
             if (scene == null)
@@ -244,18 +217,6 @@ namespace UnityEngine.SceneManagement
         {
             string name = SceneManager.NameAt(buildIndex);
             return name == null ? "" : PathOf(name);
-        }
-
-        public static int GetBuildIndexByScenePath(string scenePath)
-        {
-            for (int i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
-            {
-                if (GetScenePathByBuildIndex(i) == scenePath)
-                {
-                    return i;
-                }
-            }
-            return -1;
         }
     }
 }

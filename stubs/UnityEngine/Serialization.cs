@@ -1,30 +1,16 @@
-// Stand-in for Unity's UnityEngine.Serialization and UnityEngine.Assertions namespaces : the scripts name them in using lines; the attribute and the check are the real ones' plain form.
-using System;
-
+// Stand-in for Unity's UnityEngine.Serialization and UnityEngine.Assertions namespaces : the game names them in using lines and uses nothing from them.
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public partial class FormerlySerializedAsAttribute : Attribute
+    // An empty namespace does not reach the game's assembly; this internal type carries it.
+    internal static partial class NamespaceMarker
     {
-        public string oldName { get; }
-
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-            this.oldName = oldName;
-        }
     }
 }
 
 namespace UnityEngine.Assertions
 {
-    public static partial class Assert
+    // An empty namespace does not reach the game's assembly; this internal type carries it.
+    internal static partial class NamespaceMarker
     {
-        public static void IsTrue(bool condition, string message = null)
-        {
-            if (!condition)
-            {
-                Debug.LogError("Assertion failed. " + (message ?? string.Empty));
-            }
-        }
     }
 }

@@ -32,15 +32,11 @@ namespace UnityEngine
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        public static float fixedTime => (float)fixedTimeValue;
-
         public static float fixedUnscaledDeltaTime => fixedDeltaTime;
 
         public static int frameCount { get; private set; }
 
         public static float realtimeSinceStartup => (float)unscaledTimeValue;
-
-        public static float timeSinceLevelLoad => (float)(scaledTime - levelLoadTime);
 
         internal static void Advance(float dt)
         {

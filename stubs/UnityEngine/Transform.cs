@@ -62,22 +62,10 @@ namespace UnityEngine
 
         public Vector3 lossyScale => parentRef == null ? localScaleValue : Vector3.Scale(parentRef.lossyScale, localScaleValue);
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        }
-
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Transform parent
@@ -166,42 +154,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public Transform Find(string n)
-        {
-            if (n == null)
-            {
-                return null;
-            }
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                if (part.Length == 0)
-                {
-                    continue;
-                }
-                Transform next = null;
-                foreach (Transform c in current.children)
-                {
-                    if (c.gameObject.name == part)
-                    {
-                        next = c;
-                        break;
-                    }
-                }
-                if (next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentRef == null ? Engine.RootIndex(this) : parentRef.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentRef == null)
@@ -221,14 +173,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
         }
 
         public bool IsChildOf(Transform p)
@@ -282,11 +226,6 @@ namespace UnityEngine
             return parentRef == null ? v : parentRef.TransformPoint(v);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = parentRef == null ? p : parentRef.InverseTransformPoint(p);
@@ -297,11 +236,6 @@ namespace UnityEngine
         public Vector3 TransformDirection(Vector3 d)
         {
             return rotation * d;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 d)
-        {
-            return Quaternion.Inverse(rotation) * d;
         }
 
         public IEnumerator GetEnumerator()

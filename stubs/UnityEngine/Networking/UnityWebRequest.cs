@@ -14,12 +14,9 @@ namespace UnityEngine.Networking
             InProgress = 0,
             Success = 1,
             ConnectionError = 2,
-            ProtocolError = 3,
-            DataProcessingError = 4
-        }
+            ProtocolError = 3        }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
 
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
@@ -34,15 +31,9 @@ namespace UnityEngine.Networking
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; }
-        public bool isDone => operation != null && operation.isDone;
 
         public UnityWebRequest()
         {
-        }
-
-        public UnityWebRequest(string url)
-        {
-            this.url = url;
         }
 
         public UnityWebRequest(string url, string method)
