@@ -1,4 +1,5 @@
 // Stand-in for Unity's ExecuteEvents : delivers an event to the active, enabled handlers on a GameObject.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -43,7 +44,15 @@ namespace UnityEngine.EventSystems
             List<T> handlers = Handlers<T>(target);
             foreach (T handler in handlers)
             {
-                functor(handler, eventData);
+                // Like Unity, a failing handler is logged and the others still run.
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             return handlers.Count > 0;
         }

@@ -16,9 +16,23 @@ namespace UnityEngine.UI
             set { m_Color = value; }
         }
 
+        // Missing art: with none given, Unity's shared default UI material, a blank one here.
+        private static Material s_DefaultMaterial;
+
         public virtual Material material
         {
-            get { return m_Material; }
+            get
+            {
+                if (m_Material != null)
+                {
+                    return m_Material;
+                }
+                if (s_DefaultMaterial == null)
+                {
+                    s_DefaultMaterial = new Material { name = "Default UI Material" };
+                }
+                return s_DefaultMaterial;
+            }
             set { m_Material = value; }
         }
 

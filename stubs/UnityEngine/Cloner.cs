@@ -139,11 +139,13 @@ namespace UnityEngine
                 bool stub = t.Assembly == stubAssembly;
                 foreach (FieldInfo f in t.GetFields(Flags))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !IsSerializableType(f.FieldType, 0))
+                    // [SerializeReference] keeps polymorphic references (abstract and interface types too).
+                    bool reference = HasAttribute(f, "SerializeReference");
+                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || !(reference || IsSerializableType(f.FieldType, 0)))
                     {
                         continue;
                     }
-                    if (stub || f.IsPublic || HasAttribute(f, "SerializeField") || HasAttribute(f, "SerializeReference"))
+                    if (stub || f.IsPublic || HasAttribute(f, "SerializeField") || reference)
                     {
                         list.Add(f);
                     }
@@ -353,7 +355,7 @@ namespace UnityEngine
                 {
                     f.SetValue(target, Activator.CreateInstance(ft));
                 }
-                else if (!typeof(Object).IsAssignableFrom(ft) && IsSerializableClass(ft) && depth < MaxDepth)
+                else if (!typeof(Object).IsAssignableFrom(ft) && IsSerializableClass(ft) && depth < MaxDepth && !HasAttribute(f, "SerializeReference"))
                 {
                     object created = New(ft);
                     ApplyDefaults(created, depth + 1);

@@ -143,7 +143,8 @@ namespace UnityEngine
 
         private static void SetWait(Coroutine co, object y)
         {
-            co.frame = Time.frameCount + 1;
+            // Between frames is the start of the next one (where Unity runs input callbacks): a frame wait ends after it.
+            co.frame = Time.frameCount + (Engine.inFrame ? 1 : 2);
             co.waitFor = null;
             co.operation = null;
             switch (y)

@@ -14,6 +14,10 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
+        internal Material()
+        {
+        }
+
         public Material(Material source)
         {
             name = source.name;

@@ -5,7 +5,8 @@ namespace UnityEngine
 {
     public partial class Renderer : Component
     {
-        Material shared;
+        // Missing art: a blank material until one is given.
+        Material shared = new Material();
         [System.NonSerialized] Material instance;
 
         public bool enabled { get; set; } = true;
