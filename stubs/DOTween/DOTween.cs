@@ -22,8 +22,6 @@ namespace DG.Tweening
 
     public enum SpiralMode { Expand, ExpandThenContract }
 
-    public enum UpdateType { Normal, Late, Fixed }
-
     public delegate void TweenCallback();
 
     public delegate void TweenCallback<in T>(T value);
@@ -48,11 +46,11 @@ namespace DG.Tweening
             tweens.Add(t);
         }
 
-        internal static void Tick(UpdateType type, float scaledDelta, float unscaledDelta)
+        internal static void Tick(float scaledDelta, float unscaledDelta)
         {
             foreach (var t in tweens.ToArray())
             {
-                if (!t.active || t.updateType != type)
+                if (!t.active)
                 {
                     continue;
                 }
@@ -203,17 +201,7 @@ namespace DG.Tweening.Core
     {
         void Update()
         {
-            DOTween.Tick(UpdateType.Normal, Time.deltaTime, Time.unscaledDeltaTime);
-        }
-
-        void LateUpdate()
-        {
-            DOTween.Tick(UpdateType.Late, Time.deltaTime, Time.unscaledDeltaTime);
-        }
-
-        void FixedUpdate()
-        {
-            DOTween.Tick(UpdateType.Fixed, Time.fixedDeltaTime, Time.fixedDeltaTime);
+            DOTween.Tick(Time.deltaTime, Time.unscaledDeltaTime);
         }
 
         void OnDestroy()

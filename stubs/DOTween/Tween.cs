@@ -16,7 +16,6 @@ namespace DG.Tweening
         internal TweenCallback onStart, onStepComplete, onComplete, onKill;
         internal bool active = true, isPlaying = true, autoKill = true, isIndependentUpdate, isRelative, isSpeedBased;
         internal bool started, isComplete, muteCallbacks;
-        internal UpdateType updateType;
         internal float delay, delayElapsed, duration, elapsed, overshoot = 1.70158f;
         internal int loops = 1, completedLoops;
         internal LoopType loopType;
