@@ -40,6 +40,10 @@ public static class Program
     public static void Main()
     {
         Engine.Reset();
+        // A delayed save runs from OnGameSaving to OnGameSaved (a cancelled one is replaced by the next).
+        var saveDone = new ManualResetEventSlim(true);
+        LocalPlayerPrefs.OnGameSaving += saveDone.Reset;
+        LocalPlayerPrefs.OnGameSaved += saveDone.Set;
         InputSystem.AddDevice<Keyboard>();
         SceneManager.sceneLoaded += (scene, mode) =>
         {
@@ -83,8 +87,10 @@ public static class Program
             now += dt;
             Show();
         }
-        // The save is written 2 s after a change; the host lets a pending write finish before exiting.
+        // The save is written 2 s after a change: the host writes what is pending now, and lets a
+        // write already under way finish before exiting.
         Task.Run(() => LocalPlayerPrefs.Save()).Wait();
+        saveDone.Wait(TimeSpan.FromSeconds(5));
     }
 
     // A key as the Input System delivers it: the action goes to its value, and back to rest later.

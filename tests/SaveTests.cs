@@ -14,10 +14,14 @@ public class SaveTests
         TestHost.Boot(false);
         Assert.True(TestHost.Wait(() => LocalPlayerPrefs.initialized));   // no save file yet: tolerated
 
+        bool saved = false;
+        System.Action onSaved = () => saved = true;
+        LocalPlayerPrefs.OnGameSaved += onSaved;
         SaveManager.LoadInt("coins");                                      // the read stores the default
         SaveManager.SaveInt("coins", 42);                                  // the overwrite schedules the save
-        string file = Path.Combine(dir, "GameData");
-        Assert.True(TestHost.Wait(() => File.Exists(file) && !LocalPlayerPrefs.hasChanges, 6f));
+        bool written = TestHost.Wait(() => saved, 6f);                     // raised once the write is done
+        LocalPlayerPrefs.OnGameSaved -= onSaved;
+        Assert.True(written);
 
         TestHost.Reset(dir);
         Assert.Equal(0, SaveManager.LoadInt("coins"));
