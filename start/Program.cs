@@ -12,8 +12,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The start: plays Unity's part for the game's scripts. Registers the scenes, runs the frame loop,
 /// prints each scene as it opens, the game's log and the selected control, and turns the keyboard
-/// into Input System actions (arrows / WASD: UI/Navigate, Enter or Space: UI/Submit and held
-/// Player/Select, Escape: UI/Cancel, q: quit).
+/// into Input System actions (README lists the keys).
 /// </summary>
 public static class Program
 {
@@ -25,11 +24,21 @@ public static class Program
         Right,
         Enter,
         Escape,
+        Select,
+        Start,
+        Dash,
+        AutoAim,
+        Square,
+        Triangle,
+        LeftButton,
+        RightButton,
+        Gamepad,
         Quit
     }
 
     static readonly ConcurrentQueue<Key> keys = new ConcurrentQueue<Key>();
-    static readonly List<(InputAction action, double at)> releases = new List<(InputAction, double)>();
+    // Each pressed action and the game time after which it goes back to rest.
+    static readonly Dictionary<InputAction, double> releases = new Dictionary<InputAction, double>();
     static volatile bool inputEnded;
     // Game seconds run so far, and when the last key was delivered or the last scene opened.
     static double now;
@@ -93,46 +102,61 @@ public static class Program
         saveDone.Wait(TimeSpan.FromSeconds(5));
     }
 
-    // A key as the Input System delivers it: the action goes to its value, and back to rest later.
+    // A key as the Input System delivers it: the actions go to their value, and back to rest later.
     static void Deliver(Key key)
     {
-        InputActionAsset asset = Scenes.Controls.asset;
         switch (key)
         {
-            case Key.Quit:
-                Application.Quit();
-                break;
-            case Key.Escape:
-                Tap(asset.FindAction("UI/Cancel"), 0);
-                break;
-            case Key.Enter:
-                Tap(asset.FindAction("UI/Submit"), 0);
-                // A terminal gives no key-up: Select counts as held for a second.
-                Tap(asset.FindAction("Player/Select"), 1);
+            case Key.Quit: Application.Quit(); break;
+            case Key.Escape: Hold(0, "UI/Cancel", "Menu/Cancel"); break;
+            case Key.Enter: Hold(0, "UI/Submit", "Menu/Confirm"); break;
+            // A terminal gives no key-up: Select counts as held for a second.
+            case Key.Select: Hold(1, "Menu/Select", "Player/Select"); break;
+            case Key.Start: Hold(0, "Menu/Start", "Player/Start"); break;
+            case Key.Dash: Hold(0, "Player/Dash"); break;
+            case Key.AutoAim: Hold(0, "Player/AutoAim"); break;
+            case Key.Square: Hold(0, "Menu/Square", "Player/Square"); break;
+            case Key.Triangle: Hold(0, "Menu/Triangle"); break;
+            case Key.LeftButton: Hold(0, "Menu/LeftButton"); break;
+            case Key.RightButton: Hold(0, "Menu/RightButton"); break;
+            case Key.Gamepad:
+                Console.WriteLine("  Plugged in: " + InputSystem.AddDevice<Gamepad>().name);
                 break;
             default:
-                InputAction navigate = asset.FindAction("UI/Navigate");
-                navigate.Press(key == Key.Up ? Vector2.up : key == Key.Down ? Vector2.down : key == Key.Left ? Vector2.left : Vector2.right);
-                releases.Add((navigate, now));
+                Vector2 direction = key == Key.Up ? Vector2.up : key == Key.Down ? Vector2.down : key == Key.Left ? Vector2.left : Vector2.right;
+                Press(Scenes.Controls.asset.FindAction("UI/Navigate"), direction, 0);
+                // Walking: a key moves for half a second, and a repeated key keeps walking.
+                Press(Scenes.Controls.asset.FindAction("Menu/Move"), direction, 0.5);
+                Press(Scenes.Controls.asset.FindAction("Player/Move"), direction, 0.5);
                 break;
         }
     }
 
-    static void Tap(InputAction action, double hold)
+    static void Hold(double seconds, params string[] actions)
     {
-        action.Press();
-        releases.Add((action, now + hold));
+        foreach (string action in actions)
+        {
+            InputAction found = Scenes.Controls.asset.FindAction(action);
+            found.Press();
+            releases[found] = now + seconds;
+        }
+    }
+
+    static void Press(InputAction action, Vector2 value, double seconds)
+    {
+        action.Press(value);
+        releases[action] = now + seconds;
     }
 
     // Releases pressed on an earlier frame whose hold is over.
     static void ReleaseDue()
     {
-        foreach (var release in releases.ToArray())
+        foreach (var release in new List<KeyValuePair<InputAction, double>>(releases))
         {
-            if (release.at < now)
+            if (release.Value < now)
             {
-                release.action.Release();
-                releases.Remove(release);
+                release.Key.Release();
+                releases.Remove(release.Key);
             }
         }
     }
@@ -162,6 +186,15 @@ public static class Program
         }
     }
 
+    // The letter keys: w/a/s/d walk and navigate, the rest are the game's buttons.
+    static readonly Dictionary<char, Key> Letters = new Dictionary<char, Key>
+    {
+        ['w'] = Key.Up, ['a'] = Key.Left, ['s'] = Key.Down, ['d'] = Key.Right,
+        ['e'] = Key.Select, ['p'] = Key.Start, ['j'] = Key.Dash, ['o'] = Key.AutoAim,
+        ['r'] = Key.Square, ['t'] = Key.Triangle, ['z'] = Key.LeftButton, ['x'] = Key.RightButton,
+        ['c'] = Key.Gamepad, ['q'] = Key.Quit
+    };
+
     static void ReadTerminal()
     {
         try
@@ -171,13 +204,13 @@ public static class Program
                 ConsoleKeyInfo info = Console.ReadKey(true);
                 switch (info.Key)
                 {
-                    case ConsoleKey.UpArrow: case ConsoleKey.W: keys.Enqueue(Key.Up); break;
-                    case ConsoleKey.DownArrow: case ConsoleKey.S: keys.Enqueue(Key.Down); break;
-                    case ConsoleKey.LeftArrow: case ConsoleKey.A: keys.Enqueue(Key.Left); break;
-                    case ConsoleKey.RightArrow: case ConsoleKey.D: keys.Enqueue(Key.Right); break;
+                    case ConsoleKey.UpArrow: keys.Enqueue(Key.Up); break;
+                    case ConsoleKey.DownArrow: keys.Enqueue(Key.Down); break;
+                    case ConsoleKey.LeftArrow: keys.Enqueue(Key.Left); break;
+                    case ConsoleKey.RightArrow: keys.Enqueue(Key.Right); break;
                     case ConsoleKey.Enter: case ConsoleKey.Spacebar: keys.Enqueue(Key.Enter); break;
                     case ConsoleKey.Escape: keys.Enqueue(Key.Escape); break;
-                    case ConsoleKey.Q: keys.Enqueue(Key.Quit); break;
+                    default: if (Letters.TryGetValue(char.ToLowerInvariant(info.KeyChar), out Key letter)) keys.Enqueue(letter); break;
                 }
             }
         }
@@ -216,13 +249,9 @@ public static class Program
             }
             switch (c)
             {
-                case 'w': keys.Enqueue(Key.Up); break;
-                case 's': keys.Enqueue(Key.Down); break;
-                case 'a': keys.Enqueue(Key.Left); break;
-                case 'd': keys.Enqueue(Key.Right); break;
                 case ' ': case '\r': keys.Enqueue(Key.Enter); break;
                 case '\n': if (previous != '\r') keys.Enqueue(Key.Enter); break;
-                case 'q': keys.Enqueue(Key.Quit); break;
+                default: if (Letters.TryGetValue((char)c, out Key letter)) keys.Enqueue(letter); break;
             }
         }
         inputEnded = true;

@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// Unity's part for the scenes of the start: each setup creates the objects its scene holds and sets
 /// their fields, as the scene files would.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     /// <summary>The game's input actions: the asset of the UI modules and of the cutscene's PlayerInput.</summary>
     public static InputActions Controls { get; private set; }
@@ -158,6 +158,7 @@ public static class Scenes
             character.name = c.ToString();
             character.characterEnum = c;
             character.characterName = c.ToString();
+            character.character = Creature(c);
             info.characterList.Add(character);
         }
         info.relics.Add(new RelicInfo());
