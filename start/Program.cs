@@ -45,6 +45,8 @@ public static class Program
     static double lastEvent;
     static GameObject shownSelection;
     static string shownLanguage;
+    static string shownNpc;
+    static string shownPage;
 
     public static void Main()
     {
@@ -161,9 +163,25 @@ public static class Program
         }
     }
 
-    // The selected UI control and the language option, when they change.
+    // The selected UI control, the language option, the NPC near the first lobby player and the
+    // lobby's open page, when they change.
     static void Show()
     {
+        LobbyPlayersManager players = LobbyPlayersManager.Instance;
+        MenuCharacter first = players != null && players.playerList.Count > 0 ? players.playerList[0] : null;
+        string npc = first != null && first.nearestNpc != null ? first.nearestNpc.npcID : null;
+        if (npc != shownNpc)
+        {
+            shownNpc = npc;
+            Console.WriteLine(npc != null ? "  Near: " + npc : "  Near: nobody");
+        }
+        LobbyManager lobby = LobbyManager.Instance;
+        string page = lobby != null && lobby.currentPage != null ? lobby.currentPage.name : null;
+        if (page != shownPage)
+        {
+            shownPage = page;
+            Console.WriteLine(page != null ? "  Page open: " + page : "  Page closed");
+        }
         EventSystem events = EventSystem.current;
         GameObject selected = events != null ? events.currentSelectedGameObject : null;
         if (selected != shownSelection)

@@ -110,7 +110,8 @@ public static partial class Scenes
         AnimationEnd.On(go, 12f, cutscene.EndCutscene);
     }
 
-    // The lobby with its kept managers (save data, settings, audio) and its pages, closed.
+    // The lobby with its kept managers (save data, settings, audio), its camera, players and NPCs,
+    // and its pages, closed.
     public static void Menu()
     {
         var data = new GameObject("DataCarrier").AddComponent<DataCarrier>();
@@ -127,6 +128,8 @@ public static partial class Scenes
         settings.onChangeSkillsAlpha = new UnityEvent<float>();
         settings.onChangeTurnOffProps = new UnityEvent<bool>();
         new GameObject("AudioManager").AddComponent<AudioManager>().dontDestroyOnLoad = true;
+        var camera = new GameObject("Main Camera").AddComponent<Camera>();
+        camera.gameObject.tag = "MainCamera";
 
         var lobby = new GameObject("LobbyManager", typeof(RectTransform)).AddComponent<LobbyManager>();
         lobby.blackScreen = Child("BlackScreen", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
@@ -135,7 +138,7 @@ public static partial class Scenes
         lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
         lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
         lobby.relicManagerScreen = Page<RelicManager>(lobby, "Relics");
-        lobby.settingsMenu = Page<SettingsMenu>(lobby, "Settings");
+        lobby.settingsMenu = SettingsPage(lobby);
         lobby.creditScreen = Page<CreditsMenuPage>(lobby, "Credits");
         lobby.unlockScreen = Page<UnlockScreen>(lobby, "Unlock");
         lobby.storyScreen = Page<StoryMenuPage>(lobby, "Story");
@@ -145,6 +148,20 @@ public static partial class Scenes
         var selector = new GameObject("MultiplayerUISelector").AddComponent<MultiplayerUISelector>();
         selector.inputActions = Controls.asset;
         selector.inputSystemUIInputModule = module;
+        LobbyPlayers(selector);
+
+        // The NPCs stand in a row to the left and right of where the players join.
+        NPC(lobby, "Characters", 3, lobby.OpenCharactersMenu);
+        NPC(lobby, "Stages", 6, lobby.OpenStageSelectionMenu);
+        NPC(lobby, "Relics", 9, lobby.OpenRelicMenu);
+        NPC(lobby, "Recipes", 12, lobby.OpenBlessingsMenu);
+        NPC(lobby, "Coop", 15, lobby.ActivateMultiplayer);
+        NPC(lobby, "Bestiary", -3, lobby.OpenBestiaryMenu);
+        NPC(lobby, "Story", -6, lobby.OpenStoryMenu);
+        NPC(lobby, "Credits", -9, lobby.OpenCreditsMenu);
+        NPC(lobby, "Tutorial", -12, lobby.OpenTutorialMenu);
+        NPC(lobby, "Discord", -15, index => lobby.OpenURL());
+        NPC(lobby, "Wishlist", -18, index => lobby.OpenWish());
     }
 
     // The least game data the lobby reads: every character in CharacterEnum order, the empty relic

@@ -87,17 +87,33 @@ namespace UnityEngine.InputSystem
             if (phase == InputActionPhase.Waiting)
             {
                 phase = InputActionPhase.Started;
-                started?.Invoke(new CallbackContext(this, InputActionPhase.Started));
+                Raise(started, new CallbackContext(this, InputActionPhase.Started));
             }
             phase = InputActionPhase.Performed;
-            performed?.Invoke(new CallbackContext(this, InputActionPhase.Performed));
+            Raise(performed, new CallbackContext(this, InputActionPhase.Performed));
         }
 
         private void Cancel()
         {
             m_Value = null;
             phase = InputActionPhase.Canceled;
-            canceled?.Invoke(new CallbackContext(this, InputActionPhase.Canceled));
+            Raise(canceled, new CallbackContext(this, InputActionPhase.Canceled));
+        }
+
+        // Like the Input System, an exception in a callback is logged and the other callbacks still run.
+        private static void Raise(Action<CallbackContext> callbacks, CallbackContext context)
+        {
+            foreach (Action<CallbackContext> callback in callbacks?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    callback(context);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         private static TValue Convert<TValue>(object value) where TValue : struct

@@ -1,0 +1,153 @@
+using TMPro;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+using WelroVik.AmazingUINavigation;
+
+public static partial class Scenes
+{
+    // The lobby's players: LobbyPlayersManager joins one avatar per selected character from the
+    // lobby player prefab (kept inactive here), and MultiplayerUISelector learns of each.
+    static void LobbyPlayers(MultiplayerUISelector selector)
+    {
+        var go = new GameObject("LobbyPlayersManager");
+        var manager = go.AddComponent<PlayerInputManager>();
+        manager.playerJoinedEvent.AddListener(selector.OnNewPlayerJoin);
+        manager.onPlayerJoined += BindLobbyPlayer;
+        go.AddComponent<LobbyPlayersManager>();
+
+        var prefab = new GameObject("LobbyPlayer");
+        prefab.SetActive(false);
+        prefab.tag = "Player";
+        prefab.AddComponent<Rigidbody2D>();
+        prefab.AddComponent<CircleCollider2D>().radius = 0.3f;
+        var input = prefab.AddComponent<PlayerInput>();
+        input.actions = Controls.asset;
+        input.defaultActionMap = "Menu";
+        var character = prefab.AddComponent<MenuCharacter>();
+        character.rb = prefab.GetComponent<Rigidbody2D>();
+        character.anim = prefab.AddComponent<Animator>();
+        character.rend = prefab.AddComponent<SpriteRenderer>();
+        character.center = Child("Center", prefab.transform, 0, 0.4f).transform;
+        character.shadow = Child("Shadow", prefab.transform, 0, 0).transform;
+        character.interactButton = Child("InteractButton", prefab.transform, 0, 1f);
+        character.onPlayerStart = new UnityEvent();
+        character.onPlayerConfirm = new UnityEvent();
+        character.onPlayerCancel = new UnityEvent();
+        character.onPlayerSelect = new UnityEvent();
+        character.onPlayerSquare = new UnityEvent();
+        character.onPlayerTriangle = new UnityEvent();
+        character.onRightButton = new UnityEvent();
+        character.onLeftButton = new UnityEvent();
+        manager.playerPrefab = prefab;
+    }
+
+    // The prefab's PlayerInput events, bound to the joined avatar's handlers.
+    static void BindLobbyPlayer(PlayerInput input)
+    {
+        MenuCharacter character = input.GetComponent<MenuCharacter>();
+        if (character == null)
+        {
+            return;
+        }
+        Bind(input, "Menu/Move", character.OnPlayerMove);
+        Bind(input, "Menu/Confirm", character.OnConfirm);
+        Bind(input, "Menu/Cancel", character.OnCancel);
+        Bind(input, "Menu/Start", character.OnStart);
+        Bind(input, "Menu/LeftButton", character.OnLeftButton);
+        Bind(input, "Menu/RightButton", character.OnRightButton);
+        Bind(input, "Menu/Select", character.OnSelectButton);
+        Bind(input, "Menu/Square", character.OnSquareButton);
+        Bind(input, "Menu/Triangle", character.OnTriangleButton);
+    }
+
+    static void Bind(PlayerInput input, string action, UnityAction<InputAction.CallbackContext> handler)
+    {
+        var actionEvent = new PlayerInput.ActionEvent { actionName = action };
+        actionEvent.AddListener(handler);
+        input.actionEvents.Add(actionEvent);
+    }
+
+    // An NPC in the lobby, 3 units from the next along the walk: near enough to talk to within 2.
+    static LobbyNPC NPC(LobbyManager lobby, string id, float x, UnityAction<int> onInteract)
+    {
+        var go = new GameObject(id);
+        go.transform.position = new Vector3(x, 0f, 0f);
+        go.AddComponent<CircleCollider2D>().isTrigger = true;
+        var npc = go.AddComponent<LobbyNPC>();
+        npc.npcID = id;
+        npc.baloon = Child("Baloon", go.transform, 0, 1f);
+        npc.OnInteract = new UnityEvent<int>();
+        npc.OnInteract.AddListener(onInteract);
+        npc.OnUnlock = new UnityEvent<string>();
+        lobby.npcs.Add(npc);
+        return npc;
+    }
+
+    // The settings page: game, audio and video panels of options, and the quit popup.
+    static SettingsMenu SettingsPage(LobbyManager lobby)
+    {
+        GameObject go = Child("Settings", lobby.transform, 0, 0);
+        go.SetActive(false);
+        go.AddComponent<AmazingUINavigation>();
+        var page = go.AddComponent<SettingsMenu>();
+        page.GameOptionsPanel = Child("GamePanel", go.transform, 0, 0);
+        page.AudioOptionsPanel = Child("AudioPanel", go.transform, 0, 0);
+        page.VideoOptionsPanel = Child("VideoPanel", go.transform, 0, 0);
+        page.OpenGamePanelButton = NewButton("Game", go.transform, -300, 300, page.SelectGame);
+        page.OpenAudioPanelButton = NewButton("Audio", go.transform, -100, 300, page.SelectAudio);
+        page.OpenVideoPanelButton = NewButton("Video", go.transform, 100, 300, page.SelectVideo);
+        NewButton("Quit", go.transform, 300, 300, page.OpenQuitPopup);
+        page.backButton = NewButton("Back", go.transform, 0, -400, () => { });
+
+        Transform game = page.GameOptionsPanel.transform;
+        page.Language = Option("Language", game, 200);
+        page.AutoAim = Option("AutoAim", game, 150);
+        page.ShowDamage = Option("ShowDamage", game, 100);
+        page.Vibration = Option("Vibration", game, 50);
+        page.ScreenShake = Option("ScreenShake", game, 0);
+        page.TurnOffProps = Option("TurnOffProps", game, -50);
+        page.SkillAlpha = SliderOption("SkillAlpha", game, -100);
+        Transform audio = page.AudioOptionsPanel.transform;
+        page.GeralVolume = SliderOption("MasterVolume", audio, 200);
+        page.MusicVolume = SliderOption("MusicVolume", audio, 150);
+        page.SfxVolume = SliderOption("SfxVolume", audio, 100);
+        Transform video = page.VideoOptionsPanel.transform;
+        page.DisplayMode = Option("DisplayMode", video, 200);
+        page.Resolution = Option("Resolution", video, 150);
+        page.RefreshRate = Option("RefreshRate", video, 100);
+        page.Vsync = Option("Vsync", video, 50);
+
+        page.quitPopup = Child("QuitPopup", go.transform, 0, -200);
+        page.confirmQuitButton = NewButton("ConfirmQuit", page.quitPopup.transform, -100, 0, page.ExitToWindows);
+        page.continueButton = NewButton("Continue", page.quitPopup.transform, 100, 0, page.CloseQuitPopup);
+        page.quitPopup.SetActive(false);
+        return page;
+    }
+
+    // A row that cycles its options with a Previous and a Next button.
+    static MenuComponent Option(string name, Transform parent, float y)
+    {
+        MenuComponent option = Child(name, parent, 0, y).AddComponent<MenuComponent>();
+        option.valueText = Child(name + "Text", option.transform, 0, 0).AddComponent<TextMeshProUGUI>();
+        option.valueText.gameObject.AddComponent<Localize>();
+        option.onChangeItem = new UnityEvent<string, int>();
+        option.onChangeSliderValue = new UnityEvent<float>();
+        NewButton(name + "Previous", option.transform, -100, 0, option.PreviousItem);
+        NewButton(name + "Next", option.transform, 100, 0, option.NextItem);
+        return option;
+    }
+
+    // A row with a slider from 0 to 1.
+    static MenuComponent SliderOption(string name, Transform parent, float y)
+    {
+        MenuComponent option = Child(name, parent, 0, y).AddComponent<MenuComponent>();
+        option.onChangeItem = new UnityEvent<string, int>();
+        option.onChangeSliderValue = new UnityEvent<float>();
+        option.slider = Child(name + "Slider", option.transform, 0, 0).AddComponent<Slider>();
+        option.slider.maxValue = 1f;
+        return option;
+    }
+}
