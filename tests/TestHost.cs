@@ -37,6 +37,39 @@ public static class TestHost
         return go;
     }
 
+    /// <summary>
+    /// The lobby as the start opens it: the start's scenes registered, a keyboard plugged in, "Menu"
+    /// loaded and its first player joined.
+    /// </summary>
+    public static MenuCharacter Menu()
+    {
+        Reset();
+        Scenes.Register();
+        UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Keyboard>();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Engine.Run(1.1f);
+        return LobbyPlayersManager.Instance.playerList[0];
+    }
+
+    /// <summary>The first lobby player steps up to the NPC and talks to it (Menu/Confirm).</summary>
+    public static void Talk(string npcId)
+    {
+        MenuCharacter player = LobbyPlayersManager.Instance.playerList[0];
+        player.transform.position = LobbyManager.Instance.GetNPC(npcId).transform.position + Vector3.left;
+        Engine.Run(0.1f);
+        Tap("Menu/Confirm");
+    }
+
+    /// <summary>Presses and releases an action of the start's controls, one frame apart.</summary>
+    public static void Tap(string action)
+    {
+        var found = Scenes.Controls.asset.FindAction(action);
+        found.Press();
+        Engine.Frame();
+        found.Release();
+        Engine.Frame();
+    }
+
     /// <summary>Runs frames (and lets background tasks go on) until the condition holds.</summary>
     public static bool Wait(Func<bool> condition, float realSeconds = 5f)
     {
