@@ -47,6 +47,7 @@ public static class Program
     static string shownLanguage;
     static string shownNpc;
     static string shownPage;
+    static bool shownNotice;
 
     public static void Main()
     {
@@ -163,8 +164,8 @@ public static class Program
         }
     }
 
-    // The selected UI control, the language option, the NPC near the first lobby player and the
-    // lobby's open page, when they change.
+    // The selected UI control, the language option, the NPC near the first lobby player, the
+    // lobby's open page and its notice, when they change.
     static void Show()
     {
         LobbyPlayersManager players = LobbyPlayersManager.Instance;
@@ -181,6 +182,11 @@ public static class Program
         {
             shownPage = page;
             Console.WriteLine(page != null ? "  Page open: " + page : "  Page closed");
+        }
+        bool notice = lobby != null && lobby.noDevicesCG.alpha > 0.5f;
+        if (notice != shownNotice && (shownNotice = notice))
+        {
+            Console.WriteLine("  Notice: " + lobby.noDevicesCG.name);
         }
         EventSystem events = EventSystem.current;
         GameObject selected = events != null ? events.currentSelectedGameObject : null;

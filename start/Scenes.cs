@@ -134,6 +134,7 @@ public static partial class Scenes
         var lobby = new GameObject("LobbyManager", typeof(RectTransform)).AddComponent<LobbyManager>();
         lobby.blackScreen = Child("BlackScreen", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
         lobby.noDevicesCG = Child("NoDevices", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
+        lobby.noDevicesCG.alpha = 0f;
         lobby.charactersMenu = Page<CharactersMenuPage>(lobby, "CharactersMenu");
         lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
         lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
