@@ -49,6 +49,11 @@ public static class Program
     public static void Main()
     {
         Engine.Reset();
+        // The statistics/ranking server stand-in, in-process, unless GAME_SERVER_URL names a server.
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+        {
+            Console.WriteLine("  Server: " + Scenes.StartServer());
+        }
         // A delayed save runs from OnGameSaving to OnGameSaved (a cancelled one is replaced by the next).
         var saveDone = new ManualResetEventSlim(true);
         LocalPlayerPrefs.OnGameSaving += saveDone.Reset;
@@ -119,6 +124,12 @@ public static class Program
             case Key.Triangle: Hold(0, "Menu/Triangle"); break;
             case Key.LeftButton: Hold(0, "Menu/LeftButton"); break;
             case Key.RightButton: Hold(0, "Menu/RightButton"); break;
+            // The designer hotkeys (b, v, g, h) read legacy Input keys: held for one frame.
+            case Key k when (int)k >= 'a':
+                Input.SetKey((KeyCode)k, true);
+                Engine.Frame();
+                Input.SetKey((KeyCode)k, false);
+                break;
             case Key.Gamepad:
                 Console.WriteLine("  Plugged in: " + InputSystem.AddDevice<Gamepad>().name);
                 break;
@@ -192,7 +203,8 @@ public static class Program
         ['w'] = Key.Up, ['a'] = Key.Left, ['s'] = Key.Down, ['d'] = Key.Right,
         ['e'] = Key.Select, ['p'] = Key.Start, ['j'] = Key.Dash, ['o'] = Key.AutoAim,
         ['r'] = Key.Square, ['t'] = Key.Triangle, ['z'] = Key.LeftButton, ['x'] = Key.RightButton,
-        ['c'] = Key.Gamepad, ['q'] = Key.Quit
+        ['c'] = Key.Gamepad, ['q'] = Key.Quit,
+        ['b'] = (Key)KeyCode.B, ['v'] = (Key)KeyCode.V, ['g'] = (Key)KeyCode.G, ['h'] = (Key)KeyCode.H
     };
 
     static void ReadTerminal()

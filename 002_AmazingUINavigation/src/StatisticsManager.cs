@@ -35,7 +35,7 @@ public class StatisticsManager : Singleton<StatisticsManager> {
         statisticsData.relics_id = new List<string> {
             Singleton<DataCarrier>.Instance.relics[0].id, Singleton<DataCarrier>.Instance.relics[1].id
         };
-        // Steam fields are filled last; if Steam is not initialized they keep their defaults.
+        // Steam fields are filled last; if Steam is not initialized the name is "_no_steam".
         InitializeSteamData();
     }
 
@@ -175,6 +175,7 @@ public class StatisticsManager : Singleton<StatisticsManager> {
     public void InitializeSteamData() {
         if (!SteamManager.Initialized) {
             Debug.LogError("Steam não está inicializado!");
+            statisticsData.steam_name = "_no_steam";
             return;
         }
 

@@ -26,8 +26,8 @@ namespace Steamworks
 
     public static partial class SteamAPI
     {
-        // Host: false plays a machine without the Steam client, where Init fails.
-        public static bool ClientRunning { get; set; } = true;
+        // Host: false plays a machine without the Steam client, where Init fails (STEAM_RUNNING=0 starts so).
+        public static bool ClientRunning { get; set; } = Environment.GetEnvironmentVariable("STEAM_RUNNING") != "0";
 
         internal static bool Initialized { get; private set; }
         // Callbacks wait here until RunCallbacks, as Steam delivers them.
