@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs 5, 37, 39, 40 and 42: the legacy login, unlocks, Steam, statistics upload and ranking, designer tools.
+public class ServicesTests
+{
+    static List<string> Log(LogType type)
+    {
+        var lines = new List<string>();
+        Application.logMessageReceived += (text, stack, t) => { if (t == type) lines.Add(text); };
+        return lines;
+    }
+
+    // The lobby as the start opens it, with its kept DataCarrier.
+    static DataCarrier Lobby()
+    {
+        TestHost.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene("Menu");
+        Engine.Run(0.2f);
+        return DataCarrier.Instance;
+    }
+
+    // Job 5. No scene of the flow holds MenuManager: created as its login scene would.
+    [Fact]
+    public void LoginNeedsANameAndTheServersVersion()
+    {
+        TestHost.Reset();
+        Scenes.Register();
+        Environment.SetEnvironmentVariable("GAME_VERSION", "7");
+        try
+        {
+            Scenes.StartServer();
+            var menu = new GameObject("MenuManager").AddComponent<MenuManager>();
+            menu.inputNome = new GameObject("Nome", typeof(RectTransform)).AddComponent<TMP_InputField>();
+            menu.status = new GameObject("Status", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            Engine.Frame();
+
+            menu.Logar();
+            Assert.Equal("Insira um nome", menu.status.text);
+
+            menu.inputNome.text = "Ana";
+            Scenes.Server.Version = 8;
+            menu.Logar();
+            Assert.True(TestHost.Wait(() => menu.status.text != "Logando"));
+            Assert.Equal("Baixe a versão mais nova!", menu.status.text);
+            Assert.False(PlayerPrefs.HasKey("User"));
+
+            Scenes.Server.Version = 7;
+            menu.Logar();
+            Assert.True(TestHost.Wait(() => SceneManager.GetActiveScene().name == "FirstLaunch"));
+            Assert.Equal("Ana", PlayerPrefs.GetString("User"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_VERSION", null);
+        }
+    }
+
+    // Job 37: a run's end grants what stage 0's unlocks earn once; the lobby queues it for the reveal.
+    [Fact]
+    public void AnUnlockIsGrantedOnce()
+    {
+        DataCarrier data = Lobby();
+        // What won runs on stage 0 saved; the run scene holds StageUnlockManager with the stage's unlocks.
+        SaveManager.SaveInt("WinsStage0", 3);
+        SaveManager.SaveInt("Stage0_Character0", 1);
+        var unlocks = new GameObject("StageUnlockManager").AddComponent<StageUnlockManager>();
+        unlocks.Unlocks = Scenes.StageUnlocks(0);
+        int granted = 0;
+        unlocks.Unlocks[1].onComplete.AddListener(() => granted++);
+        unlocks.CheckUnlocks();
+        unlocks.CheckUnlocks();
+        Assert.Equal(1, granted);
+        Assert.True(SaveManager.LoadBool("Braut_unlocker"));
+        UnityEngine.Object.Destroy(unlocks.gameObject);
+        Engine.Frame();
+
+        var queue = new GameObject("UnlockManager").AddComponent<UnlockManager>();
+        queue.LoadUnlocksAfterRecipes();
+        UnlockQueueItem item = Assert.Single(queue.unlocksList);
+        Assert.Equal(CharacterEnum.Braut, Assert.IsType<CharacterUnlockQueueItem>(item).character);
+        queue.FinishUnlocks();
+        Assert.True(data.characterInfo.characterList[(int)CharacterEnum.Braut].unlocked);
+        queue.LoadUnlocksAfterRecipes();
+        Assert.Empty(queue.unlocksList);
+    }
+
+    // Job 39: without the Steam client, init fails and is only logged; with it, achievements are set.
+    [Fact]
+    public void FailedSteamInitIsOnlyLogged()
+    {
+        TestHost.Reset();
+        List<string> errors = Log(LogType.Error);
+        SteamAPI.ClientRunning = false;
+        try
+        {
+            var achievements = new GameObject("AchievementManager").AddComponent<AchievementManager>();
+            achievements.UnlockAchievement("FIRST_WIN");
+            Assert.False(achievements.IsAchievementUnlocked("FIRST_WIN"));
+            Assert.Equal(new[] { "SteamAPI Init failed!" }, errors);
+        }
+        finally
+        {
+            SteamAPI.ClientRunning = true;
+        }
+
+        TestHost.Reset();
+        var steam = new GameObject("AchievementManager").AddComponent<AchievementManager>();
+        steam.UnlockAchievement("FIRST_WIN");
+        Assert.True(steam.IsAchievementUnlocked("FIRST_WIN"));
+        steam.ResetAll();
+        Assert.False(steam.IsAchievementUnlocked("FIRST_WIN"));
+    }
+
+    // Job 40: a run's end posts its statistics (without Steam under "_no_steam"); the server keeps
+    // them and the legacy ranking lists them.
+    [Fact]
+    public void StatisticsReachTheServerWithoutSteam()
+    {
+        DataCarrier data = Lobby();
+        Scenes.StartServer();
+        SteamAPI.ClientRunning = false;
+        StatisticsData posted;
+        try
+        {
+            // What the run scene holds for the end of a run.
+            StageSO stage = data.GetStage();
+            stage.stageStatus = new StageStatus();
+            var game = new GameObject("GameManager").AddComponent<GameManager>();
+            game.stage = stage;
+            game.gameFinished = true;
+            game.currentWave = 4;
+            var player = new GameObject("Player");
+            player.SetActive(false);
+            game.player = player.AddComponent<Player>();
+            game.player.status = new ActorStatus { status = new Status() };
+            for (int i = 0; i < 5; i++)
+                game.player.passiveUpgrades.Add(new PassiveUpgrade());
+            var players = new GameObject("PlayersManager").AddComponent<PlayersManager>();
+            players.enabled = false;
+            players.playerList.Add(game.player);
+            new GameObject("Timer", typeof(RectTransform)).AddComponent<TextMeshProUGUI>().gameObject.AddComponent<TimerText>();
+            new GameObject("StageUnlockManager").AddComponent<StageUnlockManager>();
+            var statistics = new GameObject("StatisticsManager").AddComponent<StatisticsManager>();
+            Engine.Frame();
+
+            statistics.InitializeSteamData();
+            posted = statistics.OnFinishGame(false);
+            Assert.True(TestHost.Wait(() => Scenes.Server.Matches.Count == 1));
+        }
+        finally
+        {
+            SteamAPI.ClientRunning = true;
+        }
+        Assert.Equal("_no_steam", posted.steam_name);
+        Assert.True(JToken.DeepEquals(JObject.Parse(JsonConvert.SerializeObject(posted)), Scenes.Server.Matches[0]));
+
+        // No scene holds the legacy RankingManager: created as its scene would.
+        var ranking = new GameObject("RankingManager").AddComponent<RankingManager>();
+        ranking.rankingContainer = new GameObject("Rows", typeof(RectTransform)).transform;
+        ranking.rankingPrefab = new GameObject("Row", typeof(RectTransform)).AddComponent<Ranking>();
+        ranking.UpdateRanking();
+        Assert.True(TestHost.Wait(() => ranking.rankingContainer.childCount == 1));
+        Assert.Equal("_no_steam", ranking.stats[0].nome);
+    }
+
+    // Job 42: the designer's tools as the editor calls them; a simulation with no stage is refused.
+    [Fact]
+    public void SimulationWithNoStageIsLogged()
+    {
+        DataCarrier data = Lobby();
+        List<string> errors = Log(LogType.Error);
+        var game = new GameObject("GameManager").AddComponent<GameManager>();
+        game.gameFinished = true;
+        game.BatchSimulations();
+        Assert.Equal("No stage assign.", errors[0]);
+        Assert.Equal(game.numberOfPlays, game.batchResults.Split('\n').Length);
+
+        new GameObject("UnlockManager").AddComponent<UnlockManager>();
+        data.UnlockFullSave();
+        Engine.Frame();
+        Assert.True(SaveManager.LoadBool("Akari"));
+        Assert.True(SaveManager.LoadBool("Stage7Unlocker"));
+        data.DeleteSave();
+        Assert.False(SaveManager.LoadBool("Akari"));
+    }
+}
