@@ -45,6 +45,11 @@ namespace Steamworks
             s_Pending.Clear();
         }
 
+        internal static void Enqueue(Action callback)
+        {
+            s_Pending.Enqueue(callback);
+        }
+
         public static void RunCallbacks()
         {
             while (s_Pending.Count > 0)
@@ -73,6 +78,18 @@ namespace Steamworks
             s_Registered.Add(new WeakReference<Callback<T>>(callback));
             return callback;
         }
+
+        // Steam raising this callback: each handler still held runs at the next RunCallbacks.
+        internal static void Post(T param)
+        {
+            foreach (WeakReference<Callback<T>> registered in s_Registered)
+            {
+                if (registered.TryGetTarget(out Callback<T> callback))
+                {
+                    SteamAPI.Enqueue(() => callback.m_Func(param));
+                }
+            }
+        }
     }
 
     public static partial class SteamUser
@@ -91,6 +108,15 @@ namespace Steamworks
         {
             string name = Environment.GetEnvironmentVariable("STEAM_USER_NAME");
             return string.IsNullOrEmpty(name) ? "Player" : name;
+        }
+
+        // Host: the user opens the Steam overlay (Shift+Tab); Steam reports it as GameOverlayActivated_t.
+        public static void ActivateGameOverlay(string pchDialog)
+        {
+            if (SteamAPI.Initialized)
+            {
+                Callback<GameOverlayActivated_t>.Post(new GameOverlayActivated_t { m_bActive = 1 });
+            }
         }
 
         public static bool SetRichPresence(string pchKey, string pchValue)
