@@ -620,6 +620,8 @@ public class Player : Actor
         }
         else
         {
+            // As Actor.Death, which this override does not call: PlayerDeath counts the dead.
+            dead = true;
             anim.speed = 0;
             rb.isKinematic = true;
             rb.linearVelocity = Vector2.zero;

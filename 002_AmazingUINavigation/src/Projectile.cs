@@ -71,6 +71,8 @@ public class Projectile : MonoBehaviour
     /// </summary>
     public virtual void Initialize(SkillActivateInfo info)
     {
+        // Despawn turned the collider off in this pooled object's last life.
+        if (col) col.enabled = true;
         targets.Clear();
         activateInfo = info;
         // Stops a pending Despawn or LifeCoroutine left over from this object's previous use of
