@@ -1,7 +1,27 @@
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 
 public static partial class Scenes
 {
+    // The assets that prefabs stand for: templates kept under an inactive root that outlives the
+    // scenes, as project assets do.
+    static Transform assets;
+
+    static GameObject Asset(string name)
+    {
+        if (!assets)
+        {
+            var root = new GameObject("Assets");
+            root.SetActive(false);
+            Object.DontDestroyOnLoad(root);
+            assets = root.transform;
+        }
+        var go = new GameObject(name);
+        go.transform.SetParent(assets, false);
+        return go;
+    }
+
     // Each character's creature, as its PokemonScriptable asset holds it: the lobby avatar reads its
     // skin and shadow; a run reads its status and skills.
     static PokemonScriptable Creature(CharacterEnum c)
@@ -10,8 +30,132 @@ public static partial class Scenes
         creature.name = c.ToString();
         creature.ID = c.ToString();
         creature.Name = c.ToString();
-        creature.status = new ActorStatus();
+        creature.status = Status(100, 3, 0);
         creature.skins.Add(new RuntimeAnimatorController { name = c + "Skin" });
+        creature.status.skills.Add(new SkillStruct { skill = Shot(c + "Shot", c, 10, 0.8f, 8) });
         return creature;
+    }
+
+    // An enemy: it walks at the nearest player and hurts on contact.
+    static PokemonScriptable Enemy(string id, float hp, float speed, float damage)
+    {
+        var enemy = ScriptableObject.CreateInstance<PokemonScriptable>();
+        enemy.name = id;
+        enemy.ID = id;
+        enemy.Name = id;
+        enemy.status = Status(hp, speed, damage);
+        enemy.status.movimentType = MovimentType.FLY;
+        return enemy;
+    }
+
+    static ActorStatus Status(float hp, float speed, float damage)
+    {
+        var status = new ActorStatus { status = new Status(), onGetDamage = new UnityEvent<float, Actor>(), onHeal = new UnityEvent<float>() };
+        Base(status.status.HP, hp);
+        Base(status.status.Speed, speed);
+        Base(status.status.BaseDamage, damage);
+        Base(status.status.DashCooldown, 2);
+        Base(status.status.DashInvulTime, 0.3f);
+        Base(status.status.IvulnerabilityTime, 0.5f);
+        Base(status.status.PickupRange, 2);
+        Base(status.status.TurnSpeed, 10);
+        return status;
+    }
+
+    static void Base(StatusValue value, float baseValue)
+    {
+        value.baseValue = baseValue;
+        value.UpdateValue();
+    }
+
+    // A skill that shoots a projectile along the aim; its level-up cards offer damage or cooldown.
+    static ProjectileSkill Shot(string name, CharacterEnum c, float damage, float cooldown, float speed)
+    {
+        var skill = ScriptableObject.CreateInstance<ProjectileSkill>();
+        skill.name = name;
+        skill.skillName = name;
+        skill.upgradeDescription = name;
+        skill.characterIndex = c;
+        Base(skill.nDamage, damage);
+        Base(skill.nCooldown, cooldown);
+        Base(skill.nSpeedMin, speed);
+        Base(skill.nSpeedMax, speed);
+        skill.levelUpgrades.Add(new Skill.SkillStatUpgrade { stat = Skill.SkillStat.DAMAGE, value = 1 });
+        skill.UpgradeSkillStatsPossibility.UpgradesPossibilities.Add(new Skill.UpgradePossibility { text = "Damage", upgrades = { new Skill.SkillStatUpgrade { stat = Skill.SkillStat.DAMAGE, value = 2 } } });
+        skill.UpgradeSkillStatsPossibility.UpgradesPossibilities.Add(new Skill.UpgradePossibility { text = "Cooldown", upgrades = { new Skill.SkillStatUpgrade { stat = Skill.SkillStat.COOLDOWN, value = -0.1f } } });
+        GameObject go = Asset(name);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Rigidbody2D>().gravityScale = 0;
+        var collider = go.AddComponent<CircleCollider2D>();
+        collider.isTrigger = true;
+        collider.radius = 0.3f;
+        skill.projectilePrefab = go.AddComponent<Projectile>();
+        return skill;
+    }
+
+    // The level-up cards: seven item upgrades, each raising one stat up to level 3.
+    static List<PassiveUpgrade> Upgrades()
+    {
+        var upgrades = new List<PassiveUpgrade>();
+        StatusEnum[] stats = { StatusEnum.HP, StatusEnum.SPEED, StatusEnum.ARMOR, StatusEnum.HP_REGEN, StatusEnum.PICKUP_RANGE, StatusEnum.CRITICAL_CHANCE, StatusEnum.CDR };
+        float[] values = { 20, 0.5f, 1, 1, 0.5f, 5, 0.05f };
+        for (int i = 0; i < stats.Length; i++)
+        {
+            var upgrade = ScriptableObject.CreateInstance<Upgrade>();
+            upgrade.name = upgrade.upgradeName = upgrade.description = stats[i].ToString();
+            upgrade.maxLevel = 3;
+            upgrade.statusUpgrade.Upgrades.Add(new UpgradeStatInfo { Status = stats[i], value = values[i] });
+            upgrades.Add(new PassiveUpgrade { upgrade = upgrade, maxLevel = 3 });
+        }
+        return upgrades;
+    }
+
+    // The kept AudioManager's end-of-run tracks: victory, then defeat.
+    static void EndMusic(AudioManager audio)
+    {
+        while (audio.musics.Count < 2)
+        {
+            audio.musics.Add(new FMODUnity.EventReference { Path = audio.musics.Count == 0 ? "event:/Music/Victory" : "event:/Music/Defeat" });
+        }
+    }
+
+    // What a run reads of the game data beside the lobby's: the element colours and the stages.
+    static void RunData(CharacterInfo info)
+    {
+        info.elementColors.AddRange(new[] { Color.white, Color.red, Color.yellow, Color.blue, Color.green, Color.cyan, Color.magenta });
+        for (int i = 0; i < info.stages.Count; i++)
+        {
+            info.stages[i] = Stage(i);
+        }
+    }
+
+    // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), no difficulty change
+    // on "normal" (entries 0 hard, 1 easy).
+    public static StageSO Stage(int i)
+    {
+        var stage = ScriptableObject.CreateInstance<StageSO>();
+        stage.name = "Stage" + (i + 1);
+        stage.stageId = i.ToString();
+        stage.stageName = stage.name;
+        stage.unlocked = i == 0;
+        stage.stageStatus = new StageStatus();
+        for (int d = 0; d < 2; d++)
+        {
+            stage.stageStatus.StageDifficultyParams.Add(new StageDifficultyParams { statusEnemy = new StatusUpgrade() });
+        }
+        var map = Asset("Map" + (i + 1)).AddComponent<Map>();
+        stage.map = map;
+        PokemonScriptable slime = Enemy("Slime", 10, 1.5f, 5);
+        PokemonScriptable bat = Enemy("Bat", 6, 2.5f, 3);
+        var first = new Wave { spawnRate = 2 };
+        first.burstInicialEnemies.Add(new WaveEnemy { enemy = slime, quantity = 3 });
+        first.enemies.Add(new WaveEnemy { enemy = slime, probability = 1 });
+        var second = new Wave { spawnRate = 1.5f };
+        second.burstInicialEnemies.Add(new WaveEnemy { enemy = bat, quantity = 4 });
+        second.enemies.Add(new WaveEnemy { enemy = slime, probability = 0.5f });
+        second.enemies.Add(new WaveEnemy { enemy = bat, quantity = 2, probability = 0.5f });
+        stage.waves.Add(first);
+        stage.waves.Add(second);
+        return stage;
     }
 }

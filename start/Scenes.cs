@@ -29,6 +29,7 @@ public static partial class Scenes
         Engine.RegisterScene("TitleScreen", TitleScreen, 2);
         Engine.RegisterScene("InitialCinematic", InitialCinematic, 3);
         Engine.RegisterScene("Menu", Menu, 4);
+        Engine.RegisterScene("Stage1", Stage1, 5);
     }
 
     /// <summary>
@@ -164,6 +165,7 @@ public static partial class Scenes
         info.relics.Add(new RelicInfo());
         info.stages.Add(ScriptableObject.CreateInstance<StageSO>());
         info.stories.Add(ScriptableObject.CreateInstance<Story>());
+        RunData(info);
         return info;
     }
 

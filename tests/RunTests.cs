@@ -1,0 +1,192 @@
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs 22-25 and 34-36: a run in the Stage1 scene, entered from the lobby as the start joins them.
+public class RunTests
+{
+    static GameManager Game => GameManager.Instance;
+    static Player Player => PlayersManager.Instance.playerList[0];
+
+    static GameManager StartRun()
+    {
+        TestHost.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene("Menu");
+        Engine.Frame();
+        SceneManager.LoadScene("Stage1");
+        Engine.Run(0.5f);
+        return Game;
+    }
+
+    static void Press(string action)
+    {
+        InputAction found = Scenes.Controls.asset.FindAction(action);
+        found.Press();
+        Engine.Frame();
+        found.Release();
+        Engine.Frame();
+    }
+
+    // XP dropped at the player's feet, collected as an enemy's drop is, until the card menu is up.
+    static NewUpgradeCardSelectionMenu LevelUp()
+    {
+        int level = PlayersManager.Instance.level;
+        while (PlayersManager.Instance.level == level)
+        {
+            SimplePool.Spawn(Game.drops[0].gameObject, Player.center.position);
+            Engine.Run(0.5f);
+        }
+        Engine.Run(2f);
+        return Object.FindObjectOfType<NewUpgradeCardSelectionMenu>();
+    }
+
+    static GameObject Find(string name)
+    {
+        foreach (Transform t in Object.FindObjectsOfType<Transform>(true))
+        {
+            if (t.name == name) return t.gameObject;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void RunStartsOnTheSelectedStageSkippingEmptyRelicSlots()
+    {
+        GameManager game = StartRun();
+        Assert.Same(DataCarrier.Instance.characterInfo.stages[0], game.stage);
+        Assert.Equal(CharacterEnum.Sid, Player.character.characterEnum);
+        Assert.Equal(new Relic[] { null, null }, Player.relics);      // both slots empty: skipped
+        Assert.Equal(100, Player.status.currentHp);
+        Assert.Equal(0, game.currentWave);
+        Assert.Equal(3 + 1, game.enemies.Count);                       // the burst and a first spawn
+        Assert.True(NewUIManager.Instance.CharacterBottomSkills[0].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SpawningStopsOverFiveHundredEnemiesAndTheLastWaveWinsTheRun()
+    {
+        GameManager game = StartRun();
+        Enemy first = game.enemies[0];
+        for (int i = 0; i < 500; i++) game.enemies.Add(first);
+        int count = game.enemies.Count;
+        Engine.Run(5f);
+        Assert.True(game.overheat);
+        Assert.Equal(count, game.enemies.Count);                       // no spawn at 2 s intervals
+        game.enemies.RemoveRange(1, 500);
+
+        game.SkipWave();
+        Assert.True(Engine.RunUntil(() => game.currentWave == 1, 2f));
+        Assert.True(game.enemies.FindAll(e => e.actorInfo.ID == "Bat").Count >= 4);   // its burst
+        game.SkipWave();
+        Assert.True(Engine.RunUntil(() => game.gameFinished, 2f));
+        Assert.Equal(1, SaveManager.LoadInt("Wins"));
+    }
+
+    [Fact]
+    public void SkillFiresOnItsCooldownAndHurtsNoDashWhilePausedOrCoolingDown()
+    {
+        GameManager game = StartRun();
+        Press("Player/AutoAim");
+        Assert.True(Player.AutoAim());
+        Assert.True(Engine.RunUntil(() => game.defeatedEnemies > 0, 20f));
+        Assert.True(StatisticsManager.Instance.statisticsData.characters_damage_data[0].damage >= 10);
+
+        Press("Player/Start");
+        Assert.True(SettingsManager.Instance.isPaused);
+        Engine.Run(1f);                                                // menu input comes back
+        Press("Player/Dash");
+        Assert.Equal(0, SaveManager.LoadInt("DashCount"));
+        Press("Player/Start");
+        Assert.False(SettingsManager.Instance.isPaused);
+        Press("Player/Dash");
+        Assert.Equal(1, SaveManager.LoadInt("DashCount"));
+        Engine.Run(0.5f);
+        Press("Player/Dash");                                          // cooldown 2 s
+        Assert.Equal(1, SaveManager.LoadInt("DashCount"));
+    }
+
+    [Fact]
+    public void CollectedXpLevelsUpAndTheChosenCardAppliesNoRerollsLeftNothingToOfferHeals()
+    {
+        StartRun();
+        NewUpgradeCardSelectionMenu menu = LevelUp();
+        Assert.Equal(2, PlayersManager.Instance.level);
+        Assert.True(SettingsManager.Instance.isPaused);
+        Press("UI/Submit");                                            // the first card: skill damage
+        Assert.Equal(1, Player.Skills[0].skillLevel);
+        Assert.Equal(new[] { 0 }, Player.Skills[0].skill.upgradeIndexes);
+        Assert.False(SettingsManager.Instance.isPaused);
+
+        LevelUp();                                                     // item cards, rerolls allowed
+        Player.currentRerolls = 0;
+        string offered = menu.cards[0].TopName.text;
+        Press("Player/Square");
+        Assert.Equal(0, SaveManager.LoadInt("UsedRerolls"));
+        Assert.Equal(offered, menu.cards[0].TopName.text);
+        Press("UI/Submit");
+        Assert.Equal(1, Player.passiveUpgrades.FindAll(p => p.currentLevel == 1).Count);
+
+        foreach (PassiveUpgrade passive in Player.passiveUpgrades) passive.currentLevel = passive.maxLevel;
+        Player.status.currentHp = 50;
+        UIManager.Instance.RandomUpgrades(Player.GetUpgrades().Item1, Player);
+        Assert.Equal(60, Player.status.currentHp);
+    }
+
+    [Fact]
+    public void NoPauseWhileAChoiceMenuIsOpen()
+    {
+        StartRun();
+        LevelUp();
+        GameObject settings = Find("Settings");
+        Press("Player/Start");
+        Assert.False(settings.activeSelf);
+        Press("UI/Submit");
+        Press("Player/Start");
+        Assert.True(settings.activeSelf);
+        Assert.True(SettingsManager.Instance.isPaused);
+    }
+
+    [Fact]
+    public void DeathEndsASoloRunWithoutPartnerReviveThenMainMenuLeadsToTheLobby()
+    {
+        GameManager game = StartRun();
+        Player.GetDamage(new DamageInfo { damage = 1000 });
+        Assert.True(Player.dead);
+        Assert.True(Player.deathObject.activeSelf);
+        Assert.False(Player.deathObject.transform.GetChild(2).gameObject.activeSelf);
+        Engine.Run(2f);
+        Assert.Equal(0, Player.deathTimer);
+        Assert.True(game.gameFinished);
+        Assert.Equal(1, SaveManager.LoadInt("Losses"));
+
+        Assert.True(Engine.RunUntil(() => UIManager.Instance.endgameStatsScreen.gameObject.activeSelf, 8f));
+        Engine.Run(5f);
+        UIManager.Instance.endgameStatsScreen.mainMenuButton.onClick.Invoke();
+        Engine.Frame();
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void EndScreenShowsTheRunsFiguresAndCoinRewardRestartHiddenAfterBeatingTheGame()
+    {
+        GameManager game = StartRun();
+        Engine.Run(3f);
+        int coins = DataCarrier.Instance.GetCoins();
+        game.zerouOJogo = true;
+        Find("Surrender").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Assert.True(Engine.RunUntil(() => UIManager.Instance.endgameStatsScreen.gameObject.activeSelf, 8f));
+        Engine.Run(5f);
+        EndgameStatsScreen end = UIManager.Instance.endgameStatsScreen;
+        StatisticsData stats = StatisticsManager.Instance.statisticsData;
+        Assert.False(stats.win);
+        Assert.True(end.DefeatText.gameObject.activeSelf);
+        Assert.Equal(game.defeatedEnemies.ToString(), end.enemiesText.text);
+        Assert.True(stats.coins > 0);
+        Assert.Equal("+" + stats.coins, end.plusCoins.text);
+        Assert.Equal(coins + stats.coins, DataCarrier.Instance.GetCoins());
+        Assert.Equal(DataCarrier.Instance.GetCoins().ToString(), end.currentCoins.text);
+        Assert.False(end.restartButton.gameObject.activeSelf);
+    }
+}
