@@ -120,6 +120,7 @@ public static partial class Scenes
         }
         ui.traitInfoMenu.SetActive(false);
         players.SetActive(true);
+        new GameObject("RunLog").AddComponent<RunLog>();
     }
 
     static T Template<T>(string name, Transform prefabs) where T : Component
@@ -448,5 +449,52 @@ public class PlayerControls : MonoBehaviour
         var actionEvent = new PlayerInput.ActionEvent { actionName = action };
         actionEvent.AddListener(handler);
         input.actionEvents.Add(actionEvent);
+    }
+}
+
+/// <summary>
+/// The host's log of a run: each wave, level-up and card offer, a death, and the end screen's
+/// figures when they are filled.
+/// </summary>
+public class RunLog : MonoBehaviour
+{
+    int wave = -1, level = 1;
+    bool menu, dead, end;
+
+    private void Update()
+    {
+        GameManager game = GameManager.Instance;
+        PlayersManager players = PlayersManager.Instance;
+        if (game.currentWave != wave && game.currentWave >= 0)
+        {
+            wave = game.currentWave;
+            System.Console.WriteLine(wave <= game.maxWave ? "  Wave " + (wave + 1) + "/" + (game.maxWave + 1) : "  Last wave cleared");
+        }
+        if (players.level != level)
+        {
+            level = players.level;
+            System.Console.WriteLine("  Level " + level);
+        }
+        var cards = FindObjectOfType<NewUpgradeCardSelectionMenu>();
+        if ((cards != null && !cards.onAnim) != menu)
+        {
+            menu = cards != null && !cards.onAnim;
+            Player player = players.playerList[0];
+            System.Console.WriteLine(menu ? "  Cards: " + cards.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered"
+                : "  Card chosen: skill level " + player.Skills[0].skillLevel + ", items " + string.Join(" ", player.passiveUpgrades.ConvertAll(p => p.currentLevel)));
+        }
+        if (players.playerList.Count > 0 && players.playerList[0].dead != dead)
+        {
+            dead = players.playerList[0].dead;
+            System.Console.WriteLine(dead ? "  Player down" : "  Player up");
+        }
+        EndgameStatsScreen screen = UIManager.Instance.endgameStatsScreen;
+        if (!end && screen.gameObject.activeSelf)
+        {
+            end = true;
+            System.Console.WriteLine("  " + (screen.VictoryText.gameObject.activeSelf ? "Victory" : "Defeat") + ": time " + StatisticsManager.Instance.statisticsData.end_time_text
+                + ", damage taken " + screen.DamageTakenText.text + ", healed " + screen.HealText.text + ", enemies " + screen.enemiesText.text
+                + ", events " + screen.eventsText.text + ", coins " + screen.currentCoins.text + " " + screen.plusCoins.text + " = " + DataCarrier.Instance.GetCoins());
+        }
     }
 }

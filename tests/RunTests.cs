@@ -12,6 +12,8 @@ public class RunTests
     static GameManager StartRun()
     {
         TestHost.Reset();
+        // The statistics post goes to a closed port here, not to the address the code names.
+        System.Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
         Scenes.Register();
         SceneManager.LoadScene("Menu");
         Engine.Frame();
