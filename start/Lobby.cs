@@ -86,11 +86,11 @@ public static partial class Scenes
         return npc;
     }
 
-    // The settings page: game, audio and video panels of options, and the quit popup.
-    static SettingsMenu SettingsPage(LobbyManager lobby)
+    // The settings page (the lobby's, and a run's pause menu): game, audio and video panels of
+    // options, and the quit popup.
+    static SettingsMenu SettingsPage(Transform parent)
     {
-        GameObject go = Child("Settings", lobby.transform, 0, 0);
-        go.SetActive(false);
+        GameObject go = Child("Settings", parent, 0, 0);
         go.AddComponent<AmazingUINavigation>();
         var page = go.AddComponent<SettingsMenu>();
         page.GameOptionsPanel = Child("GamePanel", go.transform, 0, 0);

@@ -29,6 +29,7 @@ public static partial class Scenes
         Engine.RegisterScene("TitleScreen", TitleScreen, 2);
         Engine.RegisterScene("InitialCinematic", InitialCinematic, 3);
         Engine.RegisterScene("Menu", Menu, 4);
+        Engine.RegisterScene("Stage1", Stage1, 5);
     }
 
     /// <summary>
@@ -127,7 +128,11 @@ public static partial class Scenes
         settings.autoAim = new List<bool>();
         settings.onChangeSkillsAlpha = new UnityEvent<float>();
         settings.onChangeTurnOffProps = new UnityEvent<bool>();
-        new GameObject("AudioManager").AddComponent<AudioManager>().dontDestroyOnLoad = true;
+        var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+        audio.dontDestroyOnLoad = true;
+        // The end-of-run tracks: victory, then defeat.
+        audio.musics.Add(new FMODUnity.EventReference { Path = "event:/Music/Victory" });
+        audio.musics.Add(new FMODUnity.EventReference { Path = "event:/Music/Defeat" });
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         camera.gameObject.tag = "MainCamera";
 
@@ -139,7 +144,8 @@ public static partial class Scenes
         lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
         lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
         lobby.relicManagerScreen = Page<RelicManager>(lobby, "Relics");
-        lobby.settingsMenu = SettingsPage(lobby);
+        lobby.settingsMenu = SettingsPage(lobby.transform);
+        lobby.settingsMenu.gameObject.SetActive(false);
         lobby.creditScreen = Page<CreditsMenuPage>(lobby, "Credits");
         lobby.unlockScreen = Page<UnlockScreen>(lobby, "Unlock");
         lobby.storyScreen = Page<StoryMenuPage>(lobby, "Story");
@@ -182,6 +188,7 @@ public static partial class Scenes
         info.relics.Add(new RelicInfo());
         info.stages.Add(ScriptableObject.CreateInstance<StageSO>());
         info.stories.Add(ScriptableObject.CreateInstance<Story>());
+        RunData(info);
         return info;
     }
 
