@@ -139,10 +139,10 @@ public static partial class Scenes
         lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
         lobby.relicManagerScreen = Page<RelicManager>(lobby, "Relics");
         lobby.settingsMenu = SettingsPage(lobby);
-        lobby.creditScreen = Page<CreditsMenuPage>(lobby, "Credits");
-        lobby.unlockScreen = Page<UnlockScreen>(lobby, "Unlock");
+        lobby.creditScreen = CreditsMenu(lobby);
+        lobby.unlockScreen = UnlockMenu(lobby);
         lobby.storyScreen = Page<StoryMenuPage>(lobby, "Story");
-        lobby.tutorialScreen = Page<TutorialTipsCanvas>(lobby, "Tutorial");
+        lobby.tutorialScreen = TutorialMenu(lobby);
         lobby.bestiaryScreen = Page<BestiaryMenuPage>(lobby, "Bestiary");
         InputSystemUIInputModule module = NewEventSystem(null).GetComponent<InputSystemUIInputModule>();
         var selector = new GameObject("MultiplayerUISelector").AddComponent<MultiplayerUISelector>();
@@ -162,6 +162,7 @@ public static partial class Scenes
         NPC(lobby, "Tutorial", -12, lobby.OpenTutorialMenu);
         NPC(lobby, "Discord", -15, index => lobby.OpenURL());
         NPC(lobby, "Wishlist", -18, index => lobby.OpenWish());
+        LobbyExtras(lobby);
     }
 
     // The least game data the lobby reads: every character in CharacterEnum order, the empty relic

@@ -39,14 +39,21 @@ public static class TestHost
 
     /// <summary>
     /// The lobby as the start opens it: the start's scenes registered, a keyboard plugged in, "Menu"
-    /// loaded and its first player joined.
+    /// loaded and its first player joined. Unless it is the first visit, the lobby tutorial was seen
+    /// before, so no tip opens over the lobby.
     /// </summary>
-    public static MenuCharacter Menu()
+    public static MenuCharacter Menu(bool firstVisit = false)
     {
         Reset();
         Scenes.Register();
         UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Keyboard>();
         UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Engine.Frame();
+        if (!firstVisit)
+        {
+            foreach (Tutorial tutorial in UnityEngine.Object.FindObjectOfType<MenuTutorialManager>().Tutorials)
+                SaveManager.SaveBool("tutorial_" + tutorial.tutorialId, true);
+        }
         Engine.Run(1.1f);
         return LobbyPlayersManager.Instance.playerList[0];
     }

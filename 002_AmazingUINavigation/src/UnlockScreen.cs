@@ -65,10 +65,11 @@ public class UnlockScreen : BaseMenuPage
         skipButton.onClick.RemoveAllListeners();
         skipButton.onClick.AddListener(Skip);
 
-        // With an empty queue the page closes at once, which still runs FinishUnlocks through
-        // ClosePage.
+        // With an empty queue the page closes at once, past the opening delay, which still runs
+        // FinishUnlocks through ClosePage.
         if (Singleton<UnlockManager>.Instance.unlocksList.Count <= 0)
         {
+            initialDelay = false;
             ClosePage();
             return;
         }
