@@ -140,7 +140,7 @@ public static partial class Scenes
         return option;
     }
 
-    // A row with a slider from 0 to 1.
+    // A row with a slider from 0 to 1, moved by left and right (no neighbours on those sides).
     static MenuComponent SliderOption(string name, Transform parent, float y)
     {
         MenuComponent option = Child(name, parent, 0, y).AddComponent<MenuComponent>();
@@ -148,6 +148,9 @@ public static partial class Scenes
         option.onChangeSliderValue = new UnityEvent<float>();
         option.slider = Child(name + "Slider", option.transform, 0, 0).AddComponent<Slider>();
         option.slider.maxValue = 1f;
+        var sides = option.slider.gameObject.AddComponent<NavigationSettings>();
+        sides.acceptsLeftAssignments = false;
+        sides.acceptsRightAssignments = false;
         return option;
     }
 }
