@@ -96,31 +96,31 @@ public static partial class Scenes
         page.GameOptionsPanel = Child("GamePanel", go.transform, 0, 0);
         page.AudioOptionsPanel = Child("AudioPanel", go.transform, 0, 0);
         page.VideoOptionsPanel = Child("VideoPanel", go.transform, 0, 0);
-        page.OpenGamePanelButton = NewButton("Game", go.transform, -300, 300, page.SelectGame);
-        page.OpenAudioPanelButton = NewButton("Audio", go.transform, -100, 300, page.SelectAudio);
-        page.OpenVideoPanelButton = NewButton("Video", go.transform, 100, 300, page.SelectVideo);
-        NewButton("Quit", go.transform, 300, 300, page.OpenQuitPopup);
-        page.backButton = NewButton("Back", go.transform, 0, -400, () => { });
+        page.OpenGamePanelButton = NewButton("Game", go.transform, -300, 480, page.SelectGame);
+        page.OpenAudioPanelButton = NewButton("Audio", go.transform, -100, 480, page.SelectAudio);
+        page.OpenVideoPanelButton = NewButton("Video", go.transform, 100, 480, page.SelectVideo);
+        NewButton("Quit", go.transform, 300, 480, page.OpenQuitPopup);
+        page.backButton = NewButton("Back", go.transform, 0, -480, () => { });
 
         Transform game = page.GameOptionsPanel.transform;
-        page.Language = Option("Language", game, 200);
-        page.AutoAim = Option("AutoAim", game, 150);
-        page.ShowDamage = Option("ShowDamage", game, 100);
-        page.Vibration = Option("Vibration", game, 50);
-        page.ScreenShake = Option("ScreenShake", game, 0);
-        page.TurnOffProps = Option("TurnOffProps", game, -50);
-        page.SkillAlpha = SliderOption("SkillAlpha", game, -100);
+        page.Language = Option("Language", game, 360);
+        page.AutoAim = Option("AutoAim", game, 240);
+        page.ShowDamage = Option("ShowDamage", game, 120);
+        page.Vibration = Option("Vibration", game, 0);
+        page.ScreenShake = Option("ScreenShake", game, -120);
+        page.TurnOffProps = Option("TurnOffProps", game, -240);
+        page.SkillAlpha = SliderOption("SkillAlpha", game, -360);
         Transform audio = page.AudioOptionsPanel.transform;
-        page.GeralVolume = SliderOption("MasterVolume", audio, 200);
-        page.MusicVolume = SliderOption("MusicVolume", audio, 150);
-        page.SfxVolume = SliderOption("SfxVolume", audio, 100);
+        page.GeralVolume = SliderOption("MasterVolume", audio, 360);
+        page.MusicVolume = SliderOption("MusicVolume", audio, 240);
+        page.SfxVolume = SliderOption("SfxVolume", audio, 120);
         Transform video = page.VideoOptionsPanel.transform;
-        page.DisplayMode = Option("DisplayMode", video, 200);
-        page.Resolution = Option("Resolution", video, 150);
-        page.RefreshRate = Option("RefreshRate", video, 100);
-        page.Vsync = Option("Vsync", video, 50);
+        page.DisplayMode = Option("DisplayMode", video, 360);
+        page.Resolution = Option("Resolution", video, 240);
+        page.RefreshRate = Option("RefreshRate", video, 120);
+        page.Vsync = Option("Vsync", video, 0);
 
-        page.quitPopup = Child("QuitPopup", go.transform, 0, -200);
+        page.quitPopup = Child("QuitPopup", go.transform, 0, -600);
         page.confirmQuitButton = NewButton("ConfirmQuit", page.quitPopup.transform, -100, 0, page.ExitToWindows);
         page.continueButton = NewButton("Continue", page.quitPopup.transform, 100, 0, page.CloseQuitPopup);
         page.quitPopup.SetActive(false);
@@ -140,7 +140,7 @@ public static partial class Scenes
         return option;
     }
 
-    // A row with a slider from 0 to 1.
+    // A row with a slider from 0 to 1, moved by left and right (no neighbours on those sides).
     static MenuComponent SliderOption(string name, Transform parent, float y)
     {
         MenuComponent option = Child(name, parent, 0, y).AddComponent<MenuComponent>();
@@ -148,6 +148,9 @@ public static partial class Scenes
         option.onChangeSliderValue = new UnityEvent<float>();
         option.slider = Child(name + "Slider", option.transform, 0, 0).AddComponent<Slider>();
         option.slider.maxValue = 1f;
+        var sides = option.slider.gameObject.AddComponent<NavigationSettings>();
+        sides.acceptsLeftAssignments = false;
+        sides.acceptsRightAssignments = false;
         return option;
     }
 }
