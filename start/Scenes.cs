@@ -136,14 +136,14 @@ public static partial class Scenes
         lobby.noDevicesCG = Child("NoDevices", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
         lobby.charactersMenu = Page<CharactersMenuPage>(lobby, "CharactersMenu");
         lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
-        lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
-        lobby.relicManagerScreen = Page<RelicManager>(lobby, "Relics");
+        lobby.blessingsMenu = RecipesPage(lobby);
+        lobby.relicManagerScreen = RelicsPage(lobby);
         lobby.settingsMenu = SettingsPage(lobby);
         lobby.creditScreen = Page<CreditsMenuPage>(lobby, "Credits");
         lobby.unlockScreen = Page<UnlockScreen>(lobby, "Unlock");
-        lobby.storyScreen = Page<StoryMenuPage>(lobby, "Story");
+        lobby.storyScreen = StoryPage(lobby);
         lobby.tutorialScreen = Page<TutorialTipsCanvas>(lobby, "Tutorial");
-        lobby.bestiaryScreen = Page<BestiaryMenuPage>(lobby, "Bestiary");
+        lobby.bestiaryScreen = BestiaryPage(lobby);
         InputSystemUIInputModule module = NewEventSystem(null).GetComponent<InputSystemUIInputModule>();
         var selector = new GameObject("MultiplayerUISelector").AddComponent<MultiplayerUISelector>();
         selector.inputActions = Controls.asset;
@@ -178,9 +178,10 @@ public static partial class Scenes
             character.character = Creature(c);
             info.characterList.Add(character);
         }
-        info.relics.Add(new RelicInfo());
+        Relics(info);
+        Recipes(info);
         info.stages.Add(ScriptableObject.CreateInstance<StageSO>());
-        info.stories.Add(ScriptableObject.CreateInstance<Story>());
+        Stories(info);
         return info;
     }
 

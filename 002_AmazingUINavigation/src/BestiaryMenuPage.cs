@@ -123,6 +123,7 @@ public class BestiaryMenuPage : BaseMenuPage
     {
         foreach (Transform child in pageContainer)
         {
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
         }
 
@@ -164,6 +165,7 @@ public class BestiaryMenuPage : BaseMenuPage
     {
         foreach (Transform child in pageContainer)
         {
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
         }
 

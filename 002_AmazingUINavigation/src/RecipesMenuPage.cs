@@ -155,8 +155,9 @@ public class RecipesMenuPage : BaseMenuPage
         
         foreach (Transform item in pageContainer)
         {
-            // Destroy is deferred to the end of the frame, so the old pages stay children of the
-            // container until then.
+            // Destroy is deferred to the end of the frame: switched off now, the old pages are
+            // left out of the navigation rebuilt below.
+            item.gameObject.SetActive(false);
             Destroy(item.gameObject);
         }
         

@@ -125,6 +125,7 @@ public class RelicManager : BaseMenuPage
 
         foreach (Transform item in pageContainer)
         {
+            item.gameObject.SetActive(false);
             Destroy(item.gameObject);
         }
         

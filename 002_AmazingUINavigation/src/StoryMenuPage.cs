@@ -52,12 +52,13 @@ public class StoryMenuPage : BaseMenuPage
 
     /// <summary>
     /// Destroy takes effect at the end of the frame, so the old children still exist while the new
-    /// ones are added.
+    /// ones are added; switched off first, they are left out of the navigation.
     /// </summary>
     public void LoadStory()
     {
         foreach (Transform child in storyContainer)
         {
+            child.gameObject.SetActive(false);
             Destroy(child.gameObject);
         }
 
