@@ -29,8 +29,7 @@ public class CharacterInfo : ScriptableObject
     public EventRewardPool EventRewards = new EventRewardPool();
 
     /// <summary>
-    /// Returns null when no relic has that id; the empty entry at index 0 has no relic and is
-    /// never matched.
+    /// Returns null when no relic has that id.
     /// </summary>
     public RelicInfo GetRelicById(string id)
     {
