@@ -260,31 +260,22 @@ public static class Program
     static void ReadPipe()
     {
         int previous = -1;
-        for (int c = Console.In.Read(); c >= 0; previous = c, c = Console.In.Read())
+        // One character read ahead tells an arrow (ESC [ A) from a lone ESC before the next key.
+        for (int c = Console.In.Read(), next = Console.In.Read(); c >= 0; previous = c, c = next, next = Console.In.Read())
         {
-            if (c == 27)
+            if (c == 27 && next == '[')
             {
                 c = Console.In.Read();
-                if (c != '[')
+                if (c >= 'A' && c <= 'D')
                 {
-                    keys.Enqueue(Key.Escape);
-                    if (c < 0)
-                    {
-                        break;
-                    }
+                    keys.Enqueue(c == 'A' ? Key.Up : c == 'B' ? Key.Down : c == 'C' ? Key.Right : Key.Left);
                 }
-                else
-                {
-                    c = Console.In.Read();
-                    if (c >= 'A' && c <= 'D')
-                    {
-                        keys.Enqueue(c == 'A' ? Key.Up : c == 'B' ? Key.Down : c == 'C' ? Key.Right : Key.Left);
-                    }
-                    continue;
-                }
+                next = Console.In.Read();
+                continue;
             }
             switch (c)
             {
+                case 27: keys.Enqueue(Key.Escape); break;
                 case ' ': case '\r': keys.Enqueue(Key.Enter); break;
                 case '\n': if (previous != '\r') keys.Enqueue(Key.Enter); break;
                 default: if (Letters.TryGetValue((char)c, out Key letter)) keys.Enqueue(letter); break;

@@ -142,15 +142,15 @@ public static partial class Scenes
         lobby.noDevicesCG.alpha = 0f;
         lobby.charactersMenu = Page<CharactersMenuPage>(lobby, "CharactersMenu");
         lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
-        lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
-        lobby.relicManagerScreen = Page<RelicManager>(lobby, "Relics");
+        lobby.blessingsMenu = RecipesPage(lobby);
+        lobby.relicManagerScreen = RelicsPage(lobby);
         lobby.settingsMenu = SettingsPage(lobby.transform);
         lobby.settingsMenu.gameObject.SetActive(false);
         lobby.creditScreen = CreditsMenu(lobby);
         lobby.unlockScreen = UnlockMenu(lobby);
-        lobby.storyScreen = Page<StoryMenuPage>(lobby, "Story");
+        lobby.storyScreen = StoryPage(lobby);
         lobby.tutorialScreen = TutorialMenu(lobby);
-        lobby.bestiaryScreen = Page<BestiaryMenuPage>(lobby, "Bestiary");
+        lobby.bestiaryScreen = BestiaryPage(lobby);
         InputSystemUIInputModule module = NewEventSystem(null).GetComponent<InputSystemUIInputModule>();
         var selector = new GameObject("MultiplayerUISelector").AddComponent<MultiplayerUISelector>();
         selector.inputActions = Controls.asset;
@@ -172,8 +172,8 @@ public static partial class Scenes
         LobbyExtras(lobby);
     }
 
-    // The least game data the lobby reads: every character in CharacterEnum order, the empty relic
-    // entry 0, one stage and one story.
+    // The game data: every character in CharacterEnum order, the relics (entry 0 the empty one), the
+    // recipes, the stages and the stories.
     static CharacterInfo GameData()
     {
         var info = ScriptableObject.CreateInstance<CharacterInfo>();
@@ -186,9 +186,10 @@ public static partial class Scenes
             character.character = Creature(c);
             info.characterList.Add(character);
         }
-        info.relics.Add(new RelicInfo());
+        Relics(info);
+        Recipes(info);
         info.stages.Add(ScriptableObject.CreateInstance<StageSO>());
-        info.stories.Add(ScriptableObject.CreateInstance<Story>());
+        Stories(info);
         RunData(info);
         return info;
     }

@@ -49,7 +49,7 @@ public class RunTests
         GameManager game = StartRun();
         Assert.Same(DataCarrier.Instance.characterInfo.stages[0], game.stage);
         Assert.Equal(CharacterEnum.Sid, Player.character.characterEnum);
-        Assert.Equal(new Relic[] { null, null }, Player.relics);      // both slots empty: skipped
+        Assert.All(Player.relics, r => Assert.Equal("000", r.id));     // both slots hold the empty relic
         Assert.Equal(100, Player.status.currentHp);
         Assert.Equal(0, game.currentWave);
         Assert.Equal(3 + 1, game.enemies.Count);                       // the burst and a first spawn
