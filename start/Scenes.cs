@@ -134,8 +134,8 @@ public static partial class Scenes
         var lobby = new GameObject("LobbyManager", typeof(RectTransform)).AddComponent<LobbyManager>();
         lobby.blackScreen = Child("BlackScreen", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
         lobby.noDevicesCG = Child("NoDevices", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
-        lobby.charactersMenu = Page<CharactersMenuPage>(lobby, "CharactersMenu");
-        lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
+        lobby.charactersMenu = CharactersPage(lobby);
+        lobby.stageSelectionMenu = StagesPage(lobby);
         lobby.blessingsMenu = Page<RecipesMenuPage>(lobby, "Recipes");
         lobby.relicManagerScreen = Page<RelicManager>(lobby, "Relics");
         lobby.settingsMenu = SettingsPage(lobby);
@@ -165,21 +165,13 @@ public static partial class Scenes
     }
 
     // The least game data the lobby reads: every character in CharacterEnum order, the empty relic
-    // entry 0, one stage and one story.
+    // entry 0, the stages and one story.
     static CharacterInfo GameData()
     {
         var info = ScriptableObject.CreateInstance<CharacterInfo>();
-        for (var c = CharacterEnum.Sid; c <= CharacterEnum.LiuKong; c++)
-        {
-            var character = ScriptableObject.CreateInstance<Character>();
-            character.name = c.ToString();
-            character.characterEnum = c;
-            character.characterName = c.ToString();
-            character.character = Creature(c);
-            info.characterList.Add(character);
-        }
+        Characters(info);
         info.relics.Add(new RelicInfo());
-        info.stages.Add(ScriptableObject.CreateInstance<StageSO>());
+        Stages(info);
         info.stories.Add(ScriptableObject.CreateInstance<Story>());
         return info;
     }

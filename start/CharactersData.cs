@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    // Every character in CharacterEnum order, as its Character asset holds it: texts (their
+    // localization keys), element, gender, a blank head, a trait shared with its neighbours, its
+    // support skill; and the price of a character upgrade.
+    static void Characters(CharacterInfo info)
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            var trait = ScriptableObject.CreateInstance<Trait>();
+            trait.name = trait.traitName = trait.traitNameLoc = "Trait" + i;
+            trait.traitDescription = "Trait" + i + "_description";
+            trait.traitIcon = new Sprite { name = "Trait" + i + "Icon" };
+            trait.traitData.Add(new TraitData { quantity = 2 });
+            trait.traitData.Add(new TraitData { quantity = 4 });
+            info.traits.Add(trait);
+        }
+        for (var c = CharacterEnum.Sid; c <= CharacterEnum.LiuKong; c++)
+        {
+            var character = ScriptableObject.CreateInstance<Character>();
+            character.name = c.ToString();
+            character.characterEnum = c;
+            character.characterName = c.ToString();
+            character.characterTitle = c + "_title";
+            character.characterLore = c + "_lore";
+            character.characterUnlock = c + "_unlock";
+            character.characterElement = (Element)((int)c % 6 + 1);
+            character.gender = (Gender)((int)c % 2);
+            character.characterHead = new Sprite { name = c + "Head" };
+            character.traits.Add(info.traits[(int)c % 3]);
+            var support = ScriptableObject.CreateInstance<SupportSkill>();
+            support.name = support.skillName = c + "Support";
+            support.description = c + "Support_description";
+            support.characterIndex = c;
+            character.characterSupp = new SkillStruct { skill = support, skillLevel = 1 };
+            character.character = Creature(c);
+            // Unity gives a creature asset's serialized Status its defaults when the run's data has none.
+            character.character.status.status ??= new Status();
+            info.characterList.Add(character);
+        }
+        info.upgradeCost.coins = 2000;
+    }
+
+    // The stages as their StageSO assets hold them: "Stage0" (open from the first launch, its win
+    // opens the next and pays coins) and "Stage1" (locked until then). Waves are the run's.
+    static void Stages(CharacterInfo info)
+    {
+        FieldInfo rewards = typeof(StageSO).GetField("stageRewards", BindingFlags.NonPublic | BindingFlags.Instance);
+        for (int i = 0; i < 2; i++)
+        {
+            var stage = ScriptableObject.CreateInstance<StageSO>();
+            stage.name = "Stage" + i;
+            stage.stageId = i.ToString();
+            stage.stageName = "Stage" + i;
+            stage.stageLore = "Stage" + i + "_lore";
+            stage.StagePortrait = new Sprite { name = "Stage" + i + "Portrait" };
+            var list = new List<StageReward> { new CoinStageReward { coins = 500 * (i + 1) } };
+            if (i == 0)
+            {
+                list.Add(new StageStageReward { stageID = 1 });
+            }
+            rewards.SetValue(stage, list);
+            info.stages.Add(stage);
+        }
+    }
+}

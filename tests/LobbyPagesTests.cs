@@ -1,0 +1,42 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+// Jobs 7–10: the characters and stage selection pages of the start's Menu scene, opened from their NPCs.
+public class LobbyPagesTests
+{
+    static void Select(GameObject go)
+    {
+        EventSystem.current.SetSelectedGameObject(go);
+        Engine.Frame();
+    }
+
+    // Job 7: a character picked on the page is saved and the lobby player turns into it; a locked one is refused.
+    [Fact]
+    public void CharacterSelectionSavesAndTurnsThePlayer()
+    {
+        MenuCharacter player = TestHost.Menu();
+        DataCarrier.Instance.UnlockCharacter(CharacterEnum.Haus);
+        TestHost.Talk("Characters");
+        CharactersMenuPage page = LobbyManager.Instance.charactersMenu;
+        Assert.True(TestHost.Wait(() => page.gameObject.activeSelf));
+        Engine.Run(0.6f);
+
+        Select(page.personagemUIList[(int)CharacterEnum.Haus].gameObject);
+        TestHost.Tap("Menu/Confirm");
+        Assert.Equal((int)CharacterEnum.Haus, SaveManager.LoadInt("SelectedCharacter0"));
+        Assert.Equal("HausSkin", player.anim.runtimeAnimatorController.name);
+        Assert.False(page.gameObject.activeSelf);
+
+        // Check: Braut is still locked.
+        Engine.Run(0.5f);
+        TestHost.Talk("Characters");
+        Assert.True(TestHost.Wait(() => page.gameObject.activeSelf));
+        Engine.Run(0.6f);
+        Select(page.personagemUIList[(int)CharacterEnum.Braut].gameObject);
+        TestHost.Tap("Menu/Confirm");
+        Assert.Equal((int)CharacterEnum.Haus, SaveManager.LoadInt("SelectedCharacter0"));
+        Assert.Equal("HausSkin", player.anim.runtimeAnimatorController.name);
+    }
+}
