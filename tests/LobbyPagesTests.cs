@@ -39,4 +39,28 @@ public class LobbyPagesTests
         Assert.Equal((int)CharacterEnum.Haus, SaveManager.LoadInt("SelectedCharacter0"));
         Assert.Equal("HausSkin", player.anim.runtimeAnimatorController.name);
     }
+
+    // Job 8: the upgrade button spends the upgrade cost and saves <Char>SP; with too few coins nothing is spent.
+    [Fact]
+    public void UpgradeSpendsCoinsOnlyWhenThereAreEnough()
+    {
+        TestHost.Menu();
+        TestHost.Talk("Characters");
+        CharactersMenuPage page = LobbyManager.Instance.charactersMenu;
+        Assert.True(TestHost.Wait(() => page.gameObject.activeSelf));
+        Engine.Run(0.6f);
+        int cost = DataCarrier.Instance.characterInfo.upgradeCost.coins;
+        int coins = DataCarrier.Instance.GetCoins();
+
+        Select(page.buyUpgrade.gameObject);
+        TestHost.Tap("UI/Submit");
+        Assert.Equal(coins - cost, DataCarrier.Instance.GetCoins());
+        Assert.True(SaveManager.LoadBool("SidSP"));
+
+        // Check: one coin short of the cost.
+        SaveManager.SaveInt("coins", cost - 1);
+        Select(page.buyUpgrade.gameObject);
+        TestHost.Tap("UI/Submit");
+        Assert.Equal(cost - 1, DataCarrier.Instance.GetCoins());
+    }
 }
