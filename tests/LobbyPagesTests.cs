@@ -63,4 +63,89 @@ public class LobbyPagesTests
         TestHost.Tap("UI/Submit");
         Assert.Equal(cost - 1, DataCarrier.Instance.GetCoins());
     }
+
+    static StageSelectionMenu OpenStages()
+    {
+        TestHost.Talk("Stages");
+        StageSelectionMenu page = LobbyManager.Instance.stageSelectionMenu;
+        Assert.True(TestHost.Wait(() => page.gameObject.activeSelf));
+        Engine.Run(0.6f);
+        return page;
+    }
+
+    // Job 9: paging, difficulty and Play on the first stage; the second is locked until the first is won.
+    [Fact]
+    public void StageSelectionPagesAndPlays()
+    {
+        TestHost.Menu();
+        Engine.RegisterScene("Stage1", () => { }, 5);
+        StageSelectionMenu page = OpenStages();
+        Assert.True(page.playButton.interactable);
+
+        TestHost.Tap("Menu/Triangle");
+        Assert.Equal(2, SaveManager.LoadInt("DifficultyLevelSt0"));
+        Assert.Equal(2, SaveManager.LoadInt("DifficultyLevelSt1"));
+
+        // Check: the second stage can't be played.
+        TestHost.Tap("Menu/RightButton");
+        Assert.Equal(1, DataCarrier.Instance.selectedStage);
+        Assert.Equal("???", page.StageNameText.text);
+        Assert.False(page.playButton.interactable);
+        TestHost.Tap("UI/Submit");
+        Engine.Run(1.5f);
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+        TestHost.Tap("Menu/LeftButton");
+        TestHost.Tap("UI/Submit");
+        TestHost.Tap("Menu/RightButton");
+        Assert.Equal(0, DataCarrier.Instance.selectedStage);
+        Assert.True(TestHost.Wait(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Stage1"));
+    }
+
+    // Job 10: the ranking popup asks the server stand-in for the stage's ranking and shows the top 5 and
+    // the player's own row (6th); while it is open, paging is blocked.
+    [Fact]
+    public void RankingPopupShowsTopFiveAndOwnRow()
+    {
+        var server = new StubServer.GameServer();
+        string url = server.Start();
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
+        try
+        {
+            TestHost.Menu();
+            ulong me = Steamworks.SteamUser.GetSteamID().m_SteamID;
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                for (int i = 1; i <= 6; i++)
+                {
+                    ulong id = i == 6 ? me : (ulong)i;
+                    string match = "{\"version\":\"0.6\",\"steam_name\":\"P" + i + "\",\"steam_id\":" + id + ",\"multiplayer\":false,\"stage\":0,"
+                        + "\"difficulty\":\"1\",\"win\":true,\"total_seconds\":" + (100 * i) + ",\"characters_damage_data\":[{\"character\":0}]}";
+                    http.Send(new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, url + "partidas/") { Content = new System.Net.Http.StringContent(match) }).EnsureSuccessStatusCode();
+                }
+            }
+            StageSelectionMenu page = OpenStages();
+            foreach (Transform child in page.transform)
+            {
+                if (child.name == "Ranking") Select(child.gameObject);
+            }
+            TestHost.Tap("UI/Submit");
+            Assert.True(TestHost.Wait(() => page.myRank.gameObject.activeSelf));
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.True(page.rankingUI[i].gameObject.activeSelf);
+                Assert.Equal("P" + (i + 1), page.rankingUI[i].nameText.text);
+            }
+            Assert.Equal("6", page.myRank.positionText.text);
+
+            // Check: paging while the popup is open.
+            TestHost.Tap("Menu/RightButton");
+            Assert.Equal(0, DataCarrier.Instance.selectedStage);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            server.Stop();
+        }
+    }
 }
