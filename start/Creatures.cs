@@ -110,25 +110,20 @@ public static partial class Scenes
         return upgrades;
     }
 
-    // What a run reads of the game data beside the lobby's: the element colours and the stages.
+    // What a run reads of the game data beside the lobby's: the element colours and the stages' waves.
     static void RunData(CharacterInfo info)
     {
         info.elementColors.AddRange(new[] { Color.white, Color.red, Color.yellow, Color.blue, Color.green, Color.cyan, Color.magenta });
         for (int i = 0; i < info.stages.Count; i++)
         {
-            info.stages[i] = Stage(i);
+            Stage(info.stages[i], i);
         }
     }
 
     // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), no difficulty change
     // on "normal" (entries 0 hard, 1 easy).
-    public static StageSO Stage(int i)
+    static void Stage(StageSO stage, int i)
     {
-        var stage = ScriptableObject.CreateInstance<StageSO>();
-        stage.name = "Stage" + (i + 1);
-        stage.stageId = i.ToString();
-        stage.stageName = stage.name;
-        stage.unlocked = i == 0;
         stage.stageStatus = new StageStatus();
         for (int d = 0; d < 2; d++)
         {
@@ -147,6 +142,5 @@ public static partial class Scenes
         second.enemies.Add(new WaveEnemy { enemy = bat, quantity = 2, probability = 0.5f });
         stage.waves.Add(first);
         stage.waves.Add(second);
-        return stage;
     }
 }

@@ -140,8 +140,8 @@ public static partial class Scenes
         lobby.blackScreen = Child("BlackScreen", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
         lobby.noDevicesCG = Child("NoDevices", lobby.transform, 0, 0).AddComponent<CanvasGroup>();
         lobby.noDevicesCG.alpha = 0f;
-        lobby.charactersMenu = Page<CharactersMenuPage>(lobby, "CharactersMenu");
-        lobby.stageSelectionMenu = Page<StageSelectionMenu>(lobby, "StageSelection");
+        lobby.charactersMenu = CharactersPage(lobby);
+        lobby.stageSelectionMenu = StagesPage(lobby);
         lobby.blessingsMenu = RecipesPage(lobby);
         lobby.relicManagerScreen = RelicsPage(lobby);
         lobby.settingsMenu = SettingsPage(lobby.transform);
@@ -177,18 +177,10 @@ public static partial class Scenes
     static CharacterInfo GameData()
     {
         var info = ScriptableObject.CreateInstance<CharacterInfo>();
-        for (var c = CharacterEnum.Sid; c <= CharacterEnum.LiuKong; c++)
-        {
-            var character = ScriptableObject.CreateInstance<Character>();
-            character.name = c.ToString();
-            character.characterEnum = c;
-            character.characterName = c.ToString();
-            character.character = Creature(c);
-            info.characterList.Add(character);
-        }
+        Characters(info);
         Relics(info);
         Recipes(info);
-        info.stages.Add(ScriptableObject.CreateInstance<StageSO>());
+        Stages(info);
         Stories(info);
         RunData(info);
         return info;

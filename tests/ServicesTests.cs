@@ -73,7 +73,7 @@ public class ServicesTests
         SaveManager.SaveInt("WinsStage0", 3);
         SaveManager.SaveInt("Stage0_Character0", 1);
         var unlocks = new GameObject("StageUnlockManager").AddComponent<StageUnlockManager>();
-        unlocks.Unlocks = Scenes.StageUnlocks(0);
+        unlocks.Unlocks = Scenes.StageUnlocks(0).GetRange(0, 2);           // those read from the save alone
         int granted = 0;
         unlocks.Unlocks[1].onComplete.AddListener(() => granted++);
         unlocks.CheckUnlocks();
@@ -85,8 +85,8 @@ public class ServicesTests
 
         var queue = new GameObject("UnlockManager").AddComponent<UnlockManager>();
         queue.LoadUnlocksAfterRecipes();
-        UnlockQueueItem item = Assert.Single(queue.unlocksList);
-        Assert.Equal(CharacterEnum.Braut, Assert.IsType<CharacterUnlockQueueItem>(item).character);
+        Assert.Equal(2, queue.unlocksList.Count);                          // stage 2 and Braut
+        Assert.Contains(queue.unlocksList, item => item is CharacterUnlockQueueItem c && c.character == CharacterEnum.Braut);
         queue.FinishUnlocks();
         Assert.True(data.characterInfo.characterList[(int)CharacterEnum.Braut].unlocked);
         queue.LoadUnlocksAfterRecipes();
