@@ -41,7 +41,7 @@ public static partial class Scenes
         page.pagesPanel = Child("PagesPanel", go.transform, -300, 400);
         page.pageText = CharText("PageText", page.pagesPanel.transform, 0, 0);
 
-        page.frameInfo = Child("FrameInfo", go.transform, 400, 0);
+        page.frameInfo = Child("FrameInfo", go.transform, -1700, 0);
         Transform frame = page.frameInfo.transform;
         page.characterVisualSelector = CharVisuals("Visual", frame);
         page.characterNameText = CharText("Name", frame, 0, 300);
@@ -68,7 +68,7 @@ public static partial class Scenes
             skill.skillDescription = CharText("Description", skill.transform, 0, -30);
             page.skillsMenu.Add(skill);
         }
-        page.buyUpgrade = NewButton("BuyUpgrade", page.skillsPanel.transform, 0, -200, () => { });
+        page.buyUpgrade = NewButton("BuyUpgrade", page.skillsPanel.transform, -100, -200, () => { });
         page.upgradeContainer = Child("UpgradeContainer", page.skillsPanel.transform, 0, -250);
         page.upgradeCost = CharText("UpgradeCost", page.upgradeContainer.transform, 0, 0);
         page.lorePanel = Child("LorePanel", frame, 0, 0);

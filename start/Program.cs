@@ -23,6 +23,7 @@ public static class Program
         Left,
         Right,
         Enter,
+        Click,
         Escape,
         Select,
         Start,
@@ -118,6 +119,8 @@ public static class Program
             case Key.Quit: Application.Quit(); break;
             case Key.Escape: Hold(0, "UI/Cancel", "Menu/Cancel"); break;
             case Key.Enter: Hold(0, "UI/Submit", "Menu/Confirm"); break;
+            // A mouse click on the selected control: UI/Submit alone.
+            case Key.Click: Hold(0, "UI/Submit"); break;
             // A terminal gives no key-up: Select counts as held for a second.
             case Key.Select: Hold(1, "Menu/Select", "Player/Select"); break;
             case Key.Start: Hold(0, "Menu/Start", "Player/Start"); break;
@@ -227,7 +230,7 @@ public static class Program
         ['w'] = Key.Up, ['a'] = Key.Left, ['s'] = Key.Down, ['d'] = Key.Right,
         ['e'] = Key.Select, ['p'] = Key.Start, ['j'] = Key.Dash, ['o'] = Key.AutoAim,
         ['r'] = Key.Square, ['t'] = Key.Triangle, ['z'] = Key.LeftButton, ['x'] = Key.RightButton,
-        ['c'] = Key.Gamepad, ['q'] = Key.Quit,
+        ['c'] = Key.Gamepad, ['m'] = Key.Click, ['q'] = Key.Quit,
         ['b'] = (Key)KeyCode.B, ['v'] = (Key)KeyCode.V, ['g'] = (Key)KeyCode.G, ['h'] = (Key)KeyCode.H
     };
 
