@@ -41,6 +41,7 @@ public static partial class Scenes
             relic.relicSprite = new Sprite { name = relic.name };
             info.relics.Add(new RelicInfo { relic = relic });
         }
+        RelicEffects(info);
     }
 
     // The relic page: pages of 25 relic buttons (5 a row), the two equip slots under them, the
