@@ -40,7 +40,7 @@ public static partial class Scenes
                 case FaixaMarromRelic r: r.skill.skill = shot; r.hasStacks = true; break;
                 case FreeRerollRelic r: r.chance = 0.5f; break;
                 case GeniusLampRelic r: r.moneyItens = heal; r.xpItens = xp; r.itensPerActivation = 10; break;
-                case IllusionOnDamageRelic r: r.chance = 0.25f; r.item = Illusion(); break;
+                case IllusionOnDamageRelic r: r.item = Illusion(); break;
                 case LampadaRelic r: r.wavesToActivate = 1; r.lowHpEffect = new HealEffect { HealValue = 30 }; r.highHpEffect = new XpEffect { XpValue = 10 }; break;
                 case PirateRelic r: r.cooldown = 3; r.radius = 2; r.itens = heal; break;
                 case SkillByKillsStackRelic r: r.stackToSkill = 20; r.hasStacks = true; r.effects.Add(new HealEffect()); break;

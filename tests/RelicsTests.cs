@@ -39,6 +39,9 @@ public class RelicsTests
         List<string> exceptions = StartRun(index);
         Player player = PlayersManager.Instance.playerList[0];
         Relic relic = player.relics[0];
+        player.GetDamage(new DamageInfo { damage = 10, damageOwner = GameManager.Instance.enemies[0] });   // on-damage relics
+        TestHost.Tap("Player/Dash");                                                                       // on-dash relics
+        Engine.Run(1f);
         Assert.Equal(index.ToString("000"), relic.id);
         Assert.Empty(exceptions);
         RelicGameUI ui = NewUIManager.Instance.relics[0];

@@ -365,7 +365,7 @@ public class Actor : MonoBehaviour
     void ApplyDamage(DamageInfo damageInfo, float damagedTime)
     {
         bool wasDead = dead || status.IsDead();
-        status.Damage(damageInfo.damage, damageInfo.damageOwner);
+        status.Damage(damageInfo.damage, this);
         onGetDamage?.Invoke(damageInfo);
         if (!status.IsDead())
         {
