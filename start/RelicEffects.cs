@@ -129,10 +129,11 @@ public static partial class Scenes
         for (int i = 0; i < 2; i++)
         {
             var relic = Child("Relic" + i, canvas, -900 + 100 * i, 450).AddComponent<RelicGameUI>();
-            relic.relicImage = relic.gameObject.AddComponent<Image>();
+            relic.relicImage = NewImage("Relic" + i + "Icon", relic.transform, 0, 0, true);
             relic.cooldownBar = Child("Cooldown", relic.transform, 0, -40).AddComponent<CooldownBar>();
             relic.cooldownBar.cooldownBar = relic.cooldownBar.gameObject.AddComponent<Image>();
-            relic.stackText = Text("Stacks", relic.transform);
+            relic.stackText = Text("Relic" + i + "Stacks", relic.transform);
+            relic.stackText.gameObject.AddComponent<Shown>().text = relic.stackText;
             relic.gameObject.SetActive(false);
             hud.relics.Add(relic);
 
@@ -140,6 +141,29 @@ public static partial class Scenes
             menu.index = i;
             menu.relicImage = menu.gameObject.AddComponent<Image>();
             game.onStartGame.AddListener(menu.Setup);
+        }
+        new GameObject("RelicLog").AddComponent<RelicLog>();
+    }
+}
+
+/// <summary>
+/// The host's log of what the relics change in a run: player 1's max HP, the rerolls, the relic
+/// skills and the damage they dealt.
+/// </summary>
+public class RelicLog : MonoBehaviour
+{
+    string shown;
+
+    private void Update()
+    {
+        if (PlayersManager.Instance.playerList.Count == 0) return;
+        Player player = PlayersManager.Instance.playerList[0];
+        string now = "max hp " + player.status.status.HP.Value + ", rerolls " + GameManager.Instance.Rerolls + ", relic skills " + player.RelicSkills.Count
+            + ", relic damage " + (int)StatisticsManager.Instance.statisticsData.relic_damage_data.damage;
+        if (now != shown)
+        {
+            shown = now;
+            System.Console.WriteLine("  Relics: " + now);
         }
     }
 }
