@@ -118,6 +118,7 @@ public static partial class Scenes
         {
             info.stages[i] = Stage(i);
         }
+        Squad(info);
     }
 
     // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), no difficulty change
@@ -147,6 +148,7 @@ public static partial class Scenes
         second.enemies.Add(new WaveEnemy { enemy = bat, quantity = 2, probability = 0.5f });
         stage.waves.Add(first);
         stage.waves.Add(second);
+        Captures(stage, i);
         return stage;
     }
 }

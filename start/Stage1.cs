@@ -87,6 +87,7 @@ public static partial class Scenes
         hud.traitUIPrefab = Template<TraitUI>("TraitUI", prefabs.transform);
         hud.traitUIPrefab.badgeImage = hud.traitUIPrefab.gameObject.AddComponent<Image>();
         hud.traitUIPrefab.traitLevel = Text("Level", hud.traitUIPrefab.transform);
+        TraitHud(hud);
 
         UIManager ui = new GameObject("UIManager").AddComponent<UIManager>();
         ui.traitInfoMenu = Child("TraitInfo", canvas, 0, 0);
@@ -99,7 +100,7 @@ public static partial class Scenes
         Set(ui, "settingsContinue", NewButton("Continue", canvas, 0, -300, ui.CloseMenus));
         Set(ui, "rewardsMenu", Menu<NewRewardCardMenu>(canvas, "RewardsMenu"));
         Set(ui, "eventsMenu", Menu<EventScreen>(canvas, "EventsMenu"));
-        Set(ui, "captureMenu", Menu<NewSquadMemberCardSelectionMenu>(canvas, "CaptureMenu"));
+        Set(ui, "captureMenu", CaptureMenu(canvas));
         Set(ui, "upgradesMenu", UpgradesMenu(canvas));
         Set(ui, "rerollCapture", Reroll(canvas));
         Set(ui, "rerollUpg", Reroll(canvas));

@@ -23,6 +23,8 @@ public static class TestHost
         Engine.Reset(dataPath);
         LocalPlayerPrefs.Deserialize(Encoding.UTF8.GetBytes(EmptySave));
         LocalPlayerPrefs.initialized = false;
+        // A delayed save of the previous test that ran after its reset failed midway and left this set.
+        typeof(LocalPlayerPrefs).GetField("_saving", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         PrireliaManager.INSTANCE = null;
         SaveManager.Use(new NewSaveSystem());
         return dataPath;

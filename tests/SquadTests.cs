@@ -1,0 +1,66 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs 26 and 27: capturing a squad member and the traits it brings, in the Stage1 scene.
+public class SquadTests
+{
+    static PlayersManager Players => PlayersManager.Instance;
+
+    static void StartRun()
+    {
+        TestHost.Reset();
+        Scenes.Register();
+        Scenes.StartServer();
+        SceneManager.LoadScene("Menu");
+        Engine.Frame();
+        SceneManager.LoadScene("Stage1");
+        Engine.Run(0.5f);
+    }
+
+    // Runs until the capture menu is up and its cards have landed, picking a card of any level-up
+    // menu that opens meanwhile.
+    static bool CaptureMenuOpen()
+    {
+        for (float t = 0; t < 10; t += 0.5f)
+        {
+            var menu = Object.FindObjectOfType<NewSquadMemberCardSelectionMenu>();
+            if (menu != null && !menu.onAnim) return true;
+            var levelUp = Object.FindObjectOfType<NewUpgradeCardSelectionMenu>();
+            if (levelUp != null && !levelUp.onAnim) TestHost.Tap("UI/Submit");
+            Engine.Run(0.5f);
+        }
+        return false;
+    }
+
+    [Fact]
+    public void TheShardOfTheSecondWaveAddsBrautToTheSquadNothingWithSixSlotsFull()
+    {
+        StartRun();
+        Player player = Players.playerList[0];
+        GameManager.Instance.SkipWave();
+        Assert.True(Engine.RunUntil(() => GameManager.Instance.currentWave == 1, 2f));
+        Enemy carrier = GameManager.Instance.enemies.Find(e => e.actorInfo.ID == "Carrier");
+        GameObject shard = carrier.drop;
+        carrier.GetDamage(new DamageInfo { damage = 100 });
+        Assert.True(CaptureMenuOpen());
+        TestHost.Tap("UI/Submit");
+        Assert.Null(Object.FindObjectOfType<NewSquadMemberCardSelectionMenu>());
+        Assert.Equal(CharacterEnum.Braut, player.AdquiredSkills[0].skill.characterIndex);
+        Trait shared = DataCarrier.Instance.GetCharacter(CharacterEnum.Braut).traits[0];
+        Assert.Equal(2, Players.myTraits[shared]);
+
+        // Six slots: the player and five members. A sixth member is refused and the menu closes.
+        for (var c = CharacterEnum.Deruto; c <= CharacterEnum.Nana; c++)
+        {
+            player.InitializeAdiquiredSkill((SkillStruct)DataCarrier.Instance.GetCharacter(c).characterSupp.Clone());
+        }
+        SimplePool.Spawn(shard, player.center.position, Quaternion.identity).GetComponent<ShardGetCharacter>().target = player;
+        Assert.True(CaptureMenuOpen());
+        TestHost.Tap("UI/Submit");
+        Assert.Null(Object.FindObjectOfType<NewSquadMemberCardSelectionMenu>());
+        Assert.Equal(5, player.AdquiredSkills.Count);
+        Assert.Equal(2, Players.myTraits[shared]);
+        Assert.False(SettingsManager.Instance.isPaused);
+    }
+}
