@@ -152,5 +152,44 @@ public static partial class Scenes
         badge.badges.Add(null);
         hud.myTraitInfo = TraitPanel("TraitPopup", hud.traitContainer.parent);
         hud.myTraitInfo.gameObject.SetActive(false);
+        new GameObject("SquadLog").AddComponent<SquadLog>();
+    }
+}
+
+/// <summary>
+/// The host's log of the squad: a capture menu's offer, and the squad and its traits when they
+/// change.
+/// </summary>
+public class SquadLog : MonoBehaviour
+{
+    bool menu;
+    string squad = "";
+
+    private void Update()
+    {
+        var capture = FindObjectOfType<NewSquadMemberCardSelectionMenu>();
+        if ((capture != null && !capture.onAnim) != menu)
+        {
+            menu = !menu;
+            if (menu) System.Console.WriteLine("  Capture: " + capture.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered");
+        }
+        PlayersManager players = PlayersManager.Instance;
+        var members = new List<string>();
+        foreach (Player player in players.playerList)
+        {
+            members.Add(player.character.name);
+            members.AddRange(player.AdquiredSkills.ConvertAll(s => s.skill.characterIndex.ToString()));
+        }
+        var traits = new List<string>();
+        foreach (KeyValuePair<Trait, int> trait in players.myTraits)
+        {
+            traits.Add(trait.Key.name + " " + trait.Value);
+        }
+        string now = "  Squad: " + string.Join(" ", members) + "; traits " + string.Join(", ", traits) + "; applied " + players.appliedTraits.Count;
+        if (now != squad && members.Count > 0)
+        {
+            squad = now;
+            System.Console.WriteLine(squad);
+        }
     }
 }

@@ -63,4 +63,34 @@ public class SquadTests
         Assert.Equal(2, Players.myTraits[shared]);
         Assert.False(SettingsManager.Instance.isPaused);
     }
+
+    [Fact]
+    public void TwoOfATraitInTheSquadApplyItsBehaviourOnlyTheMenusOwnerTogglesTraitInfo()
+    {
+        TestHost.Menu();
+        Scenes.StartServer();
+        UnityEngine.InputSystem.InputSystem.AddDevice<UnityEngine.InputSystem.Gamepad>();
+        TestHost.Talk("Coop");
+        DataCarrier.Instance.SelectCharacter(CharacterEnum.Braut, 1);
+        SceneManager.LoadScene("Stage1");
+        Engine.Run(0.5f);
+        Assert.Equal(2, Players.playerList.Count);                     // Sid and Braut share Hunter
+        Assert.Equal(new[] { 2, 1, 1 }, new System.Collections.Generic.List<int>(Players.myTraits.Values));
+        Assert.IsType<HunterTraitBehaviour>(Assert.Single(Players.appliedTraits));
+        TraitUI[] badges = NewUIManager.Instance.traitContainer.GetComponentsInChildren<TraitUI>();
+        Assert.Equal(new[] { "Hunter2", "Status1", "Bouncy1" }, System.Array.ConvertAll(badges, b => b.myTrait.name + b.traitLevel.text));
+
+        GameObject info = UIManager.Instance.traitInfoMenu;
+        UIManager.Instance.SelectButtonPress(Players.playerList[0]);
+        Assert.False(info.activeSelf);                                  // no menu open
+        TestHost.Tap("Player/Start");
+        Engine.Run(1f);
+        Assert.Equal(0, MultiplayerUISelector.Instance.playerToControlIndex);
+        UIManager.Instance.SelectButtonPress(Players.playerList[1]);
+        Assert.False(info.activeSelf);                                  // not the menu's owner
+        TestHost.Tap("Player/Select");
+        Assert.True(info.activeSelf);
+        TestHost.Tap("Player/Select");
+        Assert.False(info.activeSelf);
+    }
 }
