@@ -5,20 +5,10 @@ using UnityEngine;
 public static partial class Scenes
 {
     // Every character in CharacterEnum order, as its Character asset holds it: texts (their
-    // localization keys), element, gender, a blank head, a trait shared with its neighbours, its
-    // support skill; and the price of a character upgrade.
+    // localization keys), element, gender, a blank head (traits and support skills: Squad); and the
+    // price of a character upgrade.
     static void Characters(CharacterInfo info)
     {
-        for (int i = 0; i < 3; i++)
-        {
-            var trait = ScriptableObject.CreateInstance<Trait>();
-            trait.name = trait.traitName = trait.traitNameLoc = "Trait" + i;
-            trait.traitDescription = "Trait" + i + "_description";
-            trait.traitIcon = new Sprite { name = "Trait" + i + "Icon" };
-            trait.traitData.Add(new TraitData { quantity = 2 });
-            trait.traitData.Add(new TraitData { quantity = 4 });
-            info.traits.Add(trait);
-        }
         for (var c = CharacterEnum.Sid; c <= CharacterEnum.LiuKong; c++)
         {
             var character = ScriptableObject.CreateInstance<Character>();
@@ -31,14 +21,7 @@ public static partial class Scenes
             character.characterElement = (Element)((int)c % 6 + 1);
             character.gender = (Gender)((int)c % 2);
             character.characterHead = new Sprite { name = c + "Head" };
-            character.traits.Add(info.traits[(int)c % 3]);
-            var support = ScriptableObject.CreateInstance<SupportSkill>();
-            support.name = support.skillName = c + "Support";
-            support.description = c + "Support_description";
-            support.characterIndex = c;
-            character.characterSupp = new SkillStruct { skill = support, skillLevel = 1 };
             character.character = Creature(c);
-            // Unity gives a creature asset's serialized Status its defaults when the run's data has none.
             info.characterList.Add(character);
         }
         info.upgradeCost.coins = 2000;
