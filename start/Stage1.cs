@@ -118,6 +118,7 @@ public static partial class Scenes
             go.SetActive(false);
         }
         ui.traitInfoMenu.SetActive(false);
+        StageMapsScene(canvas, prefabs.transform, hud, ui);
         players.SetActive(true);
         new GameObject("RunLog").AddComponent<RunLog>();
     }

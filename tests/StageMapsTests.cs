@@ -1,0 +1,86 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Jobs 31-33: the Desert and Final stages the start appends, played in the Stage1 scene.
+public class StageMapsTests
+{
+    static GameManager Game => GameManager.Instance;
+    static Player Player => PlayersManager.Instance.playerList[0];
+
+    static GameManager StartStage(string name)
+    {
+        TestHost.Reset();
+        Scenes.Register();
+        Scenes.StartServer();
+        SceneManager.LoadScene("Menu");
+        Engine.Frame();
+        SaveManager.SaveInt("stage", DataCarrier.Instance.characterInfo.stages.FindIndex(s => s.name == name));
+        SceneManager.LoadScene("Stage1");
+        Engine.Run(0.5f);
+        return Game;
+    }
+
+    static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Engine.Frame();
+        Input.SetKey(key, false);
+    }
+
+    [Fact]
+    public void WindBlowsUpAndThePiggyBankChargesWithoutLosingCharge()
+    {
+        StartStage("Desert");
+        var wind = (WindClimatic)BaseClimatic.Instance;
+        Assert.True(Engine.RunUntil(() => wind.eventStrenght == 1, 5f));
+        Assert.Equal(50, wind.chuva[0].emission.rateOverTime.constant);
+        ChargeCollectProp pig = Object.FindObjectOfType<Cofrinho>().GetComponent<ChargeCollectProp>();
+        Player.transform.position = pig.transform.position;
+        Engine.Run(1f);
+        float charge = pig.cd;
+        Assert.True(charge > 0);
+        Player.transform.position = pig.transform.position + Vector3.right * 5;
+        Engine.Run(1f);
+        Assert.Equal(charge, pig.cd);                                  // kept while nobody charges
+        Player.transform.position = pig.transform.position;
+        Assert.True(Engine.RunUntil(() => pig.finish, 5f));
+        Assert.Equal(1, SaveManager.LoadInt("pigBankTimes"));
+    }
+
+    [Fact]
+    public void BossRagesUnderHalfHpAndSkipWaveReleasesTheWait()
+    {
+        GameManager game = StartStage("Desert");
+        game.SkipWave();
+        Assert.True(Engine.RunUntil(() => game.actualBoss.Count == 1, 4f));
+        var boss = (Boss)game.actualBoss[0];
+        Assert.Same(boss, Object.FindObjectOfType<BossHpBar>().owner);
+        boss.status.currentHp = boss.status.status.HP.Value * 0.4f;
+        Engine.Frame();
+        Assert.True(boss.rage);
+        Assert.Equal(3, boss.minTime);
+        Assert.Equal(2, boss.Skills[0].skillLevel);
+
+        game.SkipWave();                                               // the boss still stands
+        Engine.Run(1f);
+        Press(KeyCode.H);                                              // the desert's second map
+        Assert.True(Engine.RunUntil(() => game.gameFinished, 8f));
+        Assert.Equal(1, SaveManager.LoadInt("BossesKilled"));
+        Assert.Equal(1, SaveManager.LoadInt("Wins"));
+    }
+
+    [Fact]
+    public void AllDeadDuringTheFinalTransitionLoses()
+    {
+        GameManager game = StartStage("Final");
+        Press(KeyCode.H);
+        Assert.True(Engine.RunUntil(() => FinalStageMap.Instance.map2.activeSelf, 4f));
+        Assert.IsType<Melkar>(game.actualBoss[0]);
+        Assert.True(SettingsManager.Instance.isPaused);
+        Player.GetDamage(new DamageInfo { damage = 1000 });
+        Assert.True(Engine.RunUntil(() => game.gameFinished, 6f));
+        Assert.Equal(1, SaveManager.LoadInt("Losses"));
+        Assert.Equal(0, SaveManager.LoadInt("Wins"));
+    }
+}
