@@ -22,6 +22,7 @@ public static partial class Scenes
     static void StageMapsScene(Transform canvas, Transform prefabs, NewUIManager hud, UIManager ui)
     {
         canvas.gameObject.AddComponent<TurnOffCanvas>();
+        Object.FindObjectOfType<GameManager>().chaoRayMask = 1 << 31;
         hud.bossHpBarsContainer = Child("BossBars", canvas, 0, 400).transform;
         hud.bossHpBarPrefab = Template<BossHpBar>("BossHpBar", prefabs);
         hud.bossHpBarPrefab.lifeBar = hud.bossHpBarPrefab.gameObject.AddComponent<Image>();
@@ -102,7 +103,7 @@ public static partial class Scenes
         stage.waves.Add(Weather(1, scorpion));
         var boss = new Wave { spawnRate = 3, wavePassType = WavePassType.SPECIAL_BEHAVIOR };
         boss.enemies.Add(new WaveEnemy { enemy = scorpion, probability = 1 });
-        boss.bossList.Add(new BossEnemy { enemy = BossCreature<Boss>("Golem", 300) });
+        boss.bossList.Add(new BossEnemy { enemy = BossCreature<Boss>("Golem", 150) });
         stage.waves.Add(boss);
         return stage;
     }
@@ -133,6 +134,7 @@ public static partial class Scenes
 
     // The final stage: snow, XP plants to charge, the final event's crystal (charge it 5 s: the
     // final battle, also h), the transition, Melkar on the second map (his death wins the run).
+    // The ground (layer 31, "chaoRay") is where the plants grow.
     // After Liu's quest item (Desert), Liu's last item shows from wave 1; charged, Liu Kong joins.
     static StageSO Final(int i)
     {
@@ -144,8 +146,15 @@ public static partial class Scenes
         final.playerSpawnPosition = Vector3.zero;
         final.melkarSpawnPosition = Part("MelkarSpawn", final.map2.transform).transform;
         final.melkarSpawnPosition.localPosition = new Vector3(0, 6, 0);
-        final.melkarInfo = BossCreature<Melkar>("Melkar", 2000);
+        final.melkarInfo = BossCreature<Melkar>("Melkar", 300);
+        Base(final.melkarInfo.status.status.BaseDamage, 2);
         final.maxXpPlantsAlive = 3;
+        GameObject ground = Part("Ground", final.map1.transform);
+        ground.layer = 31;
+        ground.tag = "chaoRay";
+        var groundCollider = ground.AddComponent<CircleCollider2D>();
+        groundCollider.isTrigger = true;
+        groundCollider.radius = 25;
         var plant = Prop("XpPlant", assets, Vector2.zero, 3, new XPChargeCollectReward { xpQuantity = new Vector2(3, 6) });
         final.plants.Add(new JunglePlant { plantPrefab = plant, chance = 1 });
         final.stageTransition = Transition(map.transform);
@@ -305,16 +314,19 @@ public class TransitionAnimation : MonoBehaviour
 /// </summary>
 public class StageMapsLog : MonoBehaviour
 {
-    float weather;
+    float weather, previous;
     readonly HashSet<object> seen = new HashSet<object>();
 
     private void Update()
     {
-        if (BaseClimatic.Instance != null && Mathf.Round(BaseClimatic.Instance.eventStrenght * 10) != Mathf.Round(weather * 10))
+        // The weather's strength once its change has settled.
+        float strength = BaseClimatic.Instance != null ? BaseClimatic.Instance.eventStrenght : 0;
+        if (strength == previous && strength != weather)
         {
-            weather = BaseClimatic.Instance.eventStrenght;
+            weather = strength;
             System.Console.WriteLine("  Weather " + BaseClimatic.Instance.GetType().Name + ": " + weather.ToString("0.0"));
         }
+        previous = strength;
         foreach (ChargeCollectProp prop in FindObjectsOfType<ChargeCollectProp>(false))
         {
             if (prop.finish && seen.Add(prop))
