@@ -119,6 +119,7 @@ public static partial class Scenes
             Stage(info.stages[i], i);
         }
         Squad(info);
+        StageMaps(info);
     }
 
     // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), no difficulty change

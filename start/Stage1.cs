@@ -120,6 +120,7 @@ public static partial class Scenes
         }
         ui.traitInfoMenu.SetActive(false);
         RelicUI(game, hud, ui, canvas);
+        StageMapsScene(canvas, prefabs.transform, hud, ui);
         players.SetActive(true);
         new GameObject("RunLog").AddComponent<RunLog>();
     }
