@@ -118,6 +118,7 @@ public static partial class Scenes
         {
             info.stages[i] = Stage(i);
         }
+        Events(info);
     }
 
     // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), no difficulty change

@@ -112,6 +112,7 @@ public static partial class Scenes
         }
         Set(ui, "upgradesPrefabs", legacyCards);
         ui.endgameStatsScreen = EndScreen(canvas, ui);
+        EventScreens(ui, hud, game, manager.playerPrefab);
         foreach (var menu in new[] { "victory", "defeat", "rewardsMenu", "eventsMenu", "captureMenu", "upgradesMenu" })
         {
             GameObject go = Get(ui, menu) as GameObject ?? ((Component)Get(ui, menu)).gameObject;

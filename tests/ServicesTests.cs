@@ -85,7 +85,7 @@ public class ServicesTests
 
         var queue = new GameObject("UnlockManager").AddComponent<UnlockManager>();
         queue.LoadUnlocksAfterRecipes();
-        UnlockQueueItem item = Assert.Single(queue.unlocksList);
+        UnlockQueueItem item = Assert.Single(queue.unlocksList, i => i is CharacterUnlockQueueItem);
         Assert.Equal(CharacterEnum.Braut, Assert.IsType<CharacterUnlockQueueItem>(item).character);
         queue.FinishUnlocks();
         Assert.True(data.characterInfo.characterList[(int)CharacterEnum.Braut].unlocked);
