@@ -10,7 +10,13 @@ public class EventsTests
 {
     static GameManager Game => GameManager.Instance;
     static Player Player => PlayersManager.Instance.playerList[0];
-    static GameObject Rewards => ((Component)typeof(UIManager).GetField("rewardsMenu", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UIManager.Instance)).gameObject;
+    static GameObject Rewards => Menu("rewardsMenu");
+    static GameObject Capture => Menu("captureMenu");
+
+    static GameObject Menu(string field)
+    {
+        return ((Component)typeof(UIManager).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(UIManager.Instance)).gameObject;
+    }
 
     // A run on the events stage; arrange changes its waves before the scene loads.
     static void StartRun(Action<StageSO> arrange = null)
@@ -111,5 +117,62 @@ public class EventsTests
             Assert.True(DataCarrier.Instance.GetCoins() > coins || Player.passiveUpgrades.Sum(p => p.currentLevel) > levels, e.eventID);
             Game.SkipWave();
         }
+    }
+
+    // The stage's wave holding an event of type T, moved first.
+    static Action<StageSO> First<T>(int times = 1) where T : BaseEvent
+    {
+        return stage =>
+        {
+            Wave wave = stage.waves.Find(w => w.waveEvents.Count > 0 && w.waveEvents[0] is T);
+            for (int i = 0; i < times; i++) stage.waves.Insert(0, wave);
+        };
+    }
+
+    [Fact]
+    public void OnlyTheFirstGiftBoxCountsAndALossWithoutLoseRewardShowsTheMessage()
+    {
+        StartRun(First<GiftFindEvent>());
+        BaseEvent e = Game.stage.waves[0].waveEvents[0];
+        Transform anchor = null;
+        Play(e, () => (anchor = First<EventGiftBox>()?.transform.parent) != null && anchor.GetChild(1).gameObject.activeSelf && anchor.GetChild(1).GetComponent<Collider2D>().enabled);
+        Player.transform.position = anchor.GetChild(1).position;                  // the wrong box first
+        Engine.Run(0.1f);
+        Player.transform.position = anchor.GetChild(0).position;                  // then the right one: ignored
+        Assert.True(Until(() => NewUIManager.Instance.eventHeaderUI.text.text == I2.Loc.LocalizationManager.GetTranslation("Events/fail_event"), 10));
+        Assert.Contains("1/2", NewUIManager.Instance.eventUi.description.text);      // round 1's box only
+        Assert.False(e.completed);
+        Assert.Equal(0, SaveManager.LoadInt("EventWinCount"));
+        Assert.False(Rewards.activeSelf);
+    }
+
+    [Fact]
+    public void RescueShardSkipsACharacterAlreadyUnlockedOrNotInThePartyElseFreesIt()
+    {
+        RescueShardEvent rescue = null;
+        StartRun(stage =>
+        {
+            First<RescueShardEvent>(3)(stage);
+            rescue = (RescueShardEvent)stage.waves[0].waveEvents[0];
+            rescue.specificCharacter = true;
+            rescue.specificCharacterEnum = CharacterEnum.Dex;                          // not in the party
+        });
+        Character akari = DataCarrier.Instance.GetCharacter(rescue.shardToRescue);
+        Engine.Run(2f);
+        Assert.False(Game.skipBoss);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<EventScreen>());
+        rescue.specificCharacterEnum = Player.character.characterEnum;
+        akari.unlocked = true;                                                           // already unlocked
+        Game.SkipWave();
+        Engine.Run(2f);
+        Assert.Equal(1, Game.currentWave);
+        Assert.False(Game.skipBoss);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<EventScreen>());
+
+        akari.unlocked = false;
+        Game.SkipWave();
+        Play(rescue, () => Capture.activeSelf);                                     // the crystal charged: Akari's card
+        Assert.True(Game.skipBoss);
+        Assert.False(Game.gameFinished);
     }
 }
