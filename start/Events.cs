@@ -30,7 +30,6 @@ public static partial class Scenes
             e.eventText = e.eventText ?? "Events/" + e.eventID + "_text";
             e.initialWaitTime = 1;
             if (e.eventTime == 0) e.eventTime = 30;
-            e.winReward = new CoinReward { coinQuantity = 10 };
             var wave = new Wave { spawnRate = 3 };
             wave.enemies.AddRange(stage.waves[0].enemies);
             wave.waveEvents.Add(e);
@@ -312,5 +311,35 @@ public static partial class Scenes
         header.init = header.gameObject.AddComponent<StudioEventEmitter>();
         header.win = header.gameObject.AddComponent<StudioEventEmitter>();
         header.loss = header.gameObject.AddComponent<StudioEventEmitter>();
+        var log = new GameObject("EventLog").AddComponent<EventLog>();
+        game.onEventSucess.AddListener(() => System.Console.WriteLine("  Event won"));
+        game.onEventFail.AddListener(() => System.Console.WriteLine("  Event failed"));
+        log.screen = screen;
+    }
+}
+
+/// <summary>
+/// The host's log of the wave events: each event as its screen opens, and the reward card chosen.
+/// </summary>
+public class EventLog : MonoBehaviour
+{
+    public EventScreen screen;
+    bool open;
+    int rewards;
+
+    private void Update()
+    {
+        if (screen.gameObject.activeSelf != open)
+        {
+            open = screen.gameObject.activeSelf;
+            Wave wave = GameManager.Instance.stage.waves[GameManager.Instance.currentWave];
+            if (open) System.Console.WriteLine("  Event: " + (wave.waveEvents.Count > 0 ? wave.waveEvents[0].eventID : "") + " (j skips)");
+        }
+        var chosen = StatisticsManager.Instance.statisticsData.selected_rewards;
+        if (chosen.Count != rewards)
+        {
+            rewards = chosen.Count;
+            System.Console.WriteLine("  Reward: " + chosen[rewards - 1] + ", coins " + DataCarrier.Instance.GetCoins());
+        }
     }
 }
