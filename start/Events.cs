@@ -308,6 +308,7 @@ public static partial class Scenes
         header.headerText = Text("Header", header.transform);
         header.text = Text("Text", header.transform);
         header.group = header.gameObject.AddComponent<CanvasGroup>();
+        header.group.alpha = 0;
         header.init = header.gameObject.AddComponent<StudioEventEmitter>();
         header.win = header.gameObject.AddComponent<StudioEventEmitter>();
         header.loss = header.gameObject.AddComponent<StudioEventEmitter>();

@@ -120,7 +120,7 @@ public class EventsTests
     }
 
     // The stage's wave holding an event of type T, moved first.
-    static Action<StageSO> First<T>(int times = 1) where T : BaseEvent
+    static Action<StageSO> MovedFirst<T>(int times = 1) where T : BaseEvent
     {
         return stage =>
         {
@@ -132,7 +132,7 @@ public class EventsTests
     [Fact]
     public void OnlyTheFirstGiftBoxCountsAndALossWithoutLoseRewardShowsTheMessage()
     {
-        StartRun(First<GiftFindEvent>());
+        StartRun(MovedFirst<GiftFindEvent>());
         BaseEvent e = Game.stage.waves[0].waveEvents[0];
         Transform anchor = null;
         Play(e, () => (anchor = First<EventGiftBox>()?.transform.parent) != null && anchor.GetChild(1).gameObject.activeSelf && anchor.GetChild(1).GetComponent<Collider2D>().enabled);
@@ -152,7 +152,7 @@ public class EventsTests
         RescueShardEvent rescue = null;
         StartRun(stage =>
         {
-            First<RescueShardEvent>(3)(stage);
+            MovedFirst<RescueShardEvent>(3)(stage);
             rescue = (RescueShardEvent)stage.waves[0].waveEvents[0];
             rescue.specificCharacter = true;
             rescue.specificCharacterEnum = CharacterEnum.Dex;                          // not in the party
