@@ -12,12 +12,12 @@ public static partial class Scenes
     // defeat ends the run), then the stage's own waves; and the event reward pool.
     static void Events(CharacterInfo info)
     {
-        info.EventRewards.rewards.Add(Reward("Coins", new CoinReward { coinQuantity = 100 }));
-        info.EventRewards.rewards.Add(Reward("Item", new ItemUpgradeReward()));
-        info.EventRewards.rewards.Add(Reward("ItemOrSupp", new ItemOrSuppUpgradeReward()));
+        info.EventRewards.rewards.Add(RewardEntry("Coins", new CoinReward { coinQuantity = 100 }));
+        info.EventRewards.rewards.Add(RewardEntry("Item", new ItemUpgradeReward()));
+        info.EventRewards.rewards.Add(RewardEntry("ItemOrSupp", new ItemOrSuppUpgradeReward()));
         StageSO stage = Stage(info.stages.Count);
         stage.name = stage.stageName = "Events";
-        Ground(stage.map, 30);
+        EventGround(stage.map, 30);
         var path = Part("NPCPath", stage.map.transform).AddComponent<NPCPath>();
         path.pathways = new List<Transform> { Part("P0", path.transform).transform, Part("P1", path.transform).transform, Part("P2", path.transform).transform };
         path.pathways[1].position = new Vector3(2, 1, 0);
@@ -39,7 +39,7 @@ public static partial class Scenes
         info.stages.Add(stage);
     }
 
-    static EventReward Reward(string id, BaseReward reward)
+    static EventReward RewardEntry(string id, BaseReward reward)
     {
         reward.rewardText = "Events/reward_" + id;
         var tier = new RewardTier { rewardID = id, RewardName = "Events/reward_" + id, RewardDescription = "Events/reward_" + id, Reward = reward };
@@ -48,7 +48,7 @@ public static partial class Scenes
 
     // Ground the whole map round: the "chaoRay" collider the positions of items and enemies are
     // checked against (layer 31, GameManager.chaoRayMask).
-    static void Ground(Map map, float radius)
+    static void EventGround(Map map, float radius)
     {
         GameObject ground = Part("Ground", map.transform);
         ground.tag = "chaoRay";
@@ -60,7 +60,7 @@ public static partial class Scenes
     // Every wave event of the game but the stage ones (climatic, final), with its prefabs.
     static List<BaseEvent> WaveEvents()
     {
-        QuestItem trash = Trigger<QuestItem>("Trash", 0.5f);
+        QuestItem trash = EventProp<QuestItem>("Trash", 0.5f);
         var gifts = new List<GiftItem> { Gift("Gift"), Gift("GiftEmpty") };
         return new List<BaseEvent>
         {
@@ -72,9 +72,9 @@ public static partial class Scenes
             new GiftFindEvent { rotationAnchorPrefab = Asset("RotationAnchor"), eventGiftPrefab = GiftBox(), anchorSpawnPosition = new Vector2(0, 3), maxRounds = 2, rotationCurve = AnimationCurve.Linear(0, 0, 1, 1) },
             new BasketEvent { basketHopPrefab = Hoop(), basketballPrefab = Ball(), quantity = 2 },
             new JugglingEvent { soccerBallPrefab = SoccerBall(), quantity = 3 },
-            new EnergizeCrystalsEvent { eventCrystalPrefab = Crystal(), positions = { new Vector2(3, 0), new Vector2(-3, 0) } },
+            new EnergizeCrystalsEvent { eventCrystalPrefab = EnergyCrystal(), positions = { new Vector2(3, 0), new Vector2(-3, 0) } },
             new ItemQueueEvent { eventText = "Events/collect", itemQueueBasketPrefab = QueueBasket(), basketSpawnPositions = { new Vector2(0, -4) }, itemQueuePrefab = Queue(), questItem = Follower(), itemMinSpawnRadius = 2, itemMaxSpawnRadius = 3, quantity = 3, maxQuantity = 3 },
-            new SurfEvent { eventText = "Events/collect", questItem = trash, quantity = 3, maxQuantity = 6, eventStarterArchetype = Trigger<SurfEventStarter>("SurfStarter", 0.5f), surf = Asset("Surfboard"), moveWithForceParams = new MoveWithForceParams(), statusUpgrade = new StatusUpgrade() },
+            new SurfEvent { eventText = "Events/collect", questItem = trash, quantity = 3, maxQuantity = 6, eventStarterArchetype = EventProp<SurfEventStarter>("SurfStarter", 0.5f), surf = Asset("Surfboard"), moveWithForceParams = new MoveWithForceParams(), statusUpgrade = new StatusUpgrade() },
             new FrogEvent { frogPrefab = Frog() },
             new SawBladesEvent { sawPrefab = Saw(), spawnAmount = 3, eventTime = 8 },
             new BlindEvent { eventTime = 8 },
@@ -83,7 +83,7 @@ public static partial class Scenes
     }
 
     // A prefab with a sprite and a trigger of the given radius.
-    static T Trigger<T>(string name, float radius) where T : Component
+    static T EventProp<T>(string name, float radius) where T : Component
     {
         GameObject go = Asset(name);
         go.AddComponent<SpriteRenderer>();
@@ -93,26 +93,26 @@ public static partial class Scenes
         return go.AddComponent<T>();
     }
 
-    static T Sprite<T>(string name, Transform parent) where T : Component
+    static T EventSprite<T>(string name, Transform parent) where T : Component
     {
         GameObject go = Part(name, parent);
         go.AddComponent<SpriteRenderer>();
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
-    static ParticleSystem Particles(string name, Transform parent)
+    static ParticleSystem EventParticles(string name, Transform parent)
     {
         return Part(name, parent).AddComponent<ParticleSystem>();
     }
 
     static GiftItem Gift(string name)
     {
-        GiftItem gift = Trigger<GiftItem>(name, 0.6f);
+        GiftItem gift = EventProp<GiftItem>(name, 0.6f);
         gift.presenteFull = Part("Full", gift.transform).transform;
-        gift.presenteTampa = Sprite<Transform>("Lid", gift.presenteFull);
-        gift.presenteBox = Sprite<Transform>("Box", gift.presenteFull);
-        gift.shadow = Sprite<SpriteRenderer>("Shadow", gift.transform);
-        gift.particle = Particles("Particle", gift.transform);
+        gift.presenteTampa = EventSprite<Transform>("Lid", gift.presenteFull);
+        gift.presenteBox = EventSprite<Transform>("Box", gift.presenteFull);
+        gift.shadow = EventSprite<SpriteRenderer>("Shadow", gift.transform);
+        gift.particle = EventParticles("Particle", gift.transform);
         gift.Items.Add(Asset("Candy"));
         gift.quantity = 3;
         return gift;
@@ -125,31 +125,31 @@ public static partial class Scenes
         leaves.circleCollider = go.AddComponent<CircleCollider2D>();
         leaves.circleCollider.isTrigger = true;
         leaves.spriteRenderer = go.AddComponent<SpriteRenderer>();
-        leaves.shadowRenderer = Sprite<SpriteRenderer>("Shadow", go.transform);
-        leaves.leavesParticle = Particles("Leaves", go.transform);
-        leaves.correctParticles = Particles("Correct", go.transform);
-        leaves.incorrectParticles = Particles("Incorrect", go.transform);
+        leaves.shadowRenderer = EventSprite<SpriteRenderer>("Shadow", go.transform);
+        leaves.leavesParticle = EventParticles("Leaves", go.transform);
+        leaves.correctParticles = EventParticles("Correct", go.transform);
+        leaves.incorrectParticles = EventParticles("Incorrect", go.transform);
         return leaves;
     }
 
     static EventGiftBox GiftBox()
     {
-        EventGiftBox box = Trigger<EventGiftBox>("GiftBox", 0.5f);
+        EventGiftBox box = EventProp<EventGiftBox>("GiftBox", 0.5f);
         box.gameObject.AddComponent<Animator>();
-        Set(box, "rewardRenderer", Sprite<SpriteRenderer>("Reward", box.transform));
+        Set(box, "rewardRenderer", EventSprite<SpriteRenderer>("Reward", box.transform));
         foreach (var ps in new[] { "highlightPS", "winPS", "losePS", "interactablePS" })
         {
-            Set(box, ps, Particles(ps, box.transform));
+            Set(box, ps, EventParticles(ps, box.transform));
         }
         return box;
     }
 
     static BasketHop Hoop()
     {
-        BasketHop hoop = Trigger<BasketHop>("Hoop", 1f);
+        BasketHop hoop = EventProp<BasketHop>("Hoop", 1f);
         hoop.target = hoop.transform;
-        hoop.visuals = Sprite<SpriteRenderer>("Visuals", hoop.transform);
-        hoop.winParticleSystem = Particles("Win", hoop.transform);
+        hoop.visuals = EventSprite<SpriteRenderer>("Visuals", hoop.transform);
+        hoop.winParticleSystem = EventParticles("Win", hoop.transform);
         hoop.onPoint = new UnityEvent();
         return hoop;
     }
@@ -161,8 +161,8 @@ public static partial class Scenes
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         go.AddComponent<CircleCollider2D>().isTrigger = true;
         var ball = go.AddComponent<Basketball>();
-        ball.visual = Sprite<SpriteRenderer>("Visual", go.transform);
-        ball.interactablePS = Particles("Interactable", go.transform);
+        ball.visual = EventSprite<SpriteRenderer>("Visual", go.transform);
+        ball.interactablePS = EventParticles("Interactable", go.transform);
         ball.shootCurve = AnimationCurve.Linear(0, 0, 1, 1);
         ball.raio = 0.5f;
         ball.onThrow = new UnityEvent();
@@ -171,21 +171,21 @@ public static partial class Scenes
 
     static SoccerBall SoccerBall()
     {
-        SoccerBall ball = Trigger<SoccerBall>("SoccerBall", 0.5f);
-        ball.visual = Sprite<SpriteRenderer>("Visual", ball.transform);
-        ball.interactablePS = Particles("Interactable", ball.transform);
-        ball.baseShadow = Sprite<BaseShadow>("Shadow", ball.transform);
+        SoccerBall ball = EventProp<SoccerBall>("SoccerBall", 0.5f);
+        ball.visual = EventSprite<SpriteRenderer>("Visual", ball.transform);
+        ball.interactablePS = EventParticles("Interactable", ball.transform);
+        ball.baseShadow = EventSprite<BaseShadow>("Shadow", ball.transform);
         ball.onJuggling = new UnityEvent();
         ball.onDrop = new UnityEvent();
         return ball;
     }
 
-    static EventCrystal Crystal()
+    static EventCrystal EnergyCrystal()
     {
-        EventCrystal crystal = Trigger<EventCrystal>("Crystal", 1f);
-        crystal.cristal = Sprite<Transform>("Crystal", crystal.transform);
-        crystal.ParticleSystem = Particles("Particles", crystal.transform);
-        crystal.cooldownImage = Sprite<SpriteRenderer>("Cooldown", crystal.transform);
+        EventCrystal crystal = EventProp<EventCrystal>("Crystal", 1f);
+        crystal.cristal = EventSprite<Transform>("Crystal", crystal.transform);
+        crystal.ParticleSystem = EventParticles("Particles", crystal.transform);
+        crystal.cooldownImage = EventSprite<SpriteRenderer>("Cooldown", crystal.transform);
         crystal.timeToComplete = 2;
         crystal.onFinish = new UnityEvent();
         return crystal;
@@ -193,22 +193,22 @@ public static partial class Scenes
 
     static ItemQueueBasket QueueBasket()
     {
-        ItemQueueBasket basket = Trigger<ItemQueueBasket>("QueueBasket", 1f);
+        ItemQueueBasket basket = EventProp<ItemQueueBasket>("QueueBasket", 1f);
         Set(basket, "decorations", new List<EventXmasDecoration>());
         return basket;
     }
 
     static ItemQueue Queue()
     {
-        ItemQueue queue = Trigger<ItemQueue>("ItemQueue", 0.3f);
+        ItemQueue queue = EventProp<ItemQueue>("ItemQueue", 0.3f);
         queue.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         return queue;
     }
 
     static ItemQueueFollower Follower()
     {
-        ItemQueueFollower follower = Trigger<ItemQueueFollower>("Ornament", 0.5f);
-        Set(follower, "shadow", Sprite<Transform>("Shadow", follower.transform).gameObject);
+        ItemQueueFollower follower = EventProp<ItemQueueFollower>("Ornament", 0.5f);
+        Set(follower, "shadow", EventSprite<Transform>("Shadow", follower.transform).gameObject);
         return follower;
     }
 
@@ -219,9 +219,9 @@ public static partial class Scenes
         go.AddComponent<PathFollower>();
         var frog = go.AddComponent<FrogNPCBehaviour>();
         frog.mainAnimator = go.AddComponent<Animator>();
-        frog.mainVisuals = Sprite<SpriteRenderer>("Visuals", go.transform);
-        frog.stateArrow = Sprite<SpriteRenderer>("Arrow", go.transform);
-        frog.rangeDisplay = Sprite<SpriteRenderer>("Range", go.transform);
+        frog.mainVisuals = EventSprite<SpriteRenderer>("Visuals", go.transform);
+        frog.stateArrow = EventSprite<SpriteRenderer>("Arrow", go.transform);
+        frog.rangeDisplay = EventSprite<SpriteRenderer>("Range", go.transform);
         frog.forcedMovementTime = 1;
         frog.jumpPoint1 = new Vector2(5, 1);
         frog.jumpPoint2 = new Vector2(6, 0);
@@ -240,14 +240,14 @@ public static partial class Scenes
 
     static ShardEventCrystal ShardCrystal()
     {
-        ShardEventCrystal crystal = Trigger<ShardEventCrystal>("ShardCrystal", 1f);
+        ShardEventCrystal crystal = EventProp<ShardEventCrystal>("ShardCrystal", 1f);
         crystal.cristalSprites.AddRange(new Sprite[7]);
-        crystal.cristal = Sprite<Transform>("Crystal", crystal.transform);
-        crystal.cristalDeFora = Sprite<SpriteRenderer>("Outer", crystal.transform);
-        crystal.ParticleSystem = Particles("Particles", crystal.transform);
+        crystal.cristal = EventSprite<Transform>("Crystal", crystal.transform);
+        crystal.cristalDeFora = EventSprite<SpriteRenderer>("Outer", crystal.transform);
+        crystal.ParticleSystem = EventParticles("Particles", crystal.transform);
         crystal.circlesAnchor = Part("Circles", crystal.transform).transform;
         crystal.circlesTransform = crystal.circlesAnchor;
-        crystal.cooldownImage = Sprite<SpriteRenderer>("Cooldown", crystal.circlesAnchor);
+        crystal.cooldownImage = EventSprite<SpriteRenderer>("Cooldown", crystal.circlesAnchor);
         crystal.timeToComplete = 3;
         crystal.onFinish = new UnityEvent();
         crystal.onEndAnimation = new UnityEvent();
