@@ -120,6 +120,17 @@ public static partial class Scenes
         }
         Squad(info);
         StageMaps(info);
+        Events(info);
+    }
+
+    // A further stage after the lobby's, named, with the waves Stage gives it.
+    static StageSO NewStage(int i, string name)
+    {
+        var stage = ScriptableObject.CreateInstance<StageSO>();
+        stage.name = stage.stageName = name;
+        stage.stageId = i.ToString();
+        Stage(stage, i);
+        return stage;
     }
 
     // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), no difficulty change

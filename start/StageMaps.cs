@@ -51,13 +51,10 @@ public static partial class Scenes
         new GameObject("StageMapsLog").AddComponent<StageMapsLog>();
     }
 
-    // A stage as Stage(i) makes it, with its own name, map and waves.
+    // A stage as NewStage makes it, with its own map and waves.
     static StageSO MapStage(int i, string name, out Map map)
     {
-        var stage = ScriptableObject.CreateInstance<StageSO>();
-        stage.stageId = i.ToString();
-        Stage(stage, i);
-        stage.name = stage.stageName = name;
+        StageSO stage = NewStage(i, name);
         stage.waves.Clear();
         map = Asset(name + "Map").AddComponent<Map>();
         stage.map = map;
