@@ -32,7 +32,7 @@ public static partial class Scenes
         creature.Name = c.ToString();
         creature.status = Status(100, 3, 0);
         creature.skins.Add(new RuntimeAnimatorController { name = c + "Skin" });
-        creature.status.skills.Add(new SkillStruct { skill = Shot(c + "Shot", c, 10, 0.8f, 8) });
+        CharacterSkills(creature.status, c);
         return creature;
     }
 
@@ -147,6 +147,7 @@ public static partial class Scenes
         second.enemies.Add(new WaveEnemy { enemy = bat, quantity = 2, probability = 0.5f });
         stage.waves.Add(first);
         stage.waves.Add(second);
+        MovementWave(stage);
         return stage;
     }
 }

@@ -27,6 +27,7 @@ public static partial class Scenes
 
         var game = new GameObject("GameManager").AddComponent<GameManager>();
         game.gameStarted = true;
+        Ground(game);
         game.drops.Add(xp);
         game.enemyPrefab = EnemyPrefab(prefabs.transform);
         game.timeRewardCurve = AnimationCurve.Linear(0, 0, 1, 1);

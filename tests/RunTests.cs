@@ -71,8 +71,12 @@ public class RunTests
         game.SkipWave();
         Assert.True(Engine.RunUntil(() => game.currentWave == 1, 2f));
         Assert.True(game.enemies.FindAll(e => e.actorInfo.ID == "Bat").Count >= 4);   // its burst
-        game.SkipWave();
-        Assert.True(Engine.RunUntil(() => game.gameFinished, 2f));
+        while (!game.gameFinished && game.currentWave <= game.maxWave)
+        {
+            game.SkipWave();
+            Engine.RunUntil(() => game.gameFinished, 2f);
+        }
+        Assert.True(game.gameFinished);
         Assert.Equal(1, SaveManager.LoadInt("Wins"));
     }
 

@@ -24,11 +24,15 @@ namespace UnityEngine
         {
             syncContext = new FrameSynchronizationContext();
             SynchronizationContext.SetSynchronizationContext(syncContext);
-            foreach (GameObject go in gameObjects.ToArray())
+            // Objects made while others are destroyed (a tween started in an OnDisable) go too.
+            while (gameObjects.Exists(go => go && go.transform.parentRef == null))
             {
-                if (go && go.transform.parentRef == null)
+                foreach (GameObject go in gameObjects.ToArray())
                 {
-                    DestroyNow(go);
+                    if (go && go.transform.parentRef == null)
+                    {
+                        DestroyNow(go);
+                    }
                 }
             }
             gameObjects.Clear();

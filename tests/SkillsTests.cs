@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job 24: every character's skills and every enemy's movement, run in the Stage1 scene.
+public class SkillsTests
+{
+    static GameManager Game => GameManager.Instance;
+    static Player Player => PlayersManager.Instance.playerList[0];
+
+    static void StartRun(CharacterEnum c)
+    {
+        TestHost.Reset();
+        Scenes.Register();
+        SceneManager.LoadScene("Menu");
+        Engine.Frame();
+        DataCarrier.Instance.SelectCharacter(c);
+        SceneManager.LoadScene("Stage1");
+        Engine.Run(0.5f);
+        Player.status.currentHp = 100000;
+    }
+
+    [Fact]
+    public void EachCharactersSkillsRunAndHurtAndEachEnemysMovementRuns()
+    {
+        var errors = new List<string>();
+        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception || type == LogType.Error) errors.Add(text + "\n" + stack); };
+        Application.logMessageReceived += log;
+        try
+        {
+            for (var c = CharacterEnum.Sid; c <= CharacterEnum.LiuKong; c++)
+            {
+                StartRun(c);
+                TestHost.Tap("Player/AutoAim");
+                for (int i = 0; i < 360; i++)
+                {
+                    foreach (Enemy enemy in Game.enemies) enemy.transform.position = new Vector3(1.5f, 0, 0);
+                    Engine.Frame();
+                }
+                Assert.True(errors.Count == 0, c + ": " + string.Join("\n", errors));
+                // Akari's dance hurts only when the player steps with its notes.
+                Assert.True(c == CharacterEnum.Akari || Game.defeatedEnemies > 0 || Game.enemies.Exists(e => e.status.currentHp < e.status.status.HP.Value), c + " hurts no enemy");
+            }
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+        }
+    }
+}
