@@ -42,6 +42,22 @@ public class SkillsTests
                 // Akari's dance hurts only when the player steps with its notes.
                 Assert.True(c == CharacterEnum.Akari || Game.defeatedEnemies > 0 || Game.enemies.Exists(e => e.status.currentHp < e.status.status.HP.Value), c + " hurts no enemy");
             }
+
+            StartRun(CharacterEnum.Sid);
+            var enemies = new List<Enemy>();
+            var starts = new List<Vector3>();
+            foreach (PokemonScriptable info in Scenes.MovementEnemies())
+            {
+                starts.Add(Quaternion.Euler(0, 0, 25 * starts.Count) * Vector3.right * 5);
+                enemies.Add(Game.InstantiateEnemy(info, starts[starts.Count - 1]));
+                enemies[enemies.Count - 1].status.currentHp = 100000;
+            }
+            Engine.Run(4f);
+            Assert.True(errors.Count == 0, string.Join("\n", errors));
+            for (int i = 0; i < enemies.Count; i++)
+            {
+                Assert.True(Vector3.Distance(starts[i], enemies[i].transform.position) > 0.5f, enemies[i].actorInfo.ID + " does not move");
+            }
         }
         finally
         {

@@ -154,6 +154,7 @@ public class Actor : MonoBehaviour
     {
         InitializeComponents();
         StopTimedStates();
+        if (rb) rb.linearVelocity = Vector2.zero;
         actorInfo.AddMovimentScript(this);
 
         BindStatus((ActorStatus)actorInfo.status.Clone());
@@ -172,7 +173,6 @@ public class Actor : MonoBehaviour
         visuals.RemoveAll(v => v == null);
 
         gameObject.layer = status.GetLayer(this);
-        if (rb) rb.linearVelocity = Vector2.zero;
         if (col)
         {
             col.enabled = true;
