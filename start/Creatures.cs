@@ -32,7 +32,7 @@ public static partial class Scenes
         creature.Name = c.ToString();
         creature.status = Status(100, 3, 0);
         creature.skins.Add(new RuntimeAnimatorController { name = c + "Skin" });
-        creature.status.skills.Add(new SkillStruct { skill = Shot(c + "Shot", c, 10, 0.8f, 8) });
+        CharacterSkills(creature.status, c);
         return creature;
     }
 
@@ -133,8 +133,8 @@ public static partial class Scenes
         return stage;
     }
 
-    // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), no difficulty change
-    // on "normal" (entries 0 hard, 1 easy).
+    // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), then the movement
+    // wave; no difficulty change on "normal" (entries 0 hard, 1 easy).
     static void Stage(StageSO stage, int i)
     {
         stage.stageStatus = new StageStatus();
@@ -156,5 +156,6 @@ public static partial class Scenes
         stage.waves.Add(first);
         stage.waves.Add(second);
         Captures(stage, i);
+        MovementWave(stage);
     }
 }

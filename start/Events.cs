@@ -16,7 +16,7 @@ public static partial class Scenes
         info.EventRewards.rewards.Add(RewardEntry("Item", new ItemUpgradeReward()));
         info.EventRewards.rewards.Add(RewardEntry("ItemOrSupp", new ItemOrSuppUpgradeReward()));
         StageSO stage = NewStage(info.stages.Count, "Events");
-        EventGround(stage.map, 30);
+        stage.map.radius = 25;
         var path = Part("NPCPath", stage.map.transform).AddComponent<NPCPath>();
         path.pathways = new List<Transform> { Part("P0", path.transform).transform, Part("P1", path.transform).transform, Part("P2", path.transform).transform };
         path.pathways[1].position = new Vector3(2, 1, 0);
@@ -43,17 +43,6 @@ public static partial class Scenes
         reward.rewardText = "Events/reward_" + id;
         var tier = new RewardTier { rewardID = id, RewardName = "Events/reward_" + id, RewardDescription = "Events/reward_" + id, Reward = reward };
         return new EventReward { tiers = { tier } };
-    }
-
-    // Ground the whole map round: the "chaoRay" collider the positions of items and enemies are
-    // checked against (layer 31, GameManager.chaoRayMask).
-    static void EventGround(Map map, float radius)
-    {
-        GameObject ground = Part("Ground", map.transform);
-        ground.tag = "chaoRay";
-        ground.layer = 31;
-        ground.AddComponent<CircleCollider2D>().radius = radius;
-        map.radius = radius - 5;
     }
 
     // Every wave event of the game but the stage ones (climatic, final), with its prefabs.
@@ -256,11 +245,10 @@ public static partial class Scenes
     }
 
     // The run's event screens: the event intro (EventScreen), the reward card menu, the event's
-    // status box with its clock and the result header; the ground masks the events' positions
-    // read; the player prefab's tag, which event props check.
+    // status box with its clock and the result header; the player prefab's tag, which event props
+    // check.
     static void EventScreens(UIManager ui, NewUIManager hud, GameManager game, Player player)
     {
-        game.chaoRayMask = 1 << 31;
         player.gameObject.tag = "Player";
         var screen = (EventScreen)Get(ui, "eventsMenu");
         screen.cg = screen.gameObject.AddComponent<CanvasGroup>();

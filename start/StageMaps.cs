@@ -22,7 +22,6 @@ public static partial class Scenes
     static void StageMapsScene(Transform canvas, Transform prefabs, NewUIManager hud, UIManager ui)
     {
         canvas.gameObject.AddComponent<TurnOffCanvas>();
-        Object.FindObjectOfType<GameManager>().chaoRayMask = 1 << 31;
         hud.bossHpBarsContainer = Child("BossBars", canvas, 0, 400).transform;
         hud.bossHpBarPrefab = Template<BossHpBar>("BossHpBar", prefabs);
         hud.bossHpBarPrefab.lifeBar = hud.bossHpBarPrefab.gameObject.AddComponent<Image>();
@@ -51,13 +50,12 @@ public static partial class Scenes
         new GameObject("StageMapsLog").AddComponent<StageMapsLog>();
     }
 
-    // A stage as NewStage makes it, with its own map and waves.
+    // A stage as NewStage makes it (its map with the ground), with its own waves.
     static StageSO MapStage(int i, string name, out Map map)
     {
         StageSO stage = NewStage(i, name);
         stage.waves.Clear();
-        map = Asset(name + "Map").AddComponent<Map>();
-        stage.map = map;
+        map = stage.map;
         return stage;
     }
 
