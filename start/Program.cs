@@ -34,6 +34,7 @@ public static class Program
         LeftButton,
         RightButton,
         Gamepad,
+        Overlay,
         Quit
     }
 
@@ -136,6 +137,8 @@ public static class Program
                 Engine.Frame();
                 Input.SetKey((KeyCode)k, false);
                 break;
+            // The Steam overlay opened (Shift+Tab in Steam).
+            case Key.Overlay: Steamworks.SteamFriends.ActivateGameOverlay(""); break;
             case Key.Gamepad:
                 Console.WriteLine("  Plugged in: " + InputSystem.AddDevice<Gamepad>().name);
                 break;
@@ -230,7 +233,7 @@ public static class Program
         ['w'] = Key.Up, ['a'] = Key.Left, ['s'] = Key.Down, ['d'] = Key.Right,
         ['e'] = Key.Select, ['p'] = Key.Start, ['j'] = Key.Dash, ['o'] = Key.AutoAim,
         ['r'] = Key.Square, ['t'] = Key.Triangle, ['z'] = Key.LeftButton, ['x'] = Key.RightButton,
-        ['c'] = Key.Gamepad, ['m'] = Key.Click, ['q'] = Key.Quit,
+        ['c'] = Key.Gamepad, ['m'] = Key.Click, ['i'] = Key.Overlay, ['q'] = Key.Quit,
         ['b'] = (Key)KeyCode.B, ['v'] = (Key)KeyCode.V, ['g'] = (Key)KeyCode.G, ['h'] = (Key)KeyCode.H
     };
 

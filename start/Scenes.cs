@@ -130,9 +130,14 @@ public static partial class Scenes
         settings.onChangeTurnOffProps = new UnityEvent<bool>();
         var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
         audio.dontDestroyOnLoad = true;
-        // The end-of-run tracks: victory, then defeat.
-        audio.musics.Add(new FMODUnity.EventReference { Path = "event:/Music/Victory" });
-        audio.musics.Add(new FMODUnity.EventReference { Path = "event:/Music/Defeat" });
+        // The sound events (FMOD plays nothing here): the effects PlaySfx plays by index and the
+        // end-of-run tracks, victory then defeat.
+        for (int i = 0; i < 10; i++)
+        {
+            audio.SFXs.Add(new SFX { name = "Sfx" + i, eventReference = Sound("event:/Sfx/" + i) });
+        }
+        audio.musics.Add(Sound("event:/Music/Victory"));
+        audio.musics.Add(Sound("event:/Music/Defeat"));
         var camera = new GameObject("Main Camera").AddComponent<Camera>();
         camera.gameObject.tag = "MainCamera";
 
@@ -184,6 +189,11 @@ public static partial class Scenes
         Stories(info);
         RunData(info);
         return info;
+    }
+
+    static FMODUnity.EventReference Sound(string path)
+    {
+        return new FMODUnity.EventReference { Path = path, Guid = new FMOD.GUID { Data1 = path.GetHashCode() | 1 } };
     }
 
     static T Page<T>(LobbyManager lobby, string name) where T : Component

@@ -44,6 +44,7 @@ public static partial class Scenes
             support.description = support.name + "_description";
             support.characterIndex = character.characterEnum;
             support.cloneSkill = true;
+            support.maxLevel = 5;
             Base(support.nCooldown, 3);
             support.skills.Add(Shot(support.name + "Shot", character.characterEnum, 6, 3, 8));
             character.characterSupp = new SkillStruct { skill = support, skillLevel = 1 };

@@ -39,8 +39,14 @@ public static partial class Scenes
         var virtualCamera = new GameObject("CM vcam").AddComponent<CinemachineVirtualCamera>();
         virtualCamera.gameObject.AddComponent<CinemachineBasicMultiChannelPerlin>();
         virtualCamera.gameObject.AddComponent<GameCameraManager>();
-        new GameObject("StatisticsManager").AddComponent<StatisticsManager>();
-        new GameObject("StageUnlockManager").AddComponent<StageUnlockManager>();
+        var statistics = new GameObject("StatisticsManager").AddComponent<StatisticsManager>();
+        game.onStartGame.AddListener(statistics.OnStartGame);
+        // What a run's end can unlock: each stage's unlocks (its win opens the next stage, and more).
+        var unlocks = new GameObject("StageUnlockManager").AddComponent<StageUnlockManager>();
+        for (int i = 0; i < DataCarrier.Instance.characterInfo.stages.Count; i++)
+        {
+            unlocks.Unlocks.AddRange(StageUnlocks(i));
+        }
         var effects = new GameObject("ScreenEffectsManager").AddComponent<ScreenEffectsManager>();
         foreach (var volume in new[] { "postProcess", "postProcessProtect", "postProcessBlind" })
         {

@@ -81,6 +81,15 @@ public class RunTests
     }
 
     [Fact]
+    public void OpeningTheSteamOverlayPausesTheRun()
+    {
+        StartRun();
+        Steamworks.SteamFriends.ActivateGameOverlay("");
+        Engine.Run(0.2f);
+        Assert.True(SettingsManager.Instance.isPaused);
+    }
+
+    [Fact]
     public void SkillFiresOnItsCooldownAndHurtsNoDashWhilePausedOrCoolingDown()
     {
         GameManager game = StartRun();
