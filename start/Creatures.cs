@@ -71,26 +71,13 @@ public static partial class Scenes
     // A skill that shoots a projectile along the aim; its level-up cards offer damage or cooldown.
     static ProjectileSkill Shot(string name, CharacterEnum c, float damage, float cooldown, float speed)
     {
-        var skill = ScriptableObject.CreateInstance<ProjectileSkill>();
-        skill.name = name;
-        skill.skillName = name;
-        skill.upgradeDescription = name;
-        skill.characterIndex = c;
-        Base(skill.nDamage, damage);
-        Base(skill.nCooldown, cooldown);
-        Base(skill.nSpeedMin, speed);
-        Base(skill.nSpeedMax, speed);
-        skill.levelUpgrades.Add(new Skill.SkillStatUpgrade { stat = Skill.SkillStat.DAMAGE, value = 1 });
-        skill.UpgradeSkillStatsPossibility.UpgradesPossibilities.Add(new Skill.UpgradePossibility { text = "Damage", upgrades = { new Skill.SkillStatUpgrade { stat = Skill.SkillStat.DAMAGE, value = 2 } } });
-        skill.UpgradeSkillStatsPossibility.UpgradesPossibilities.Add(new Skill.UpgradePossibility { text = "Cooldown", upgrades = { new Skill.SkillStatUpgrade { stat = Skill.SkillStat.COOLDOWN, value = -0.1f } } });
         GameObject go = Asset(name);
         go.AddComponent<SpriteRenderer>();
         go.AddComponent<Rigidbody2D>().gravityScale = 0;
         var collider = go.AddComponent<CircleCollider2D>();
         collider.isTrigger = true;
         collider.radius = 0.3f;
-        skill.projectilePrefab = go.AddComponent<Projectile>();
-        return skill;
+        return NewSkill<ProjectileSkill>(name, c, go.AddComponent<Projectile>(), damage, cooldown, 1, speed);
     }
 
     // The level-up cards: seven item upgrades, each raising one stat up to level 3.

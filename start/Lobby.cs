@@ -63,7 +63,7 @@ public static partial class Scenes
         Bind(input, "Menu/Triangle", character.OnTriangleButton);
     }
 
-    static void Bind(PlayerInput input, string action, UnityAction<InputAction.CallbackContext> handler)
+    internal static void Bind(PlayerInput input, string action, UnityAction<InputAction.CallbackContext> handler)
     {
         var actionEvent = new PlayerInput.ActionEvent { actionName = action };
         actionEvent.AddListener(handler);

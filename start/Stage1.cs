@@ -412,22 +412,15 @@ public class PlayerControls : MonoBehaviour
     {
         var input = GetComponent<PlayerInput>();
         var player = GetComponent<Player>();
-        On(input, "Player/Move", player.OnPlayerMove);
-        On(input, "Player/MoveDir", player.OnPlayerMoveDir);
-        On(input, "Player/Mouse", player.OnMouse);
-        On(input, "Player/Dash", player.OnDashPress);
-        On(input, "Player/AutoAim", player.OnAutoAimPress);
-        On(input, "Player/Start", player.OnStartPress);
-        On(input, "Player/Select", player.OnSelectPress);
-        On(input, "Player/Square", player.OnSquarePress);
+        Scenes.Bind(input, "Player/Move", player.OnPlayerMove);
+        Scenes.Bind(input, "Player/MoveDir", player.OnPlayerMoveDir);
+        Scenes.Bind(input, "Player/Mouse", player.OnMouse);
+        Scenes.Bind(input, "Player/Dash", player.OnDashPress);
+        Scenes.Bind(input, "Player/AutoAim", player.OnAutoAimPress);
+        Scenes.Bind(input, "Player/Start", player.OnStartPress);
+        Scenes.Bind(input, "Player/Select", player.OnSelectPress);
+        Scenes.Bind(input, "Player/Square", player.OnSquarePress);
         input.controlsChangedEvent.AddListener(player.OnControlsChanged);
-    }
-
-    static void On(PlayerInput input, string action, UnityAction<InputAction.CallbackContext> handler)
-    {
-        var actionEvent = new PlayerInput.ActionEvent { actionName = action };
-        actionEvent.AddListener(handler);
-        input.actionEvents.Add(actionEvent);
     }
 }
 
