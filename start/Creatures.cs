@@ -108,6 +108,12 @@ public static partial class Scenes
         Squad(info);
         StageMaps(info);
         Events(info);
+        // Each further stage's win opens the next, as the first stage's rewards do.
+        var rewards = typeof(StageSO).GetField("stageRewards", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        for (int i = 1; i + 1 < info.stages.Count; i++)
+        {
+            ((List<StageReward>)rewards.GetValue(info.stages[i])).Add(new StageStageReward { stageID = i + 1 });
+        }
     }
 
     // A further stage after the lobby's, named, with the waves Stage gives it.
