@@ -191,5 +191,12 @@ public class ServicesTests
         Assert.True(SaveManager.LoadBool("Stage7Unlocker"));
         data.DeleteSave();
         Assert.False(SaveManager.LoadBool("Akari"));
+
+        StageSO events = data.characterInfo.stages.Find(st => st.name == "Events");
+        events.ExportEventsData();                                         // the stage's export to the clipboard
+        Assert.Contains("KillEnemiesEvent", GUIUtility.systemCopyBuffer);
+        game.stage = events;
+        game.SimulateCoinReward();
+        Assert.True(game.simulatedCoinReward > 0);
     }
 }
