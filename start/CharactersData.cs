@@ -36,7 +36,7 @@ public static partial class Scenes
         {
             var stage = ScriptableObject.CreateInstance<StageSO>();
             stage.name = "Stage" + i;
-            stage.stageId = i.ToString();
+            stage.stageId = (i + 1).ToString("000");
             stage.stageName = "Stage" + i;
             stage.stageLore = "Stage" + i + "_lore";
             stage.StagePortrait = new Sprite { name = "Stage" + i + "Portrait" };

@@ -121,7 +121,7 @@ public static partial class Scenes
     {
         var stage = ScriptableObject.CreateInstance<StageSO>();
         stage.name = stage.stageName = name;
-        stage.stageId = i.ToString();
+        stage.stageId = (i + 1).ToString("000");
         Stage(stage, i);
         return stage;
     }

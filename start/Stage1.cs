@@ -99,8 +99,7 @@ public static partial class Scenes
         UIManager ui = new GameObject("UIManager").AddComponent<UIManager>();
         ui.traitInfoMenu = Child("TraitInfo", canvas, 0, 0);
         ui.restartEnd = NewButton("RestartEnd", canvas, 0, 0, ui.Restart);
-        ui.tutorialMenu = Child("Tutorial", canvas, 0, 0).AddComponent<TutorialTipsCanvas>();
-        ui.tutorialMenu.gameObject.SetActive(false);
+        RunTutorial(canvas, ui);
         Set(ui, "victory", Child("Victory", canvas, 0, 0));
         Set(ui, "defeat", Child("Defeat", canvas, 0, 0));
         Set(ui, "settings", PauseMenu(canvas, ui));

@@ -18,6 +18,7 @@ public class RunTests
         Engine.Frame();
         SceneManager.LoadScene("Stage1");
         Engine.Run(0.5f);
+        TestHost.RunTutorialSeen();
         return Game;
     }
 

@@ -18,6 +18,7 @@ public class SkillsTests
         DataCarrier.Instance.SelectCharacter(c);
         SceneManager.LoadScene("Stage1");
         Engine.Run(0.5f);
+        TestHost.RunTutorialSeen();
         Player.status.currentHp = 100000;
     }
 

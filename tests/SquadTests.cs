@@ -16,6 +16,7 @@ public class SquadTests
         Engine.Frame();
         SceneManager.LoadScene("Stage1");
         Engine.Run(0.5f);
+        TestHost.RunTutorialSeen();
     }
 
     // Runs until the capture menu is up and its cards have landed, picking a card of any level-up

@@ -60,6 +60,13 @@ public static class TestHost
         return LobbyPlayersManager.Instance.playerList[0];
     }
 
+    /// <summary>The run's first-run tips seen before, as TestHost.Menu does the lobby's, so none opens over a run.</summary>
+    public static void RunTutorialSeen()
+    {
+        foreach (Tutorial tutorial in UnityEngine.Object.FindObjectOfType<InGameTutorialManager>().Tutorials)
+            SaveManager.SaveBool("tutorial_" + tutorial.tutorialId, true);
+    }
+
     /// <summary>The first lobby player steps up to the NPC and talks to it (Menu/Confirm).</summary>
     public static void Talk(string npcId)
     {
