@@ -23,7 +23,21 @@ public static partial class Scenes
             new CrystalTraitBehaviour { chance = 0.2f, skill = TraitSkill("Crystal") },
             new BestFriendsTraitBehaviour(),
             new ColdBloodTraitBehaviour { visual = Asset("ColdBloodVisual") },
+            new FireTraitBehaviour { chance = 0.2f, skill = TraitSkill("Fire"), marker = new BurnMarker { probability = 0.3f } },
+            new SweetBeakTraitBehaviour { marker = new CrystalizeMarker() },
+            new RivalsTraitBehaviour { marker = new StatusMarker { marketTag = "Rivals", statusUpgrades = { new UpgradeStatInfo { Status = StatusEnum.BASE_DAMAGE_MULTIPLIER, value = 0.2f } } } },
+            new StyleTraitBehaviour { companionName = "StyleCompanion" },
+            new LoversTraitBehaviour { cooldown = 5 },
+            new ConfidentTraitBehaviour { statusUpgrade = Buff(StatusEnum.HP, 10), statusUpgradeLowHp = Buff(StatusEnum.ARMOR, 2), visual = Asset("ConfidentVisual") },
+            new EletricTraitBehaviour { cooldown = 5, skill = TraitSkill("Eletric") },
         };
+        // What the traits load by name: Style's companion (it follows a player and shoots) and
+        // the Lovers' hearts (a heal pickup).
+        var companion = Body<Companion>("StyleCompanion", Asset("Companions").transform);
+        companion.status = Status(50, 3, 0);
+        companion.status.skills.Add(TraitSkill("Style"));
+        Engine.RegisterResource("StyleCompanion", companion.gameObject);
+        Engine.RegisterResource("Heart", RelicItem("Heart", new HealEffect()));
         info.traits.Clear();
         foreach (TraitBehaviour behaviour in behaviours)
         {

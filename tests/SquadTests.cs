@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -92,5 +93,38 @@ public class SquadTests
         Assert.True(info.activeSelf);
         TestHost.Tap("Player/Select");
         Assert.False(info.activeSelf);
+    }
+
+    [Fact]
+    public void EachTraitsBehaviourAppliesAtTierTwoWithoutExceptions()
+    {
+        var exceptions = new List<string>();
+        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text + "\n" + stack); };
+        Application.logMessageReceived += log;
+        try
+        {
+            StartRun();
+            Player player = Players.playerList[0];
+            foreach (Trait trait in DataCarrier.Instance.characterInfo.traits)
+            {
+                while (!Players.myTraits.TryGetValue(trait, out int n) || n < 2) Players.AddTrait(trait);
+                Assert.Contains(trait.traitData[0].traitBehaviour, Players.appliedTraits);
+            }
+            player.status.currentHp = 100000;
+            for (int i = 0; i < 600; i++)
+            {
+                foreach (Enemy enemy in GameManager.Instance.enemies) enemy.transform.position = player.transform.position + Vector3.right * 1.5f;
+                Engine.Frame();
+            }
+            Players.SetLevel(Players.level + 1);                        // level-up traits
+            player.status.currentHp = player.status.status.HP.Value * 0.4f;   // low-HP traits
+            Engine.Run(1f);
+            Assert.NotNull(Object.FindObjectOfType<Companion>());
+            Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+        }
+        finally
+        {
+            Application.logMessageReceived -= log;
+        }
     }
 }

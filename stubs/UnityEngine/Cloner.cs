@@ -302,11 +302,29 @@ namespace UnityEngine
             return copy;
         }
 
+        // A class without a parameterless constructor still gets its field initializers (a
+        // non-serialized dictionary is there): its first constructor runs with default arguments.
         private static object New(Type t)
         {
-            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true)
-                : FormatterServices.GetUninitializedObject(t);
+            if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                return Activator.CreateInstance(t, true);
+            }
+            ConstructorInfo[] ctors = t.GetConstructors(BindingFlags.Instance | BindingFlags.Public);
+            if (ctors.Length == 0)
+            {
+                return FormatterServices.GetUninitializedObject(t);
+            }
+            ParameterInfo[] parameters = ctors[0].GetParameters();
+            object[] args = Array.ConvertAll(parameters, p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null);
+            try
+            {
+                return ctors[0].Invoke(args);
+            }
+            catch (TargetInvocationException)
+            {
+                return FormatterServices.GetUninitializedObject(t);
+            }
         }
 
         // What Unity's serializer gives a new script: serialized strings, lists, arrays and [Serializable] classes never null.
