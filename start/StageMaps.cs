@@ -226,6 +226,8 @@ public static partial class Scenes
         boss.materialNormal = boss.materialBoss = boss.rend.material;
         if (boss is Melkar melkar)
         {
+            // Melkar's attacks are his phases' skills, not the status' skills on their cooldowns.
+            creature.status.updateSkills = false;
             melkar.phaseChangeRange = new Vector2(0.2f, 0.6f);
             melkar.phaseOneWaitTime = melkar.phaseTwoWaitTime = melkar.phaseThreeWaitTime = new Vector2(2, 3);
             foreach (SkillStruct skill in new[] { melkar.teleportSkill1, melkar.spawnSkill1, melkar.startUpSkill, melkar.phaseChangeSkill })

@@ -84,6 +84,10 @@ namespace UnityEngine
             {
                 return;
             }
+            if (!state)
+            {
+                Physics2D.Leave(go);
+            }
             go.activeState = state;
             foreach (Component c in go.components.ToArray())
             {

@@ -60,6 +60,8 @@ namespace UnityEngine
         static readonly List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         static readonly List<Collider2D> colliders = new List<Collider2D>();
         static Dictionary<Pair, bool> touching = new Dictionary<Pair, bool>();
+        // Contacts a collider leaving ended during this step's messages.
+        static readonly HashSet<Pair> left = new HashSet<Pair>();
 
         internal static void Register(Rigidbody2D body)
         {
@@ -138,17 +140,47 @@ namespace UnityEngine
 
             var previous = touching;
             touching = now;
-            foreach (var kv in now)
+            left.Clear();
+            foreach (var kv in new List<KeyValuePair<Pair, bool>>(now))
             {
+                if (left.Contains(kv.Key))
+                {
+                    continue;
+                }
                 bool was = previous.TryGetValue(kv.Key, out bool wasTrigger) && wasTrigger == kv.Value;
                 Notify(kv.Key, kv.Value, was ? "Stay" : "Enter");
             }
             foreach (var kv in previous)
             {
+                if (left.Contains(kv.Key))
+                {
+                    continue;
+                }
                 if (!now.TryGetValue(kv.Key, out bool isTrigger) || isTrigger != kv.Value)
                 {
                     Notify(kv.Key, kv.Value, "Exit");
                 }
+            }
+        }
+
+        // Physics2D.callbacksOnDisable (on by default): a GameObject going inactive or destroyed
+        // ends its colliders' contacts, with exit messages sent while it is still active.
+        internal static void Leave(GameObject go)
+        {
+            var gone = new List<Pair>();
+            foreach (var kv in touching)
+            {
+                if ((object)kv.Key.a.gameObjectRef == go || (object)kv.Key.b.gameObjectRef == go)
+                {
+                    gone.Add(kv.Key);
+                }
+            }
+            foreach (Pair pair in gone)
+            {
+                bool trigger = touching[pair];
+                touching.Remove(pair);
+                left.Add(pair);
+                Notify(pair, trigger, "Exit");
             }
         }
 
