@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs 29 and 30: the events stage's wave events, their reward cards and the rescue shard, in the
@@ -21,16 +20,12 @@ public class EventsTests
     // A run on the events stage; arrange changes its waves before the scene loads.
     static void StartRun(Action<StageSO> arrange = null)
     {
-        TestHost.Reset();
-        Scenes.Register();
-        Scenes.StartServer();
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
-        int index = DataCarrier.Instance.characterInfo.stages.FindIndex(s => s.name == "Events");
-        arrange?.Invoke(DataCarrier.Instance.characterInfo.stages[index]);
-        SaveManager.SaveInt("stage", index);
-        SceneManager.LoadScene("Stage1");
-        Engine.Run(0.5f);
+        TestHost.Run(() =>
+        {
+            int index = DataCarrier.Instance.characterInfo.stages.FindIndex(s => s.name == "Events");
+            arrange?.Invoke(DataCarrier.Instance.characterInfo.stages[index]);
+            SaveManager.SaveInt("stage", index);
+        });
         PlayersManager.Instance.PlayersInvencibility(1000);
     }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job 28: each relic, equipped as the relics page equips it, applies to the player in a Stage1 run.
@@ -13,22 +12,19 @@ public class RelicsTests
     // The lobby with the relic equipped in slot 0 (a second gamepad player in co-op), then the run.
     static List<string> StartRun(int relic, bool coop = false)
     {
-        TestHost.Reset();
-        Scenes.Register();
-        Scenes.StartServer();
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
-        if (coop)
-        {
-            InputSystem.AddDevice<Keyboard>();
-            InputSystem.AddDevice<Gamepad>();
-            DataCarrier.Instance.SelectCharacter(CharacterEnum.Sid, 1);
-        }
-        DataCarrier.Instance.SelectRelic(0, DataCarrier.Instance.GetRelicInfo(relic));
         var exceptions = new List<string>();
-        Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
-        SceneManager.LoadScene("Stage1");
-        Engine.Run(1.5f);
+        TestHost.Run(() =>
+        {
+            if (coop)
+            {
+                InputSystem.AddDevice<Keyboard>();
+                InputSystem.AddDevice<Gamepad>();
+                DataCarrier.Instance.SelectCharacter(CharacterEnum.Sid, 1);
+            }
+            DataCarrier.Instance.SelectRelic(0, DataCarrier.Instance.GetRelicInfo(relic));
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message + stack); };
+        });
+        Engine.Run(1f);
         return exceptions;
     }
 

@@ -11,14 +11,7 @@ public class RunTests
 
     static GameManager StartRun()
     {
-        TestHost.Reset();
-        Scenes.Register();
-        Scenes.StartServer();
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
-        SceneManager.LoadScene("Stage1");
-        Engine.Run(0.5f);
-        TestHost.RunTutorialSeen();
+        TestHost.Run();
         return Game;
     }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job 24: every character's skills and every enemy's movement, run in the Stage1 scene.
@@ -11,14 +10,7 @@ public class SkillsTests
 
     static void StartRun(CharacterEnum c)
     {
-        TestHost.Reset();
-        Scenes.Register();
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
-        DataCarrier.Instance.SelectCharacter(c);
-        SceneManager.LoadScene("Stage1");
-        Engine.Run(0.5f);
-        TestHost.RunTutorialSeen();
+        TestHost.Run(() => DataCarrier.Instance.SelectCharacter(c));
         Player.status.currentHp = 100000;
     }
 

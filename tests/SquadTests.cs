@@ -10,14 +10,7 @@ public class SquadTests
 
     static void StartRun()
     {
-        TestHost.Reset();
-        Scenes.Register();
-        Scenes.StartServer();
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
-        SceneManager.LoadScene("Stage1");
-        Engine.Run(0.5f);
-        TestHost.RunTutorialSeen();
+        TestHost.Run();
     }
 
     // Runs until the capture menu is up and its cards have landed, picking a card of any level-up

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Jobs 31-33: the Desert and Final stages the start appends, played in the Stage1 scene.
@@ -10,14 +9,7 @@ public class StageMapsTests
 
     static GameManager StartStage(string name)
     {
-        TestHost.Reset();
-        Scenes.Register();
-        Scenes.StartServer();
-        SceneManager.LoadScene("Menu");
-        Engine.Frame();
-        SaveManager.SaveInt("stage", DataCarrier.Instance.characterInfo.stages.FindIndex(s => s.name == name));
-        SceneManager.LoadScene("Stage1");
-        Engine.Run(0.5f);
+        TestHost.Run(() => SaveManager.SaveInt("stage", DataCarrier.Instance.characterInfo.stages.FindIndex(s => s.name == name)));
         return Game;
     }
 

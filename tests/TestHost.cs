@@ -60,9 +60,21 @@ public static class TestHost
         return LobbyPlayersManager.Instance.playerList[0];
     }
 
-    /// <summary>The run's first-run tips seen before, as TestHost.Menu does the lobby's, so none opens over a run.</summary>
-    public static void RunTutorialSeen()
+    /// <summary>
+    /// A run as the start enters it: the start's scenes registered, the server stand-in started,
+    /// "Menu" loaded (where lobby does what the lobby would: a pick, a relic, a stage), then
+    /// "Stage1"; the run's tips are marked seen.
+    /// </summary>
+    public static void Run(Action lobby = null)
     {
+        Reset();
+        Scenes.Register();
+        Scenes.StartServer();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Engine.Frame();
+        lobby?.Invoke();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Stage1");
+        Engine.Run(0.5f);
         foreach (Tutorial tutorial in UnityEngine.Object.FindObjectOfType<InGameTutorialManager>().Tutorials)
             SaveManager.SaveBool("tutorial_" + tutorial.tutorialId, true);
     }
