@@ -41,10 +41,8 @@ public static partial class Scenes
     // entry) and the shown entry's picture, name, description and kill count.
     static BestiaryMenuPage BestiaryPage(LobbyManager lobby)
     {
-        GameObject go = Child("Bestiary", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<BestiaryMenuPage>();
+        var page = Page<BestiaryMenuPage>(lobby, "Bestiary");
+        GameObject go = page.gameObject;
         page.EnemyGlossary = Glossary();
         NewButton("Creatures", go.transform, -500, 420, page.SelectBeastsCategory);
         NewButton("NPCs", go.transform, -380, 420, page.SelectNPCsCategory);

@@ -13,10 +13,8 @@ public static partial class Scenes
     // button and the play (confirm) button.
     static CharactersMenuPage CharactersPage(LobbyManager lobby)
     {
-        GameObject go = Child("CharactersMenu", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<CharactersMenuPage>();
+        var page = Page<CharactersMenuPage>(lobby, "CharactersMenu");
+        GameObject go = page.gameObject;
         for (int i = 0; i < 7; i++)
         {
             page.elementSprites.Add(new Sprite { name = "Element" + i });

@@ -10,10 +10,8 @@ public static partial class Scenes
     // and the ending and the credits roll only after the main story.
     static CreditsMenuPage CreditsMenu(LobbyManager lobby)
     {
-        GameObject go = Child("Credits", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<CreditsMenuPage>();
+        var page = Page<CreditsMenuPage>(lobby, "Credits");
+        GameObject go = page.gameObject;
         page.OpenCreditsPanelButton = Child("CreditsTab", go.transform, -150, 480).AddComponent<Button>();
         page.OpenCutscenesPanelButton = Child("CutscenesTab", go.transform, 150, 480).AddComponent<Button>();
         page.CreditsPanel = Child("CreditsPanel", go.transform, 0, 0);
@@ -32,10 +30,8 @@ public static partial class Scenes
     // The unlock reveal: a character's animation and banner, and the stage, relic and story screens.
     static UnlockScreen UnlockMenu(LobbyManager lobby)
     {
-        GameObject go = Child("Unlock", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<UnlockScreen>();
+        var page = Page<UnlockScreen>(lobby, "Unlock");
+        GameObject go = page.gameObject;
         page.skipButton = Child("Skip", go.transform, 0, -480).AddComponent<Button>();
         page.blackScreen = Child("BlackScreen", go.transform, 0, 0).AddComponent<CanvasGroup>();
 

@@ -33,10 +33,8 @@ public static partial class Scenes
     // recipe's info with its level markers, price and Buy button, and the coins.
     static RecipesMenuPage RecipesPage(LobbyManager lobby)
     {
-        GameObject go = Child("Recipes", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<RecipesMenuPage>();
+        var page = Page<RecipesMenuPage>(lobby, "Recipes");
+        GameObject go = page.gameObject;
         page.pageContainer = Child("Pages", go.transform, -500, 300).transform;
         page.pageText = Text("PageText", go.transform, -250, 420);
         page.boxInfo = Child("Info", go.transform, 300, 0).transform;

@@ -54,10 +54,8 @@ public static partial class Scenes
             data.relicsToStartEnable.Add(data.characterInfo.relics[i].relic);
         }
 
-        GameObject go = Child("Relics", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<RelicManager>();
+        var page = Page<RelicManager>(lobby, "Relics");
+        GameObject go = page.gameObject;
         page.pageContainer = Child("Pages", go.transform, -500, 300).transform;
         page.pageText = Text("PageText", go.transform, -250, 420);
         page.undiscoveredIcon = new Sprite { name = "Undiscovered" };

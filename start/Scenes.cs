@@ -196,10 +196,12 @@ public static partial class Scenes
         return new FMODUnity.EventReference { Path = path, Guid = new FMOD.GUID { Data1 = path.GetHashCode() | 1 } };
     }
 
+    // A lobby page, closed, with the navigation of its controls.
     static T Page<T>(LobbyManager lobby, string name) where T : Component
     {
         GameObject go = Child(name, lobby.transform, 0, 0);
         go.SetActive(false);
+        go.AddComponent<WelroVik.AmazingUINavigation.AmazingUINavigation>();
         return go.AddComponent<T>();
     }
 

@@ -12,10 +12,8 @@ public static partial class Scenes
     // player's own.
     static StageSelectionMenu StagesPage(LobbyManager lobby)
     {
-        GameObject go = Child("StageSelection", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<StageSelectionMenu>();
+        var page = Page<StageSelectionMenu>(lobby, "StageSelection");
+        GameObject go = page.gameObject;
         page.frame = Child("Frame", go.transform, 0, 0).transform;
         page.StageNameText = CharText("StageName", page.frame, 0, 300);
         page.StageNumberText = CharText("StageNumber", page.frame, 0, 350);

@@ -23,10 +23,8 @@ public static partial class Scenes
     // The story page: a column of story buttons (locked ones read "???" and, selected, show how to unlock them) and the story popup.
     static StoryMenuPage StoryPage(LobbyManager lobby)
     {
-        GameObject go = Child("Story", lobby.transform, 0, 0);
-        go.SetActive(false);
-        go.AddComponent<AmazingUINavigation>();
-        var page = go.AddComponent<StoryMenuPage>();
+        var page = Page<StoryMenuPage>(lobby, "Story");
+        GameObject go = page.gameObject;
         page.storyContainer = Child("Stories", go.transform, -300, 300).transform;
         page.unlockObject = Child("Unlock", go.transform, 300, -300);
         page.unlockText = Text("UnlockText", page.unlockObject.transform, 0, 0);
