@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
@@ -51,7 +52,7 @@ public static class Program
     static string shownPage;
     static bool shownNotice;
 
-    public static void Main()
+    public static void Main(string[] args)
     {
         Engine.Reset();
         // The statistics/ranking server stand-in, in-process, unless GAME_SERVER_URL names a server.
@@ -70,7 +71,15 @@ public static class Program
             lastEvent = now;
         };
         Scenes.Register();
-        Scenes.Start();
+        // A scene named on the command line opens first, as in a build that starts with it.
+        if (args.Length > 0)
+        {
+            SceneManager.LoadScene(args[0]);
+        }
+        else
+        {
+            Scenes.Start();
+        }
 
         // A terminal plays in real time and each key acts at once; piped input runs on simulated
         // time, one key every 3 game seconds, and ends 5 game seconds after the input does.
@@ -91,6 +100,11 @@ public static class Program
                 {
                     break;
                 }
+            }
+            // Simulated time does not run ahead of a web request: it is answered within the frame.
+            for (int wait = 0; !terminal && UnityEngine.Networking.UnityWebRequest.InFlight > 0 && wait < 10000; wait++)
+            {
+                Thread.Sleep(1);
             }
             ReleaseDue();
             if ((terminal || now - lastEvent >= 3) && keys.TryDequeue(out Key key))
@@ -115,6 +129,22 @@ public static class Program
     // A key as the Input System delivers it: the actions go to their value, and back to rest later.
     static void Deliver(Key key)
     {
+        // A printable key types into the selected input field, as the engine does; else it is its letter's key.
+        if ((int)key >= ' ')
+        {
+            GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+            TMP_InputField field = selected != null ? selected.GetComponent<TMP_InputField>() : null;
+            if (field != null && field.IsInteractable())
+            {
+                field.text += (char)key;
+                Console.WriteLine("  " + field.name + ": " + field.text);
+                return;
+            }
+            if (!Letters.TryGetValue(char.ToLowerInvariant((char)key), out key))
+            {
+                return;
+            }
+        }
         switch (key)
         {
             case Key.Quit: Application.Quit(); break;
@@ -131,7 +161,7 @@ public static class Program
             case Key.Triangle: Hold(0, "Menu/Triangle"); break;
             case Key.LeftButton: Hold(0, "Menu/LeftButton"); break;
             case Key.RightButton: Hold(0, "Menu/RightButton"); break;
-            // The designer hotkeys (b, v, g, h) read legacy Input keys: held for one frame.
+            // The designer hotkeys (b, v, g, h) and the library example's (g, f) read legacy Input keys: held for one frame.
             case Key k when (int)k >= 'a':
                 Input.SetKey((KeyCode)k, true);
                 Engine.Frame();
@@ -217,6 +247,10 @@ public static class Program
         }
         MenuComponent language = Scenes.LanguagePicker;
         string text = language != null && language.gameObject.activeInHierarchy ? language.valueText.text : null;
+        if (Scenes.LanguagePickers != null)
+        {
+            text = I2.Loc.LocalizationManager.CurrentLanguage;
+        }
         if (text != shownLanguage)
         {
             shownLanguage = text;
@@ -227,14 +261,15 @@ public static class Program
         }
     }
 
-    // The letter keys: w/a/s/d walk and navigate, the rest are the game's buttons.
+    // The letter keys: w/a/s/d walk and navigate, the rest are the game's buttons; space is Enter.
     static readonly Dictionary<char, Key> Letters = new Dictionary<char, Key>
     {
         ['w'] = Key.Up, ['a'] = Key.Left, ['s'] = Key.Down, ['d'] = Key.Right,
         ['e'] = Key.Select, ['p'] = Key.Start, ['j'] = Key.Dash, ['o'] = Key.AutoAim,
         ['r'] = Key.Square, ['t'] = Key.Triangle, ['z'] = Key.LeftButton, ['x'] = Key.RightButton,
         ['c'] = Key.Gamepad, ['m'] = Key.Click, ['i'] = Key.Overlay, ['q'] = Key.Quit,
-        ['b'] = (Key)KeyCode.B, ['v'] = (Key)KeyCode.V, ['g'] = (Key)KeyCode.G, ['h'] = (Key)KeyCode.H
+        ['b'] = (Key)KeyCode.B, ['v'] = (Key)KeyCode.V, ['g'] = (Key)KeyCode.G, ['h'] = (Key)KeyCode.H,
+        ['f'] = (Key)KeyCode.F, [' '] = Key.Enter
     };
 
     static void ReadTerminal()
@@ -250,9 +285,9 @@ public static class Program
                     case ConsoleKey.DownArrow: keys.Enqueue(Key.Down); break;
                     case ConsoleKey.LeftArrow: keys.Enqueue(Key.Left); break;
                     case ConsoleKey.RightArrow: keys.Enqueue(Key.Right); break;
-                    case ConsoleKey.Enter: case ConsoleKey.Spacebar: keys.Enqueue(Key.Enter); break;
+                    case ConsoleKey.Enter: keys.Enqueue(Key.Enter); break;
                     case ConsoleKey.Escape: keys.Enqueue(Key.Escape); break;
-                    default: if (Letters.TryGetValue(char.ToLowerInvariant(info.KeyChar), out Key letter)) keys.Enqueue(letter); break;
+                    default: if (!char.IsControl(info.KeyChar)) keys.Enqueue((Key)info.KeyChar); break;
                 }
             }
         }
@@ -262,7 +297,7 @@ public static class Program
         }
     }
 
-    // Piped input as characters: ESC [ A/B/C/D arrows, w/a/s/d, newline or space, ESC, q.
+    // Piped input as characters: ESC [ A/B/C/D arrows, newline, ESC, printable keys (w/a/s/d, space, q...).
     static void ReadPipe()
     {
         int previous = -1;
@@ -282,9 +317,9 @@ public static class Program
             switch (c)
             {
                 case 27: keys.Enqueue(Key.Escape); break;
-                case ' ': case '\r': keys.Enqueue(Key.Enter); break;
+                case '\r': keys.Enqueue(Key.Enter); break;
                 case '\n': if (previous != '\r') keys.Enqueue(Key.Enter); break;
-                default: if (Letters.TryGetValue((char)c, out Key letter)) keys.Enqueue(letter); break;
+                default: if (!char.IsControl((char)c)) keys.Enqueue((Key)c); break;
             }
         }
         inputEnded = true;

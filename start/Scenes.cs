@@ -30,6 +30,9 @@ public static partial class Scenes
         Engine.RegisterScene("InitialCinematic", InitialCinematic, 3);
         Engine.RegisterScene("Menu", Menu, 4);
         Engine.RegisterScene("Stage1", Stage1, 5);
+        // Held by no scene of the flow: opened by name (dotnet run --project start -- Login).
+        Engine.RegisterScene("Login", Login);
+        Engine.RegisterScene("Examples", Examples);
     }
 
     /// <summary>

@@ -86,25 +86,21 @@ public class NavigationTests
         Assert.NotNull(b[1, 2].navigation.selectOnLeft);
     }
 
+    // The library's example as the start's Examples scene holds it: three slots, the first kept (test1).
     [Fact]
     public void InventoryExampleAddsAndDeletesSlots()
     {
-        EventSystem system = Setup();
-        var inventory = new GameObject("Inventory", typeof(RectTransform));
-        Button[] slots = new Button[3];
-        for (int i = 0; i < 3; i++)
-            slots[i] = MakeButton("Slot" + i, inventory.transform, i * 150, 0);
-        slots[0].gameObject.tag = "test1";
-        Button prefab = MakeButton("SlotPrefab", null, 450, 0);
-        var emulator = new GameObject("Emulator").AddComponent<InventorySystemEmulator>();
-        emulator.inventoryGrid = inventory;
-        emulator.slotPrefab = prefab.gameObject;
-        emulator.amazingUINavigation = inventory.AddComponent<AmazingUINavigation>();
+        TestHost.Reset();
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Examples");
         Engine.Frame();
+        EventSystem system = EventSystem.current;
+        Transform inventory = Object.FindObjectOfType<InventorySystemEmulator>().inventoryGrid.transform;
+        Button[] slots = inventory.GetComponentsInChildren<Button>();
 
         Press(KeyCode.G);
-        Assert.Equal(4, inventory.transform.childCount);
-        Button added = inventory.transform.GetChild(3).GetComponent<Button>();
+        Assert.Equal(4, inventory.childCount);
+        Button added = inventory.GetChild(3).GetComponent<Button>();
         Assert.Same(slots[2], added.navigation.selectOnLeft);
         Assert.Same(added, slots[2].navigation.selectOnRight);
 

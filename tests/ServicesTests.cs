@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 using Steamworks;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -28,7 +29,20 @@ public class ServicesTests
         return DataCarrier.Instance;
     }
 
-    // Job 5. No scene of the flow holds MenuManager: created as its login scene would.
+    // The start's Login scene (the legacy login and ranking list), its button submitted.
+    static void Submit(string button)
+    {
+        if (SceneManager.GetActiveScene().name != "Login")
+        {
+            SceneManager.LoadScene("Login");
+            Engine.Frame();
+        }
+        var buttons = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>(false);
+        EventSystem.current.SetSelectedGameObject(Array.Find(buttons, b => b.name == button).gameObject);
+        TestHost.Tap("UI/Submit");
+    }
+
+    // Job 5: the legacy login in the start's Login scene.
     [Fact]
     public void LoginNeedsANameAndTheServersVersion()
     {
@@ -38,23 +52,19 @@ public class ServicesTests
         try
         {
             Scenes.StartServer();
-            var menu = new GameObject("MenuManager").AddComponent<MenuManager>();
-            menu.inputNome = new GameObject("Nome", typeof(RectTransform)).AddComponent<TMP_InputField>();
-            menu.status = new GameObject("Status", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
-            Engine.Frame();
-
-            menu.Logar();
+            Submit("Logar");
+            var menu = UnityEngine.Object.FindObjectOfType<MenuManager>();
             Assert.Equal("Insira um nome", menu.status.text);
 
-            menu.inputNome.text = "Ana";
+            menu.inputNome.text = "Ana";                                   // as typed
             Scenes.Server.Version = 8;
-            menu.Logar();
+            Submit("Logar");
             Assert.True(TestHost.Wait(() => menu.status.text != "Logando"));
             Assert.Equal("Baixe a versão mais nova!", menu.status.text);
             Assert.False(PlayerPrefs.HasKey("User"));
 
             Scenes.Server.Version = 7;
-            menu.Logar();
+            Submit("Logar");
             Assert.True(TestHost.Wait(() => SceneManager.GetActiveScene().name == "FirstLaunch"));
             Assert.Equal("Ana", PlayerPrefs.GetString("User"));
         }
@@ -163,13 +173,12 @@ public class ServicesTests
         Assert.Equal("_no_steam", posted.steam_name);
         Assert.True(JToken.DeepEquals(JObject.Parse(JsonConvert.SerializeObject(posted)), Scenes.Server.Matches[0]));
 
-        // No scene holds the legacy RankingManager: created as its scene would.
-        var ranking = new GameObject("RankingManager").AddComponent<RankingManager>();
-        ranking.rankingContainer = new GameObject("Rows", typeof(RectTransform)).transform;
-        ranking.rankingPrefab = new GameObject("Row", typeof(RectTransform)).AddComponent<Ranking>();
-        ranking.UpdateRanking();
-        Assert.True(TestHost.Wait(() => ranking.rankingContainer.childCount == 1));
-        Assert.Equal("_no_steam", ranking.stats[0].nome);
+        // The legacy ranking list of the start's Login scene: a row with the match's position, name and time.
+        Submit("UpdateRanking");
+        Transform rows = RankingManager.Instance.rankingContainer;
+        Assert.True(TestHost.Wait(() => rows.childCount == 1));
+        Ranking row = rows.GetChild(0).GetComponent<Ranking>();
+        Assert.Equal(new[] { "1", "_no_steam", posted.end_time_text }, new[] { row.posicao.text, row.nome.text, row.textoTempo.text });
     }
 
     // Job 42: the designer's tools as the editor calls them; a simulation with no stage is refused.

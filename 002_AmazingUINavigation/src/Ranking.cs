@@ -15,5 +15,8 @@ public class Ranking : MonoBehaviour
 
     public void InicializarRanking(SendJson stat, int rank)
     {
+        nome.text = stat.nome;
+        textoTempo.text = stat.end_time;
+        posicao.text = (rank + 1).ToString();
     }
 }

@@ -1,13 +1,14 @@
-// Stand-in for TextMeshPro's TMP_Dropdown : a list of options and the chosen index, shown in the caption; onValueChanged on change.
+// Stand-in for TextMeshPro's TMP_Dropdown : a list of options and the chosen index, shown in the caption; onValueChanged on change; a submit opens the list of options, a submit on one chooses it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
 {
-    public partial class TMP_Dropdown : Selectable
+    public partial class TMP_Dropdown : Selectable, ISubmitHandler
     {
         [Serializable]
         public partial class OptionData
@@ -38,6 +39,8 @@ namespace TMPro
         private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField]
         private int m_Value;
+
+        private GameObject m_Dropdown;
 
         public List<OptionData> options
         {
@@ -79,6 +82,61 @@ namespace TMPro
                 captionImage.sprite = shown != null ? shown.image : null;
                 captionImage.enabled = captionImage.sprite != null;
             }
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            Show();
+        }
+
+        // The list: an item (a Toggle) an option below the dropdown, linked up and down, the chosen one selected.
+        public void Show()
+        {
+            if (!IsActive() || !IsInteractable() || m_Dropdown != null || m_Options.Count == 0)
+            {
+                return;
+            }
+            m_Dropdown = new GameObject("Dropdown List", typeof(RectTransform));
+            m_Dropdown.transform.SetParent(transform, false);
+            var items = new List<Toggle>();
+            for (int i = 0; i < m_Options.Count; i++)
+            {
+                var item = new GameObject("Item " + i + ": " + m_Options[i].text, typeof(RectTransform));
+                item.transform.SetParent(m_Dropdown.transform, false);
+                item.transform.localPosition = new Vector3(0f, -40f * (i + 1), 0f);
+                Toggle toggle = item.AddComponent<Toggle>();
+                toggle.SetIsOnWithoutNotify(i == m_Value);
+                int index = i;
+                toggle.onValueChanged.AddListener(on => OnSelectItem(index));
+                items.Add(toggle);
+            }
+            for (int i = 0; i < items.Count; i++)
+            {
+                items[i].navigation = new Navigation
+                {
+                    mode = Navigation.Mode.Explicit,
+                    selectOnUp = i > 0 ? items[i - 1] : null,
+                    selectOnDown = i < items.Count - 1 ? items[i + 1] : null
+                };
+            }
+            EventSystem.current?.SetSelectedGameObject(items[Mathf.Clamp(m_Value, 0, items.Count - 1)].gameObject);
+        }
+
+        public void Hide()
+        {
+            if (m_Dropdown == null)
+            {
+                return;
+            }
+            Destroy(m_Dropdown);
+            m_Dropdown = null;
+            Select();
+        }
+
+        private void OnSelectItem(int index)
+        {
+            value = index;
+            Hide();
         }
 
         public void AddOptions(List<string> newOptions)

@@ -19,6 +19,13 @@ namespace UnityEngine.Networking
         public const string kHttpVerbGET = "GET";
 
         static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        static int inFlight;
+
+        // Host-only: requests sent and not answered yet (the start's simulated time waits for them).
+        public static int InFlight
+        {
+            get { return Volatile.Read(ref inFlight); }
+        }
 
         readonly System.Collections.Generic.Dictionary<string, string> headers = new System.Collections.Generic.Dictionary<string, string>();
         UnityWebRequestAsyncOperation operation;
@@ -69,8 +76,10 @@ namespace UnityEngine.Networking
             operation = new UnityWebRequestAsyncOperation(this);
             // Completion is handed back to the frame loop's context, as Unity finishes requests on the main thread.
             SynchronizationContext context = SynchronizationContext.Current;
+            Interlocked.Increment(ref inFlight);
             Task.Run(Send).ContinueWith(_ =>
             {
+                Interlocked.Decrement(ref inFlight);
                 if (context != null)
                 {
                     context.Post(state => operation.Complete(), null);
