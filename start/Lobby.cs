@@ -101,6 +101,7 @@ public static partial class Scenes
         page.OpenVideoPanelButton = NewButton("Video", go.transform, 100, 480, page.SelectVideo);
         NewButton("Quit", go.transform, 300, 480, page.OpenQuitPopup);
         page.backButton = NewButton("Back", go.transform, 0, -480, () => { });
+        page.continueButton = page.backButton;
 
         Transform game = page.GameOptionsPanel.transform;
         page.Language = Option("Language", game, 360);
@@ -116,21 +117,23 @@ public static partial class Scenes
         page.SfxVolume = SliderOption("SfxVolume", audio, 120);
         Transform video = page.VideoOptionsPanel.transform;
         page.DisplayMode = Option("DisplayMode", video, 360);
-        page.Resolution = Option("Resolution", video, 240);
-        page.RefreshRate = Option("RefreshRate", video, 120);
+        page.Resolution = Option("Resolution", video, 240, false);
+        page.RefreshRate = Option("RefreshRate", video, 120, false);
         page.Vsync = Option("Vsync", video, 0);
 
         page.quitPopup = Child("QuitPopup", go.transform, 0, -600);
         page.confirmQuitButton = NewButton("ConfirmQuit", page.quitPopup.transform, -100, 0, page.ExitToWindows);
-        page.continueButton = NewButton("Continue", page.quitPopup.transform, 100, 0, page.CloseQuitPopup);
+        NewButton("CancelQuit", page.quitPopup.transform, 100, 0, page.CloseQuitPopup);
         page.quitPopup.SetActive(false);
         return page;
     }
 
-    // A row that cycles its options with a Previous and a Next button.
-    static MenuComponent Option(string name, Transform parent, float y)
+    // A row that cycles its options with a Previous and a Next button; its options are "Menu/"
+    // terms unless localize is off (resolutions and refresh rates).
+    static MenuComponent Option(string name, Transform parent, float y, bool localize = true)
     {
         MenuComponent option = Child(name, parent, 0, y).AddComponent<MenuComponent>();
+        option.localize = localize;
         option.valueText = Child(name + "Text", option.transform, 0, 0).AddComponent<TextMeshProUGUI>();
         option.valueText.gameObject.AddComponent<Localize>();
         option.onChangeItem = new UnityEvent<string, int>();

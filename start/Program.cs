@@ -47,6 +47,7 @@ public static class Program
     static double lastEvent;
     static GameObject shownSelection;
     static string shownLanguage;
+    static string shownRow;
     static string shownNpc;
     static string shownPage;
     static bool shownNotice;
@@ -97,6 +98,11 @@ public static class Program
             {
                 Deliver(key);
                 lastEvent = now;
+                // Quit (q) ends the loop at once: no frame runs after the game's OnApplicationQuit.
+                if (Engine.QuitRequested)
+                {
+                    break;
+                }
             }
             else if (!terminal && inputEnded && keys.IsEmpty && now - lastEvent >= 5)
             {
@@ -181,7 +187,7 @@ public static class Program
         }
     }
 
-    // The selected UI control, the language option, the NPC near the first lobby player, the
+    // The selected UI control (and its settings row's value), the language option, the NPC near the first lobby player, the
     // lobby's open page and its notice, when they change.
     static void Show()
     {
@@ -214,6 +220,13 @@ public static class Program
             {
                 Console.WriteLine("> " + selected.name);
             }
+        }
+        // The value of the settings row whose control is selected.
+        MenuComponent row = selected != null ? selected.GetComponentInParent<MenuComponent>() : null;
+        string value = row != null && row != Scenes.LanguagePicker && row.valueText != null ? row.name + ": " + row.valueText.text : null;
+        if (value != shownRow && (shownRow = value) != null)
+        {
+            Console.WriteLine("  " + value);
         }
         MenuComponent language = Scenes.LanguagePicker;
         string text = language != null && language.gameObject.activeInHierarchy ? language.valueText.text : null;

@@ -103,7 +103,6 @@ public static partial class Scenes
         Set(ui, "victory", Child("Victory", canvas, 0, 0));
         Set(ui, "defeat", Child("Defeat", canvas, 0, 0));
         Set(ui, "settings", PauseMenu(canvas, ui));
-        Set(ui, "settingsContinue", NewButton("Continue", canvas, 0, -300, ui.CloseMenus));
         Set(ui, "rewardsMenu", Menu<NewRewardCardMenu>(canvas, "RewardsMenu"));
         Set(ui, "eventsMenu", Menu<EventScreen>(canvas, "EventsMenu"));
         Set(ui, "captureMenu", CaptureMenu(canvas));
@@ -332,11 +331,15 @@ public static partial class Scenes
         return menu;
     }
 
-    // The pause menu: the settings page, as the lobby's, with Surrender.
+    // The pause menu: the settings page, as the lobby's, with Surrender left of Back. No lobby
+    // player opened it: Back is its Continue, closing it as the run closes its menus.
     static SettingsMenu PauseMenu(Transform canvas, UIManager ui)
     {
         SettingsMenu menu = SettingsPage(canvas);
-        NewButton("Surrender", menu.GameOptionsPanel.transform, 0, -400, ui.Surrender);
+        NewButton("Surrender", menu.GameOptionsPanel.transform, -300, -480, ui.Surrender);
+        menu.backButton.onClick.AddListener(ui.CloseMenus);
+        Set(ui, "settingsContinue", menu.backButton);
+        menu.backButton = null;
         return menu;
     }
 
@@ -430,7 +433,7 @@ public class PlayerControls : MonoBehaviour
 public class RunLog : MonoBehaviour
 {
     int wave = -1, level = 1;
-    bool menu, dead, end;
+    bool menu, dead, end, pause;
 
     private void Update()
     {
@@ -453,6 +456,11 @@ public class RunLog : MonoBehaviour
             Player player = players.playerList[0];
             System.Console.WriteLine(menu ? "  Cards: " + cards.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered"
                 : "  Card chosen: skill level " + player.Skills[0].skillLevel + ", items " + string.Join(" ", player.passiveUpgrades.ConvertAll(p => p.currentLevel)));
+        }
+        if ((FindObjectOfType<SettingsMenu>() != null) != pause)
+        {
+            pause = !pause;
+            System.Console.WriteLine(pause ? "  Pause page open" : "  Pause page closed");
         }
         if (players.playerList.Count > 0 && players.playerList[0].dead != dead)
         {

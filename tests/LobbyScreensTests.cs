@@ -94,6 +94,7 @@ public class LobbyScreensTests
 
         page.DisplayMode.PreviousItem();
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
+        Assert.Equal("Windowed", page.DisplayMode.valueText.text);     // its Menu/ term translated
         page.Resolution.NextItem();
         Assert.Equal(1600, Screen.width);
 

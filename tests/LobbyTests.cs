@@ -78,12 +78,17 @@ public class LobbyTests
         Submit("Quit");
         Assert.True(LobbyManager.Instance.settingsMenu.quitPopup.activeSelf);
         Assert.Equal("ConfirmQuit", EventSystem.current.currentSelectedGameObject.name);
-        Submit("Continue");                                                // no: the popup closes
+        Submit("CancelQuit");                                              // no: the popup closes
         Assert.False(LobbyManager.Instance.settingsMenu.quitPopup.activeSelf);
+        Assert.True(EventSystem.current.currentSelectedGameObject.activeInHierarchy);   // on the page
         Assert.False(Engine.QuitRequested);
         Submit("Quit");
-        Submit("ConfirmQuit");
+        InputAction submit = Scenes.Controls.asset.FindAction("UI/Submit");
+        submit.Press();                                                    // Yes: the quit comes as the frame ends
+        Engine.Frame();
+        submit.Release();
         Assert.True(Engine.QuitRequested);
+        Assert.DoesNotContain(logs, l => l.Contains("Exception"));
     }
 
     static void Submit(string button)

@@ -28,6 +28,20 @@ public class RunTests
         return Object.FindObjectOfType<NewUpgradeCardSelectionMenu>();
     }
 
+    // Arrow presses on UI/Navigate, one frame down and one up each, as the start's arrow keys.
+    static string Navigate(Vector2 direction, int times = 1)
+    {
+        InputAction navigate = Scenes.Controls.asset.FindAction("UI/Navigate");
+        for (int i = 0; i < times; i++)
+        {
+            navigate.Press(direction);
+            Engine.Frame();
+            navigate.Release();
+            Engine.Frame();
+        }
+        return UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name;
+    }
+
     static GameObject Find(string name)
     {
         foreach (Transform t in Object.FindObjectsOfType<Transform>(true))
@@ -145,6 +159,11 @@ public class RunTests
         TestHost.Tap("Player/Start");
         Assert.True(settings.activeSelf);
         Assert.True(SettingsManager.Instance.isPaused);
+        Engine.Run(1f);                                                // menu input comes back
+        Assert.Equal("Back", Navigate(Vector2.down, 8));              // from the Game tab, past the rows
+        TestHost.Tap("UI/Submit");
+        Assert.False(settings.activeSelf);
+        Assert.False(SettingsManager.Instance.isPaused);
     }
 
     [Fact]
@@ -162,8 +181,9 @@ public class RunTests
 
         Assert.True(Engine.RunUntil(() => UIManager.Instance.endgameStatsScreen.gameObject.activeSelf, 8f));
         Engine.Run(5f);
-        UIManager.Instance.endgameStatsScreen.mainMenuButton.onClick.Invoke();
-        Engine.Frame();
+        Assert.Equal("Restart", Navigate(Vector2.right));
+        Assert.Equal("MainMenu", Navigate(Vector2.left));
+        TestHost.Tap("UI/Submit");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
     }
 
@@ -174,7 +194,11 @@ public class RunTests
         Engine.Run(3f);
         int coins = DataCarrier.Instance.GetCoins();
         game.zerouOJogo = true;
-        Find("Surrender").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        TestHost.Tap("Player/Start");
+        Engine.Run(1f);
+        Navigate(Vector2.down, 8);
+        Assert.Equal("Surrender", Navigate(Vector2.left));            // beside Back
+        TestHost.Tap("UI/Submit");
         Assert.True(Engine.RunUntil(() => UIManager.Instance.endgameStatsScreen.gameObject.activeSelf, 8f));
         Engine.Run(5f);
         EndgameStatsScreen end = UIManager.Instance.endgameStatsScreen;

@@ -16,6 +16,7 @@ namespace UnityEngine
         internal static bool inFrame;
         internal static bool pastEndOfFrame;
         internal static long fixedStepCount;
+        private static bool quitPending;
 
         public static bool QuitRequested { get; private set; }
 
@@ -47,6 +48,7 @@ namespace UnityEngine
             pastEndOfFrame = false;
             fixedStepCount = 0;
             QuitRequested = false;
+            quitPending = false;
             Application.SetPersistentDataPath(persistentDataPath);
             PlayerPrefs.Reload();
             Input.Reset();
@@ -115,6 +117,10 @@ namespace UnityEngine
             {
                 inFrame = false;
             }
+            if (quitPending)
+            {
+                Quit();
+            }
         }
 
         public static void Run(float seconds, float deltaTime = 1f / 60f)
@@ -149,9 +155,15 @@ namespace UnityEngine
             Resources.Register(path, asset);
         }
 
-        // Called by Application.Quit(): OnApplicationQuit on live behaviours, then QuitRequested.
+        // Called by Application.Quit(): OnApplicationQuit on live behaviours, then QuitRequested;
+        // called during a frame, once that frame has ended (as Unity quits).
         internal static void Quit()
         {
+            quitPending = inFrame;
+            if (quitPending)
+            {
+                return;
+            }
             foreach (Component c in behaviours.ToArray())
             {
                 if (c.IsAlive && c.gameObjectRef.activeInHierarchy)
