@@ -1,24 +1,38 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using WelroVik.AmazingUINavigation;
 
 public static partial class Scenes
 {
-    // The bestiary's entries: the enemies, each with its creature (EnemyDeath_<ID> counts its
-    // kills), and the lobby's NPCs, the Bestiary one locked until npc_Bestiary is saved.
-    static EnemyGlossary Glossary()
+    // The bestiary's entries: the creatures the stages spawn (their waves' enemies and bosses, the
+    // wave events' and Melkar), one entry an ID (EnemyDeath_<ID> counts its kills), and the lobby's
+    // NPCs, the Bestiary one locked until npc_Bestiary is saved.
+    static EnemyGlossary Glossary(CharacterInfo info)
     {
         var glossary = ScriptableObject.CreateInstance<EnemyGlossary>();
-        foreach (string id in new[] { "Enemy1", "Enemy2", "Boss1" })
+        var creatures = new List<PokemonScriptable>();
+        foreach (StageSO stage in info.stages)
         {
-            var creature = ScriptableObject.CreateInstance<PokemonScriptable>();
-            creature.name = id;
-            creature.ID = id;
-            creature.Name = id;
-            creature.NameKey = "Enemies/" + id;
-            var enemy = new EnemyGlossaryElement { Name = id, ID = id, description = "Enemies/" + id + "_desc" };
+            foreach (Wave wave in stage.waves)
+            {
+                creatures.AddRange(wave.burstInicialEnemies.ConvertAll(e => e.enemy));
+                creatures.AddRange(wave.enemies.ConvertAll(e => e.enemy));
+                creatures.AddRange(wave.bossList.ConvertAll(b => b.enemy));
+                foreach (BaseEvent e in wave.waveEvents)
+                {
+                    if (e is KillEnemiesEvent kill) creatures.Add(kill.enemy);
+                }
+            }
+            FinalStageMap final = stage.map.GetComponent<FinalStageMap>();
+            if (final) creatures.Add(final.melkarInfo);
+        }
+        foreach (PokemonScriptable creature in creatures)
+        {
+            if (glossary.enemies.Exists(e => e.ID == creature.ID)) continue;
+            var enemy = new EnemyGlossaryElement { Name = creature.Name, ID = creature.ID, description = "Enemies/" + creature.ID + "_desc" };
             enemy.enemyVariants.Add(creature);
-            enemy.enemySprite = new Sprite { name = id };
+            enemy.enemySprite = new Sprite { name = creature.ID };
             glossary.enemies.Add(enemy);
         }
         foreach (string id in new[] { "Characters", "Stages", "Bestiary" })
@@ -39,11 +53,11 @@ public static partial class Scenes
 
     // The bestiary page: Creatures and NPCs buttons, pages of entries (5 a row; a click shows the
     // entry) and the shown entry's picture, name, description and kill count.
-    static BestiaryMenuPage BestiaryPage(LobbyManager lobby)
+    static BestiaryMenuPage BestiaryPage(LobbyManager lobby, CharacterInfo info)
     {
         var page = Page<BestiaryMenuPage>(lobby, "Bestiary");
         GameObject go = page.gameObject;
-        page.EnemyGlossary = Glossary();
+        page.EnemyGlossary = Glossary(info);
         NewButton("Creatures", go.transform, -500, 420, page.SelectBeastsCategory);
         NewButton("NPCs", go.transform, -380, 420, page.SelectNPCsCategory);
         page.pageContainer = Child("Pages", go.transform, -500, 300).transform;

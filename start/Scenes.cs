@@ -155,7 +155,7 @@ public static partial class Scenes
         lobby.unlockScreen = UnlockMenu(lobby);
         lobby.storyScreen = StoryPage(lobby);
         lobby.tutorialScreen = TutorialMenu(lobby);
-        lobby.bestiaryScreen = BestiaryPage(lobby);
+        lobby.bestiaryScreen = BestiaryPage(lobby, data.characterInfo);
         InputSystemUIInputModule module = NewEventSystem(null).GetComponent<InputSystemUIInputModule>();
         var selector = new GameObject("MultiplayerUISelector").AddComponent<MultiplayerUISelector>();
         selector.inputActions = Controls.asset;

@@ -77,17 +77,25 @@ public class CollectionPagesTests
     [Fact]
     public void BestiaryShowsKillCountsAndHidesUnseenEntries()
     {
-        TestHost.Menu();
-        SaveManager.SaveInt("EnemyDeath_Enemy1", 7);
+        // A run's first wave defeats slimes (the skill on auto-aim), then the lobby's bestiary.
+        TestHost.Run();
+        TestHost.Tap("Player/AutoAim");
+        Assert.True(Engine.RunUntil(() => GameManager.Instance.defeatedEnemies > 0, 20f));
+        UIManager.Instance.Surrender();
+        Assert.True(Engine.RunUntil(() => UIManager.Instance.endgameStatsScreen.gameObject.activeSelf, 8f));
+        int kills = GameManager.Instance.defeatedEnemies;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Engine.Run(1.6f);
+        TestHost.Tap("Menu/Cancel");                                   // the first visit's tip
         TestHost.Talk("Bestiary");
         Engine.Run(0.6f);
         BestiaryMenuPage page = LobbyManager.Instance.bestiaryScreen;
 
         Submit(page.BeastsButtons[0].button);
-        Assert.Equal("7", page.beastdeathCounter.text);
-        Assert.Equal("Enemy1", page.beastImage.sprite.name);
+        Assert.Equal(kills.ToString(), page.beastdeathCounter.text);
+        Assert.Equal("Slime", page.beastImage.sprite.name);
 
-        Submit(page.BeastsButtons[1].button);
+        Submit(page.BeastsButtons[1].button);                          // the bats of wave 2: unseen
         Assert.Equal("???", page.beastName.text);
         Assert.Equal("", page.beastdeathCounter.text);
     }

@@ -171,7 +171,10 @@ public class RunTests
     public void EndScreenShowsTheRunsFiguresAndCoinRewardRestartHiddenAfterBeatingTheGame()
     {
         GameManager game = StartRun();
-        Engine.Run(3f);
+        TestHost.Tap("Player/AutoAim");
+        game.enemies[0].transform.position = Player.transform.position;       // a slime's touch hurts
+        Assert.True(Engine.RunUntil(() => game.defeatedEnemies > 0, 20f));
+        float taken = Player.status.status.HP.Value - Player.status.currentHp + Player.healed;
         int coins = DataCarrier.Instance.GetCoins();
         game.zerouOJogo = true;
         Find("Surrender").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
@@ -182,6 +185,10 @@ public class RunTests
         Assert.False(stats.win);
         Assert.True(end.DefeatText.gameObject.activeSelf);
         Assert.Equal(game.defeatedEnemies.ToString(), end.enemiesText.text);
+        Assert.True(taken > 0);
+        Assert.Equal(taken.ToString(), end.DamageTakenText.text);
+        Assert.Equal((int)taken, SaveManager.LoadInt("DamageTaken"));
+        Assert.Equal(game.defeatedEnemies, SaveManager.LoadInt("EnemyDeath_Slime"));   // wave 1 holds slimes only
         Assert.True(stats.coins > 0);
         Assert.Equal("+" + stats.coins, end.plusCoins.text);
         Assert.Equal(coins + stats.coins, DataCarrier.Instance.GetCoins());

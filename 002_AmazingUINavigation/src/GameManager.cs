@@ -742,6 +742,7 @@ public class GameManager : Singleton<GameManager>
         }
 
         defeatedEnemies++;
+        Singleton<StatisticsManager>.Instance.UpdateEnemyDeath(enemy);
         onKilledEnemy?.Invoke(enemy);
         RemoveEnemy(enemy);
     }

@@ -138,6 +138,7 @@ public class Player : Actor
             healParticle.Play();
             healed += value;
         });
+        status.onGetDamage.AddListener((value, actor) => damageTaken += value);
         dashCounter = 10;
         currentRerolls = (int)status.status.Rerolls.Value;
     }
