@@ -8,9 +8,9 @@ using WelroVik.AmazingUINavigation;
 
 public static partial class Scenes
 {
-    // The characters page: a button per character (pages of 20, 10 a row; selecting one shows it),
+    // The characters page: a button per character (pages of 20 in a row; selecting one shows it),
     // the info frame with its skills, lore and unlock panels, traits, skills, stats, the upgrade
-    // button and the play (confirm) button.
+    // button (above the row: up from any character reaches it) and the play (confirm) button.
     static CharactersMenuPage CharactersPage(LobbyManager lobby)
     {
         var page = Page<CharactersMenuPage>(lobby, "CharactersMenu");
@@ -26,7 +26,7 @@ public static partial class Scenes
             {
                 page.pages.Add(Child("Page" + i / 20, go.transform, -1200, 300));
             }
-            GameObject button = Child(c.ToString(), page.pages[i / 20].transform, i % 10 * 130, -(i % 20 / 10) * 130);
+            GameObject button = Child(c.ToString(), page.pages[i / 20].transform, i % 20 * 130, 0);
             var ui = button.AddComponent<BotaoPersonagemUI>();
             ui.toggle = button.AddComponent<Toggle>();
             ui.elementSprites = page.elementSprites;
@@ -61,12 +61,12 @@ public static partial class Scenes
         for (int i = 0; i < 2; i++)
         {
             var skill = Child("Skill" + i, page.skillsPanel.transform, 0, -100 * i).AddComponent<SkillMenu>();
-            skill.skillImage = CharImage("Image", skill.transform, -100, 0);
+            skill.skillImage = NewImage("Skill" + i + "Icon", skill.transform, -100, 0, true);
             skill.skillName = CharText("Name", skill.transform, 0, 0);
             skill.skillDescription = CharText("Description", skill.transform, 0, -30);
             page.skillsMenu.Add(skill);
         }
-        page.buyUpgrade = NewButton("BuyUpgrade", page.skillsPanel.transform, -100, -200, () => { });
+        page.buyUpgrade = NewButton("BuyUpgrade", page.skillsPanel.transform, -100, 450, () => { });
         page.upgradeContainer = Child("UpgradeContainer", page.skillsPanel.transform, 0, -250);
         page.upgradeCost = CharText("UpgradeCost", page.upgradeContainer.transform, 0, 0);
         page.lorePanel = Child("LorePanel", frame, 0, 0);

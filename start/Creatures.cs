@@ -33,6 +33,14 @@ public static partial class Scenes
         creature.status = Status(100, 3, 0);
         creature.skins.Add(new RuntimeAnimatorController { name = c + "Skin" });
         CharacterSkills(creature.status, c);
+        // The upgraded skills (<Char>SP): the same ones built again, the first one stronger (half its cooldown).
+        var upgraded = new ActorStatus();
+        CharacterSkills(upgraded, c);
+        Skill first = upgraded.skills[0].skill;
+        first.name = first.skillName = c + "SP";
+        first.sprite = new Sprite { name = first.name };
+        Base(first.nCooldown, first.nCooldown.baseValue / 2);
+        creature.status.skillsShardPower = upgraded.skills;
         return creature;
     }
 

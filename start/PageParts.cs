@@ -45,18 +45,23 @@ public static partial class Scenes
 }
 
 /// <summary>
-/// Unity's drawing part, for the start's output: prints a text, or an image's sprite, when it
-/// changes while shown.
+/// Unity's drawing part, for the start's output: prints a text, or an image's sprite (and a float
+/// of its material), when it changes while shown.
 /// </summary>
 public class Shown : MonoBehaviour
 {
     public TMP_Text text;
     public Image image;
+    public string materialFloat;
     private string shown;
 
     private void LateUpdate()
     {
         string now = text != null ? text.text : image.sprite != null ? image.sprite.name : "";
+        if (!string.IsNullOrEmpty(materialFloat))
+        {
+            now += " " + materialFloat + " " + image.material.GetFloat(materialFloat);
+        }
         if (now != shown)
         {
             shown = now;

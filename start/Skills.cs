@@ -181,6 +181,7 @@ public static partial class Scenes
         var skill = ScriptableObject.CreateInstance<S>();
         skill.name = name;
         skill.skillName = name;
+        skill.sprite = new Sprite { name = name };
         skill.upgradeDescription = name;
         skill.characterIndex = c;
         skill.projectilePrefab = prefab;

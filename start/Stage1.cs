@@ -424,18 +424,23 @@ public class PlayerControls : MonoBehaviour
 }
 
 /// <summary>
-/// The host's log of a run: each wave, level-up and card offer, a death, and the end screen's
-/// figures when they are filled.
+/// The host's log of a run: the first player's skills, each wave, level-up and card offer, a death,
+/// and the end screen's figures when they are filled.
 /// </summary>
 public class RunLog : MonoBehaviour
 {
     int wave = -1, level = 1;
-    bool menu, dead, end;
+    bool menu, dead, end, skills;
 
     private void Update()
     {
         GameManager game = GameManager.Instance;
         PlayersManager players = PlayersManager.Instance;
+        if (!skills && players.playerList.Count > 0 && players.playerList[0].Skills.Count > 0)
+        {
+            skills = true;
+            System.Console.WriteLine("  Skills: " + string.Join(" ", players.playerList[0].Skills.ConvertAll(s => s.skill.name)));
+        }
         if (game.currentWave != wave && game.currentWave >= 0)
         {
             wave = game.currentWave;

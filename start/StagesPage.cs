@@ -26,7 +26,8 @@ public static partial class Scenes
         GameObject winners = Child("Winners", go.transform, 0, 400);
         for (var c = CharacterEnum.Sid; c <= CharacterEnum.LiuKong; c++)
         {
-            Image portrait = CharImage(c.ToString(), winners.transform, (int)c * 40 - 420, 0);
+            Image portrait = NewImage("Winner", winners.transform, (int)c * 40 - 420, 0, true);
+            portrait.sprite = new Sprite { name = c.ToString() };
             portrait.gameObject.SetActive(false);
             page.charactersPortraits.Add(portrait);
         }
@@ -44,7 +45,10 @@ public static partial class Scenes
         page.rankingMedalsDisplays = new List<Image>();
         for (int i = 0; i < 3; i++)
         {
-            page.medalDisplays.Add(CharImage("Medal" + i, difficulty, 50 * i, -30));
+            Image medal = NewImage("Medal" + i, difficulty, 50 * i, -30, true);
+            medal.material = new Material(medal.material);
+            medal.GetComponent<Shown>().materialFloat = "_Brightness";
+            page.medalDisplays.Add(medal);
             page.localRankMedals.Add(CharImage("Medal" + i, page.localRankGroup.transform, 50 * i, 0));
             page.difficultiesShaderData.Add(new StageSelectionMenu.DifficultyShaderData
             {

@@ -40,11 +40,13 @@ public class LobbyPagesTests
         Assert.Equal("HausSkin", player.anim.runtimeAnimatorController.name);
     }
 
-    // Job 8: the upgrade button spends the upgrade cost and saves <Char>SP; with too few coins nothing is spent.
+    // Job 8: up from a character reaches the upgrade button, which spends the upgrade cost and saves <Char>SP:
+    // the page and the next run use the character's upgraded skills; with too few coins nothing is spent.
     [Fact]
     public void UpgradeSpendsCoinsOnlyWhenThereAreEnough()
     {
         TestHost.Menu();
+        DataCarrier.Instance.UnlockCharacter(CharacterEnum.Braut);
         TestHost.Talk("Characters");
         CharactersMenuPage page = LobbyManager.Instance.charactersMenu;
         Assert.True(TestHost.Wait(() => page.gameObject.activeSelf));
@@ -52,16 +54,27 @@ public class LobbyPagesTests
         int cost = DataCarrier.Instance.characterInfo.upgradeCost.coins;
         int coins = DataCarrier.Instance.GetCoins();
 
-        Select(page.buyUpgrade.gameObject);
+        Select(page.personagemUIList[(int)CharacterEnum.Braut].gameObject);
+        var navigate = Scenes.Controls.asset.FindAction("UI/Navigate");
+        navigate.Press(Vector2.up);
+        Engine.Frame();
+        navigate.Release();
+        Assert.Same(page.buyUpgrade.gameObject, EventSystem.current.currentSelectedGameObject);
         TestHost.Tap("UI/Submit");
         Assert.Equal(coins - cost, DataCarrier.Instance.GetCoins());
-        Assert.True(SaveManager.LoadBool("SidSP"));
+        Assert.True(SaveManager.LoadBool("BrautSP"));
+        Assert.Equal("BrautSP", page.skillsMenu[0].skillImage.sprite.name);
 
         // Check: one coin short of the cost.
         SaveManager.SaveInt("coins", cost - 1);
         Select(page.buyUpgrade.gameObject);
         TestHost.Tap("UI/Submit");
         Assert.Equal(cost - 1, DataCarrier.Instance.GetCoins());
+
+        TestHost.Tap("Menu/Confirm");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Stage1");
+        Engine.Run(0.5f);
+        Assert.Equal("BrautSP", PlayersManager.Instance.playerList[0].Skills[0].skill.name);
     }
 
     static StageSelectionMenu OpenStages()
@@ -73,12 +86,13 @@ public class LobbyPagesTests
         return page;
     }
 
-    // Job 9: paging, difficulty and Play on the first stage; the second is locked until the first is won.
+    // Job 9: paging, difficulty and Play on the first stage; the second is locked until the first is won. The
+    // run won, the page shows the medal of its difficulty lit and the winner's portrait.
     [Fact]
     public void StageSelectionPagesAndPlays()
     {
         TestHost.Menu();
-        Engine.RegisterScene("Stage1", () => { }, 5);
+        Scenes.StartServer();
         StageSelectionMenu page = OpenStages();
         Assert.True(page.playButton.interactable);
 
@@ -100,6 +114,21 @@ public class LobbyPagesTests
         TestHost.Tap("Menu/RightButton");
         Assert.Equal(0, DataCarrier.Instance.selectedStage);
         Assert.True(TestHost.Wait(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Stage1"));
+
+        GameManager game = GameManager.Instance;
+        while (!game.gameFinished)
+        {
+            game.SkipWave();
+            Engine.RunUntil(() => game.gameFinished, 2f);
+        }
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        Engine.Run(1.1f);
+        TestHost.Tap("Menu/Cancel");                                  // Stage 2's unlock reveal
+        Engine.Run(0.5f);
+        page = OpenStages();
+        Assert.Equal(new[] { 0f, 0f, 1f }, page.medalDisplays.ConvertAll(m => m.material.GetFloat("_Brightness")));
+        Assert.True(page.charactersPortraits[(int)CharacterEnum.Sid].gameObject.activeSelf);
+        Assert.False(page.charactersPortraits[(int)CharacterEnum.Braut].gameObject.activeSelf);
     }
 
     // Job 10: the ranking popup asks the server stand-in for the stage's ranking and shows the top 5 and

@@ -320,6 +320,7 @@ public class DataCarrier : Singleton<DataCarrier>
         for (int i = 0 ; i < characterInfo.characterList.Count; i++)
         {
             characterInfo.characterList[i].unlocked = SaveManager.LoadBool($"{characterInfo.characterList[i].characterEnum.ToString()}");
+            characterInfo.characterList[i].shardPower = SaveManager.LoadBool($"{characterInfo.characterList[i].characterEnum.ToString()}SP");
         }
 
         if (callEvent)

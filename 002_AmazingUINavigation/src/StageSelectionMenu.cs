@@ -105,6 +105,7 @@ public class StageSelectionMenu : BaseMenuPage
         // The saved difficulty defaults to 1 when the stage has no saved value.
         selectedDifficulty = SaveManager.LoadInt($"DifficultyLevelSt{stageIndex}", 1);
         UpdateDifficultyDisplay();
+        SetMedalsUnlockState();
         UpdateLocalRankDisplay();
 
         // Clearing the selection first makes the EventSystem treat the play button as newly
