@@ -35,7 +35,8 @@ public static class Program
         RightButton,
         Gamepad,
         Overlay,
-        Quit
+        Quit,
+        EditorCall
     }
 
     static readonly ConcurrentQueue<Key> keys = new ConcurrentQueue<Key>();
@@ -139,6 +140,8 @@ public static class Program
                 break;
             // The Steam overlay opened (Shift+Tab in Steam).
             case Key.Overlay: Steamworks.SteamFriends.ActivateGameOverlay(""); break;
+            // The inspector's button: the designer's tool that GAME_EDITOR_CALL names.
+            case Key.EditorCall: Scenes.EditorCall(Environment.GetEnvironmentVariable("GAME_EDITOR_CALL")); break;
             case Key.Gamepad:
                 Console.WriteLine("  Plugged in: " + InputSystem.AddDevice<Gamepad>().name);
                 break;
@@ -234,6 +237,7 @@ public static class Program
         ['e'] = Key.Select, ['p'] = Key.Start, ['j'] = Key.Dash, ['o'] = Key.AutoAim,
         ['r'] = Key.Square, ['t'] = Key.Triangle, ['z'] = Key.LeftButton, ['x'] = Key.RightButton,
         ['c'] = Key.Gamepad, ['m'] = Key.Click, ['i'] = Key.Overlay, ['q'] = Key.Quit,
+        ['k'] = Key.EditorCall,
         ['b'] = (Key)KeyCode.B, ['v'] = (Key)KeyCode.V, ['g'] = (Key)KeyCode.G, ['h'] = (Key)KeyCode.H
     };
 

@@ -111,7 +111,7 @@ public static partial class Scenes
         AnimationEnd.On(go, 12f, cutscene.EndCutscene);
     }
 
-    // The lobby with its kept managers (save data, settings, audio), its camera, players and NPCs,
+    // The lobby with its kept managers (save data, settings, achievements, audio), its camera, players and NPCs,
     // and its pages, closed.
     public static void Menu()
     {
@@ -128,6 +128,8 @@ public static partial class Scenes
         settings.autoAim = new List<bool>();
         settings.onChangeSkillsAlpha = new UnityEvent<float>();
         settings.onChangeTurnOffProps = new UnityEvent<bool>();
+        var achievements = new GameObject("AchievementManager").AddComponent<AchievementManager>();
+        achievements.dontDestroyOnLoad = true;
         var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
         audio.dontDestroyOnLoad = true;
         // The sound events (FMOD plays nothing here): the effects PlaySfx plays by index and the

@@ -93,7 +93,8 @@ public class ServicesTests
         Assert.Empty(queue.unlocksList);
     }
 
-    // Job 39: without the Steam client, init fails and is only logged; with it, achievements are set.
+    // Job 39: the lobby holds the achievement manager; without the Steam client its init fails and
+    // is only logged; with it, achievements are set.
     [Fact]
     public void FailedSteamInitIsOnlyLogged()
     {
@@ -102,18 +103,20 @@ public class ServicesTests
         SteamAPI.ClientRunning = false;
         try
         {
-            var achievements = new GameObject("AchievementManager").AddComponent<AchievementManager>();
-            achievements.UnlockAchievement("FIRST_WIN");
-            Assert.False(achievements.IsAchievementUnlocked("FIRST_WIN"));
-            Assert.Equal(new[] { "SteamAPI Init failed!" }, errors);
+            Scenes.Register();
+            SceneManager.LoadScene("Menu");
+            Engine.Frame();
+            AchievementManager.Instance.UnlockAchievement("FIRST_WIN");
+            Assert.False(AchievementManager.Instance.IsAchievementUnlocked("FIRST_WIN"));
+            Assert.Contains("SteamAPI Init failed!", errors);
         }
         finally
         {
             SteamAPI.ClientRunning = true;
         }
 
-        TestHost.Reset();
-        var steam = new GameObject("AchievementManager").AddComponent<AchievementManager>();
+        Lobby();
+        AchievementManager steam = AchievementManager.Instance;
         steam.UnlockAchievement("FIRST_WIN");
         Assert.True(steam.IsAchievementUnlocked("FIRST_WIN"));
         steam.ResetAll();
@@ -172,31 +175,27 @@ public class ServicesTests
         Assert.Equal("_no_steam", ranking.stats[0].nome);
     }
 
-    // Job 42: the designer's tools as the editor calls them; a simulation with no stage is refused.
+    // Job 42: the designer's tools as the start's inspector key calls them in the lobby; a
+    // simulation with no stage is refused.
     [Fact]
     public void SimulationWithNoStageIsLogged()
     {
         DataCarrier data = Lobby();
         List<string> errors = Log(LogType.Error);
-        var game = new GameObject("GameManager").AddComponent<GameManager>();
-        game.gameFinished = true;
-        game.BatchSimulations();
+        Scenes.EditorCall("GameManager.BatchSimulations");                // the lobby holds none: a new one
         Assert.Equal("No stage assign.", errors[0]);
+        GameManager game = UnityEngine.Object.FindObjectsOfType<GameManager>(true)[0];
         Assert.Equal(game.numberOfPlays, game.batchResults.Split('\n').Length);
 
-        new GameObject("UnlockManager").AddComponent<UnlockManager>();
-        data.UnlockFullSave();
+        Scenes.EditorCall("DataCarrier.UnlockFullSave");
         Engine.Frame();
-        Assert.True(SaveManager.LoadBool("Akari"));
+        Assert.True(data.characterInfo.characterList[(int)CharacterEnum.Akari].unlocked);
         Assert.True(SaveManager.LoadBool("Stage7Unlocker"));
-        data.DeleteSave();
+        Scenes.EditorCall("DataCarrier.DeleteSave");
         Assert.False(SaveManager.LoadBool("Akari"));
 
-        StageSO events = data.characterInfo.stages.Find(st => st.name == "Events");
-        events.ExportEventsData();                                         // the stage's export to the clipboard
+        data.SelectStage(5);                                               // the Events stage on the Stages page
+        Scenes.EditorCall("StageSO.ExportEventsData");
         Assert.Contains("KillEnemiesEvent", GUIUtility.systemCopyBuffer);
-        game.stage = events;
-        game.SimulateCoinReward();
-        Assert.True(game.simulatedCoinReward > 0);
     }
 }

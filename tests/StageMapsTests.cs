@@ -54,7 +54,7 @@ public class StageMapsTests
         Assert.Equal(3, boss.minTime);
         Assert.Equal(2, boss.Skills[0].skillLevel);
 
-        game.SkipWave();                                               // the boss still stands
+        Scenes.EditorCall("GameManager.SkipWave");                     // the boss still stands (the inspector key)
         Engine.Run(1f);
         Press(KeyCode.H);                                              // the desert's second map
         Assert.True(Engine.RunUntil(() => game.gameFinished, 8f));
