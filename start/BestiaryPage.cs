@@ -51,7 +51,7 @@ public static partial class Scenes
         page.noneImage = new Sprite { name = "None" };
         page.beastImage = NewImage("BeastImage", go.transform, 300, 250, true);
         page.beastName = Text("BeastName", go.transform, 300, 150, true);
-        page.beastDescription = Text("BeastDescription", go.transform, 300, 100);
+        page.beastDescription = Text("BeastDescription", go.transform, 300, 100, true);
         page.beastdeathCounterTitle = Text("KillsTitle", go.transform, 250, 50);
         page.beastdeathCounter = Text("Kills", go.transform, 350, 50, true);
 

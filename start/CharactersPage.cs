@@ -42,9 +42,9 @@ public static partial class Scenes
         page.frameInfo = Child("FrameInfo", go.transform, -1700, 0);
         Transform frame = page.frameInfo.transform;
         page.characterVisualSelector = CharVisuals("Visual", frame);
-        page.characterNameText = CharText("Name", frame, 0, 300);
+        page.characterNameText = CharText("Name", frame, 0, 300, true);
         page.elementImage = CharImage("Element", frame, -100, 250);
-        page.elementText = CharText("ElementText", frame, 0, 250);
+        page.elementText = CharText("ElementText", frame, 0, 250, true);
         page.generos.Add(Child("Male", frame, 100, 300));
         page.generos.Add(Child("Female", frame, 100, 300));
         for (int i = 0; i < 3; i++)
@@ -62,7 +62,7 @@ public static partial class Scenes
         {
             var skill = Child("Skill" + i, page.skillsPanel.transform, 0, -100 * i).AddComponent<SkillMenu>();
             skill.skillImage = CharImage("Image", skill.transform, -100, 0);
-            skill.skillName = CharText("Name", skill.transform, 0, 0);
+            skill.skillName = CharText("SkillName", skill.transform, 0, 0, true);
             skill.skillDescription = CharText("Description", skill.transform, 0, -30);
             page.skillsMenu.Add(skill);
         }
@@ -70,10 +70,10 @@ public static partial class Scenes
         page.upgradeContainer = Child("UpgradeContainer", page.skillsPanel.transform, 0, -250);
         page.upgradeCost = CharText("UpgradeCost", page.upgradeContainer.transform, 0, 0);
         page.lorePanel = Child("LorePanel", frame, 0, 0);
-        page.characterTitleText = CharText("Title", page.lorePanel.transform, 0, 0);
-        page.characterLoreText = CharText("Lore", page.lorePanel.transform, 0, -50);
+        page.characterTitleText = CharText("Title", page.lorePanel.transform, 0, 0, true);
+        page.characterLoreText = CharText("Lore", page.lorePanel.transform, 0, -50, true);
         page.unlockPanel = Child("UnlockPanel", frame, 0, 0);
-        page.characterUnlockText = CharText("Unlock", page.unlockPanel.transform, 0, 0);
+        page.characterUnlockText = CharText("Unlock", page.unlockPanel.transform, 0, 0, true);
 
         page.traitInfo = Child("TraitInfo", go.transform, 0, 0).AddComponent<TraitInfo>();
         page.traitInfo.traitName = CharText("Name", page.traitInfo.transform, 0, 0);
@@ -89,9 +89,9 @@ public static partial class Scenes
         return page;
     }
 
-    static TextMeshProUGUI CharText(string name, Transform parent, float x, float y)
+    static TextMeshProUGUI CharText(string name, Transform parent, float x, float y, bool shown = false)
     {
-        return Child(name, parent, x, y).AddComponent<TextMeshProUGUI>();
+        return Text(name, parent, x, y, shown);
     }
 
     static Image CharImage(string name, Transform parent, float x, float y)

@@ -39,8 +39,8 @@ public static partial class Scenes
         page.CharacterBanner = Child("CharacterBanner", go.transform, 0, -200).AddComponent<CanvasGroup>();
         Transform banner = page.CharacterBanner.transform;
         page.characterVisualSelector = UnlockVisuals("CharacterPortrait", banner);
-        page.characterNameText = UnlockText("CharacterName", banner);
-        page.characterTitleText = UnlockText("CharacterTitle", banner);
+        page.characterNameText = UnlockText("CharacterName", banner, true);
+        page.characterTitleText = UnlockText("CharacterTitle", banner, true);
         page.characterUnlock = UnlockText("CharacterUnlock", banner);
         page.elementImage = Child("Element", banner, 0, 0).AddComponent<Image>();
         page.elementText = UnlockText("ElementName", banner);
@@ -50,20 +50,20 @@ public static partial class Scenes
         }
 
         page.StageScreen = Child("StageScreen", go.transform, 0, 0);
-        page.StageNameText = UnlockText("StageName", page.StageScreen.transform);
+        page.StageNameText = UnlockText("StageName", page.StageScreen.transform, true);
         page.StageNumberText = UnlockText("StageNumber", page.StageScreen.transform);
-        page.StageLoreText = UnlockText("StageLore", page.StageScreen.transform);
+        page.StageLoreText = UnlockText("StageLore", page.StageScreen.transform, true);
         page.StageImage = Child("StageImage", page.StageScreen.transform, 0, 0).AddComponent<Image>();
 
         page.RelicScreen = Child("RelicScreen", go.transform, 0, 0);
-        page.RelicName = UnlockText("RelicName", page.RelicScreen.transform);
-        page.RelicDescription = UnlockText("RelicDescription", page.RelicScreen.transform);
+        page.RelicName = UnlockText("RelicName", page.RelicScreen.transform, true);
+        page.RelicDescription = UnlockText("RelicDescription", page.RelicScreen.transform, true);
         page.RelicUnlock = UnlockText("RelicUnlock", page.RelicScreen.transform);
         page.RelicImage = Child("RelicImage", page.RelicScreen.transform, 0, 0).AddComponent<Image>();
 
         page.StoryScreen = Child("StoryScreen", go.transform, 0, 0);
-        page.storyFullTitle = UnlockText("StoryTitle", page.StoryScreen.transform);
-        page.storyText = UnlockText("StoryText", page.StoryScreen.transform);
+        page.storyFullTitle = UnlockText("StoryTitle", page.StoryScreen.transform, true);
+        page.storyText = UnlockText("StoryText", page.StoryScreen.transform, true);
         page.storyUnlock = UnlockText("StoryUnlock", page.StoryScreen.transform);
         return page;
     }
@@ -79,9 +79,9 @@ public static partial class Scenes
         return go.AddComponent<CharacterVisualSelector>();
     }
 
-    static TextMeshProUGUI UnlockText(string name, Transform parent)
+    static TextMeshProUGUI UnlockText(string name, Transform parent, bool shown = false)
     {
-        return Child(name, parent, 0, 0).AddComponent<TextMeshProUGUI>();
+        return Text(name, parent, 0, 0, shown);
     }
 
     // The tutorial popup: title, tip and picture of a page, the page count, arrows and Next; stepping

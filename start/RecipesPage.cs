@@ -39,9 +39,9 @@ public static partial class Scenes
         page.pageText = Text("PageText", go.transform, -250, 420);
         page.boxInfo = Child("Info", go.transform, 300, 0).transform;
         page.blessingImage = NewImage("RecipeImage", page.boxInfo, 0, 300, true);
-        page.blessingName = Text("RecipeName", page.boxInfo, 0, 250);
+        page.blessingName = Text("RecipeName", page.boxInfo, 0, 250, true);
         page.blessingStatName = Text("RecipeStat", page.boxInfo, 0, 200);
-        page.blessingDescription = Text("RecipeDescription", page.boxInfo, 0, 150);
+        page.blessingDescription = Text("RecipeDescription", page.boxInfo, 0, 150, true);
         page.currentValueText = Text("CurrentValue", page.boxInfo, -100, 100, true);
         page.bonusValueText = Text("NextValue", page.boxInfo, 100, 100);
         for (int i = 0; i < 5; i++)

@@ -78,7 +78,7 @@ public static partial class Scenes
 
         page.relicImage = NewImage("RelicImage", go.transform, 300, 250, true);
         page.relicName = Text("RelicName", go.transform, 300, 150, true);
-        page.relicDescription = Text("RelicDescription", go.transform, 300, 100);
+        page.relicDescription = Text("RelicDescription", go.transform, 300, 100, true);
         page.cadeado = Child("Lock", go.transform, 300, 250);
 
         for (int i = 0; i < 2; i++)

@@ -186,7 +186,7 @@ public class SquadLog : MonoBehaviour
         if ((capture != null && !capture.onAnim) != menu)
         {
             menu = !menu;
-            if (menu) System.Console.WriteLine("  Capture: " + capture.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered");
+            if (menu) System.Console.WriteLine("  Capture: " + capture.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered: " + string.Join("; ", capture.cards.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => c.TopName.text + " - " + c.YellowName.text)));
         }
         PlayersManager players = PlayersManager.Instance;
         var members = new List<string>();

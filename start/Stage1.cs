@@ -451,7 +451,7 @@ public class RunLog : MonoBehaviour
         {
             menu = cards != null && !cards.onAnim;
             Player player = players.playerList[0];
-            System.Console.WriteLine(menu ? "  Cards: " + cards.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered"
+            System.Console.WriteLine(menu ? "  Cards: " + cards.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered: " + string.Join("; ", cards.cards.FindAll(c => c.gameObject.activeSelf).ConvertAll(c => $"{c.TopName.text} - {c.Description.text}".Replace("\n", " ")))
                 : "  Card chosen: skill level " + player.Skills[0].skillLevel + ", items " + string.Join(" ", player.passiveUpgrades.ConvertAll(p => p.currentLevel)));
         }
         if (players.playerList.Count > 0 && players.playerList[0].dead != dead)

@@ -29,8 +29,8 @@ public static partial class Scenes
         page.unlockObject = Child("Unlock", go.transform, 300, -300);
         page.unlockText = Text("UnlockText", page.unlockObject.transform, 0, 0);
         page.popupStory = Child("StoryPopup", go.transform, 300, 0);
-        page.storyFullTitle = Text("StoryTitle", page.popupStory.transform, 0, 200);
-        page.storyText = Text("StoryText", page.popupStory.transform, 0, 100);
+        page.storyFullTitle = Text("StoryTitle", page.popupStory.transform, 0, 200, true);
+        page.storyText = Text("StoryText", page.popupStory.transform, 0, 100, true);
         page.closePopupButton = NewButton("CloseStory", page.popupStory.transform, 0, -100, page.ClosePopup);
         page.popupStory.SetActive(false);
 

@@ -18,10 +18,17 @@ public class CollectionPagesTests
     public void RelicsEquipSwapAndRemoveButLockedOnesStayOff()
     {
         TestHost.Menu();
+        DataCarrier.Instance.UnlockRelic("023");
         TestHost.Talk("Relics");
         Engine.Run(0.6f);
         RelicManager page = LobbyManager.Instance.relicManagerScreen;
         Button[] equip = page.popupScreen.GetComponentsInChildren<Button>(true);
+
+        // Relic 23's description formats its skill's cooldown.
+        Submit(page.RelicButtons[23]);
+        Assert.Equal("Fires a shot every 3 s.", page.relicDescription.text);
+        Submit(equip[0]);
+        Assert.Equal(23, SaveManager.LoadInt("Relic0"));
 
         Submit(page.RelicButtons[1]);
         Submit(equip[0]);
