@@ -51,6 +51,7 @@ public static partial class Scenes
         enemy.name = id;
         enemy.ID = id;
         enemy.Name = id;
+        enemy.NameKey = "Enemies/" + id;
         enemy.status = Status(hp, speed, damage);
         enemy.status.movimentType = MovimentType.FLY;
         return enemy;
