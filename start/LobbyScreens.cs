@@ -59,7 +59,7 @@ public static partial class Scenes
         page.RelicName = UnlockText("RelicName", page.RelicScreen.transform);
         page.RelicDescription = UnlockText("RelicDescription", page.RelicScreen.transform);
         page.RelicUnlock = UnlockText("RelicUnlock", page.RelicScreen.transform);
-        page.RelicImage = Child("RelicImage", page.RelicScreen.transform, 0, 0).AddComponent<Image>();
+        page.RelicImage = NewImage("RelicImage", page.RelicScreen.transform, 0, 0, true);
 
         page.StoryScreen = Child("StoryScreen", go.transform, 0, 0);
         page.storyFullTitle = UnlockText("StoryTitle", page.StoryScreen.transform);

@@ -132,7 +132,8 @@ public static partial class Scenes
     // The final stage: snow, XP plants to charge, the final event's crystal (charge it 5 s: the
     // final battle, also h), the transition, Melkar on the second map (his death wins the run).
     // The ground (layer 31, "chaoRay") is where the plants grow.
-    // After Liu's quest item (Desert), Liu's last item shows from wave 1; charged, Liu Kong joins.
+    // After Liu's quest item (Desert), Liu's last item shows from wave 1 (LiuQuestFinal listens for
+    // waves from 0.3 s in; wave 0, the final event's, ends at the first kill); charged, Liu Kong joins.
     static StageSO Final(int i)
     {
         StageSO stage = MapStage(i, "Final", out Map map);
@@ -166,7 +167,7 @@ public static partial class Scenes
 
         var quest = Part("LiuQuestFinal", final.map1.transform).AddComponent<LiuQuestFinal>();
         quest.conditions.Add(new BoolAchievmentCondition { conditionKey = "LiuQuestStep", value = true });
-        quest.specificWaves.Add(0);
+        quest.specificWaves.Add(1);
         var liuItem = Prop("LiuItem", quest.transform, new Vector2(-3, 0), 3, new HealCollectReward());
         quest.item = liuItem.gameObject;
         OnFinishCalls.Wire(liuItem, quest, "FinishStep");
@@ -181,11 +182,16 @@ public static partial class Scenes
         crystal.circlesAnchor = Part("Circles", crystal.transform).transform;
         crystal.cooldownImage = Part("Cooldown", crystal.circlesAnchor).AddComponent<SpriteRenderer>();
         crystal.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
-        var wave = Weather(1, Enemy("Yeti", 12, 1.5f, 5));
+        PokemonScriptable yeti = Enemy("Yeti", 12, 1.5f, 5);
+        var wave = Weather(1, yeti);
         wave.wavePassType = WavePassType.BY_KILLS;
-        wave.killedMonstersRequisite = 100000;
+        wave.killedMonstersRequisite = 1;
         wave.waveEvents.Add(new FinalEvent { eventID = "final", eventTitleText = "Final", eventText = "Final", eventTime = 60, initialWaitTime = 3, eventCrystalPrefab = crystal, position = new Vector2(0, 3) });
         stage.waves.Add(wave);
+        var last = Weather(1, yeti);
+        last.wavePassType = WavePassType.BY_KILLS;
+        last.killedMonstersRequisite = 100000;
+        stage.waves.Add(last);
         return stage;
     }
 

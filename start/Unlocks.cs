@@ -18,7 +18,7 @@ public static partial class Scenes
             Unlock($"stage{stage}_character", $"{(CharacterEnum)(stage + 1)}_unlocker",
                 new SameStageWinsCondition { wins = 3 },
                 new CheckIfAnyCharacterWonInMoreThanXFasesCondition { quantity = stage + 1 }),
-            Unlock($"stage{stage}_relic", $"relic{stage + 1}_unlocker",
+            Unlock($"stage{stage}_relic", $"relic{stage + 1:000}_unlocker",
                 new IntAchievementCondition { conditionKey = wins, comparison = ComparisonType.GreaterOrEqualTo, value = 1 },
                 new StageDamageReceivedRewardCondition { damage = 100 },
                 new NoRecipesRewardCondition(),

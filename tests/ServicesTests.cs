@@ -82,13 +82,16 @@ public class ServicesTests
         Assert.True(SaveManager.LoadBool("Braut_unlocker"));
         UnityEngine.Object.Destroy(unlocks.gameObject);
         Engine.Frame();
+        Scenes.StageUnlocks(3)[2].achievmentReward.GiveReward();           // a won Storm's relic
 
         var queue = new GameObject("UnlockManager").AddComponent<UnlockManager>();
         queue.LoadUnlocksAfterRecipes();
-        Assert.Equal(2, queue.unlocksList.Count);                          // stage 2 and Braut
+        Assert.Equal(3, queue.unlocksList.Count);                          // stage 2, Braut and relic 4
         Assert.Contains(queue.unlocksList, item => item is CharacterUnlockQueueItem c && c.character == CharacterEnum.Braut);
+        Assert.Contains(queue.unlocksList, item => item is RelicUnlockQueueItem r && r.relicId == "004");
         queue.FinishUnlocks();
         Assert.True(data.characterInfo.characterList[(int)CharacterEnum.Braut].unlocked);
+        Assert.True(data.characterInfo.relics[4].unlocked);
         queue.LoadUnlocksAfterRecipes();
         Assert.Empty(queue.unlocksList);
     }

@@ -38,6 +38,23 @@ public class StageMapsTests
         Player.transform.position = pig.transform.position;
         Assert.True(Engine.RunUntil(() => pig.finish, 5f));
         Assert.Equal(1, SaveManager.LoadInt("pigBankTimes"));
+
+        // Liu's quest, its Desert step saved: in the Final stage her last item shows from the second
+        // wave (the first kill ends the first); charged, Liu Kong joins and a win saves him.
+        TestHost.Run(() => { SaveManager.SaveBool("LiuQuestStep", true); SaveManager.SaveInt("stage", 4); });
+        var quest = Object.FindObjectOfType<LiuQuestFinal>();
+        Assert.False(quest.item.activeSelf);
+        Game.enemies[0].GetDamage(new DamageInfo { damage = 1000 });
+        Assert.True(Engine.RunUntil(() => quest.item.activeSelf, 1f));
+        Player.transform.position = quest.item.transform.position;
+        Engine.Run(3f);
+        TestHost.Tap("Player/Dash");                                   // skips the final event's screen
+        Assert.True(Engine.RunUntil(() => quest.liuKong.activeSelf, 4f));
+        Press(KeyCode.H);
+        Assert.True(Engine.RunUntil(() => Game.actualBoss.Count == 1 && !SettingsManager.Instance.isPaused, 6f));
+        Game.actualBoss[0].GetDamage(new DamageInfo { damage = 1000 });
+        Assert.True(Engine.RunUntil(() => Game.gameFinished, 3f));
+        Assert.True(SaveManager.LoadBool("LiuKong_unlocker"));
     }
 
     [Fact]
