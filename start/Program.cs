@@ -34,6 +34,7 @@ public static class Program
         LeftButton,
         RightButton,
         Gamepad,
+        Device,
         Overlay,
         Quit
     }
@@ -50,6 +51,8 @@ public static class Program
     static string shownNpc;
     static string shownPage;
     static bool shownNotice;
+    // After `k` the keys press the second device's actions (the gamepad's player), until `k` again.
+    static bool secondDevice;
 
     public static void Main()
     {
@@ -142,12 +145,16 @@ public static class Program
             case Key.Gamepad:
                 Console.WriteLine("  Plugged in: " + InputSystem.AddDevice<Gamepad>().name);
                 break;
+            case Key.Device:
+                secondDevice = !secondDevice;
+                Console.WriteLine("  Keys: " + (secondDevice ? "Gamepad" : "Keyboard"));
+                break;
             default:
                 Vector2 direction = key == Key.Up ? Vector2.up : key == Key.Down ? Vector2.down : key == Key.Left ? Vector2.left : Vector2.right;
-                Press(Scenes.Controls.asset.FindAction("UI/Navigate"), direction, 0);
+                Press("UI/Navigate", direction, 0);
                 // Walking: a key moves for half a second, and a repeated key keeps walking.
-                Press(Scenes.Controls.asset.FindAction("Menu/Move"), direction, 0.5);
-                Press(Scenes.Controls.asset.FindAction("Player/Move"), direction, 0.5);
+                Press("Menu/Move", direction, 0.5);
+                Press("Player/Move", direction, 0.5);
                 break;
         }
     }
@@ -156,16 +163,23 @@ public static class Program
     {
         foreach (string action in actions)
         {
-            InputAction found = Scenes.Controls.asset.FindAction(action);
-            found.Press();
-            releases[found] = now + seconds;
+            InputAction found = Scenes.DeviceActions(secondDevice)?.FindAction(action);
+            if (found != null)
+            {
+                found.Press();
+                releases[found] = now + seconds;
+            }
         }
     }
 
-    static void Press(InputAction action, Vector2 value, double seconds)
+    static void Press(string action, Vector2 value, double seconds)
     {
-        action.Press(value);
-        releases[action] = now + seconds;
+        InputAction found = Scenes.DeviceActions(secondDevice)?.FindAction(action);
+        if (found != null)
+        {
+            found.Press(value);
+            releases[found] = now + seconds;
+        }
     }
 
     // Releases pressed on an earlier frame whose hold is over.
@@ -233,7 +247,7 @@ public static class Program
         ['w'] = Key.Up, ['a'] = Key.Left, ['s'] = Key.Down, ['d'] = Key.Right,
         ['e'] = Key.Select, ['p'] = Key.Start, ['j'] = Key.Dash, ['o'] = Key.AutoAim,
         ['r'] = Key.Square, ['t'] = Key.Triangle, ['z'] = Key.LeftButton, ['x'] = Key.RightButton,
-        ['c'] = Key.Gamepad, ['m'] = Key.Click, ['i'] = Key.Overlay, ['q'] = Key.Quit,
+        ['c'] = Key.Gamepad, ['k'] = Key.Device, ['m'] = Key.Click, ['i'] = Key.Overlay, ['q'] = Key.Quit,
         ['b'] = (Key)KeyCode.B, ['v'] = (Key)KeyCode.V, ['g'] = (Key)KeyCode.G, ['h'] = (Key)KeyCode.H
     };
 

@@ -21,6 +21,29 @@ public static partial class Scenes
     /// <summary>The first-launch language picker, while its scene is open.</summary>
     public static MenuComponent LanguagePicker { get; private set; }
 
+    /// <summary>
+    /// The actions a device's keys press: the keyboard's are the game's asset, the second device's
+    /// those of the player that holds a gamepad (none while no player does).
+    /// </summary>
+    public static InputActionAsset DeviceActions(bool gamepad)
+    {
+        if (!gamepad)
+        {
+            return Controls.asset;
+        }
+        foreach (PlayerInput input in PlayerInput.all)
+        {
+            foreach (InputDevice device in input.devices)
+            {
+                if (device is Gamepad)
+                {
+                    return input.actions;
+                }
+            }
+        }
+        return null;
+    }
+
     public static void Register()
     {
         Controls = new InputActions();

@@ -31,6 +31,8 @@ public static partial class Scenes
         game.drops.Add(xp);
         game.enemyPrefab = EnemyPrefab(prefabs.transform);
         game.timeRewardCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        // The co-op players' rope: a line between them and a joint that keeps them close.
+        new GameObject("MultiplayerRope", typeof(LineRenderer)).AddComponent<MultiplayerRope>();
 
         var cameraGo = new GameObject("Main Camera");
         cameraGo.tag = "MainCamera";
@@ -424,13 +426,15 @@ public class PlayerControls : MonoBehaviour
 }
 
 /// <summary>
-/// The host's log of a run: each wave, level-up and card offer, a death, and the end screen's
-/// figures when they are filled.
+/// The host's log of a run: each wave, level-up and card offer, a death and a revive by the
+/// partner, the co-op rope, and the end screen's figures when they are filled.
 /// </summary>
 public class RunLog : MonoBehaviour
 {
     int wave = -1, level = 1;
-    bool menu, dead, end;
+    bool menu, end, rope;
+    bool[] dead = new bool[2];
+    Player picker;
 
     private void Update()
     {
@@ -450,14 +454,24 @@ public class RunLog : MonoBehaviour
         if ((cards != null && !cards.onAnim) != menu)
         {
             menu = cards != null && !cards.onAnim;
-            Player player = players.playerList[0];
-            System.Console.WriteLine(menu ? "  Cards: " + cards.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered"
+            picker = (menu ? cards.player : picker) ?? players.playerList[0];
+            Player player = picker;
+            string owner = players.playerList.Count > 1 ? " to player " + (player.playerIndex + 1) : "";
+            System.Console.WriteLine(menu ? "  Cards: " + cards.cards.FindAll(c => c.gameObject.activeSelf).Count + " offered" + owner
                 : "  Card chosen: skill level " + player.Skills[0].skillLevel + ", items " + string.Join(" ", player.passiveUpgrades.ConvertAll(p => p.currentLevel)));
         }
-        if (players.playerList.Count > 0 && players.playerList[0].dead != dead)
+        for (int i = 0; i < players.playerList.Count && i < dead.Length; i++)
         {
-            dead = players.playerList[0].dead;
-            System.Console.WriteLine(dead ? "  Player down" : "  Player up");
+            Player player = players.playerList[i];
+            if (player.dead != dead[i])
+            {
+                dead[i] = player.dead;
+                // A revive by the partner is the downed player's timer filled.
+                Player partner = players.playerList.Count > 1 ? players.playerList[1 - i] : null;
+                System.Console.WriteLine("  Player" + (partner != null ? " " + (i + 1) : "")
+                    + (dead[i] ? " down" + (partner != null ? " at " + (Vector2)player.transform.position + ", player " + (2 - i) + " at " + (Vector2)partner.transform.position : "")
+                    : player.deathTimer >= player.deathTimeToRevive ? " revived by the partner" : " up"));
+            }
         }
         EndgameStatsScreen screen = UIManager.Instance.endgameStatsScreen;
         if (!end && screen.gameObject.activeSelf)
@@ -466,6 +480,19 @@ public class RunLog : MonoBehaviour
             System.Console.WriteLine("  " + (screen.VictoryText.gameObject.activeSelf ? "Victory" : "Defeat") + ": time " + StatisticsManager.Instance.statisticsData.end_time_text
                 + ", damage taken " + screen.DamageTakenText.text + ", healed " + screen.HealText.text + ", enemies " + screen.enemiesText.text
                 + ", events " + screen.eventsText.text + ", coins " + screen.currentCoins.text + " " + screen.plusCoins.text + " = " + DataCarrier.Instance.GetCoins());
+        }
+    }
+
+    // The rope once it is drawn (after the rope's Update of the frame it was tied).
+    private void LateUpdate()
+    {
+        PlayersManager players = PlayersManager.Instance;
+        DistanceJoint2D joint = players.playerList.Count > 1 ? players.playerList[0].GetComponent<DistanceJoint2D>() : null;
+        if (!rope && joint != null)
+        {
+            rope = true;
+            LineRenderer line = FindObjectOfType<MultiplayerRope>().GetComponent<LineRenderer>();
+            System.Console.WriteLine("  Rope: player 1 to player 2, at most " + joint.distance + " apart, drawn from " + line.GetPosition(0) + " to " + line.GetPosition(1));
         }
     }
 }

@@ -148,6 +148,51 @@ public class RunTests
     }
 
     [Fact]
+    public void CoopRunPlaysBothCardMenusTiesTheRopeAndThePartnerRevivesADownedPlayer()
+    {
+        TestHost.Run(() =>
+        {
+            InputSystem.AddDevice<Keyboard>();
+            InputSystem.AddDevice<Gamepad>();
+            DataCarrier.Instance.SelectCharacter(CharacterEnum.Sid, 1);
+        });
+        Player second = PlayersManager.Instance.playerList[1];
+        InputAction move = Scenes.Controls.asset.FindAction("Player/Move");
+        move.Press(Vector2.right);                                      // player 1 walks off: the rope pulls player 2
+        Engine.Run(4f);
+        move.Release();
+        LineRenderer rope = Object.FindObjectOfType<MultiplayerRope>().GetComponent<LineRenderer>();
+        Assert.True(Player.transform.position.x > 5);
+        Assert.True(Vector2.Distance(Player.transform.position, second.transform.position) < 5.1f);
+        Assert.Equal(second.center.position, rope.GetPosition(1));
+
+        Assert.Same(Player, LevelUp().player);
+        TestHost.Tap("UI/Submit");
+        Assert.Same(second, LevelUp().player);                          // player 2's cards: only its device picks
+        TestHost.Tap("UI/Submit");
+        Assert.NotNull(Object.FindObjectOfType<NewUpgradeCardSelectionMenu>());
+        TestHost.Tap("UI/Submit", gamepad: true);
+        Assert.Null(Object.FindObjectOfType<NewUpgradeCardSelectionMenu>());
+
+        Engine.Run(2.1f);                                               // past the invulnerability after a menu
+        second.GetDamage(new DamageInfo { damage = 1000 });
+        Assert.True(second.dead);
+        while (Vector2.Distance(Player.center.position, second.center.position) > 1)
+        {
+            move.Press((Vector2)(second.center.position - Player.center.position).normalized);
+            Engine.Frame();
+        }
+        move.Release();
+        for (int i = 0; i < 20 && second.dead; i++)
+        {
+            Engine.Run(1f);
+            if (Object.FindObjectOfType<NewUpgradeCardSelectionMenu>() != null) TestHost.Tap("UI/Submit");   // player 1's level-ups
+        }
+        Assert.False(second.dead);
+        Assert.Equal((int)(second.status.status.HP.Value * .25f), second.status.currentHp);
+    }
+
+    [Fact]
     public void DeathEndsASoloRunWithoutPartnerReviveThenMainMenuLeadsToTheLobby()
     {
         GameManager game = StartRun();

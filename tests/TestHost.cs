@@ -88,10 +88,10 @@ public static class TestHost
         Tap("Menu/Confirm");
     }
 
-    /// <summary>Presses and releases an action of the start's controls, one frame apart.</summary>
-    public static void Tap(string action)
+    /// <summary>Presses and releases an action of the start's controls (or the second device's), one frame apart.</summary>
+    public static void Tap(string action, bool gamepad = false)
     {
-        var found = Scenes.Controls.asset.FindAction(action);
+        var found = Scenes.DeviceActions(gamepad).FindAction(action);
         found.Press();
         Engine.Frame();
         found.Release();

@@ -83,5 +83,10 @@ namespace UnityEngine
         {
             positions[index] = position;
         }
+
+        public Vector3 GetPosition(int index)
+        {
+            return positions[index];
+        }
     }
 }
