@@ -16,7 +16,7 @@ public static partial class Scenes
         int dot = call == null ? -1 : call.LastIndexOf('.');
         Type type = dot > 0 ? typeof(GameManager).Assembly.GetType(call.Substring(0, dot)) : null;
         MethodInfo method = type?.GetMethod(call.Substring(dot + 1), Type.EmptyTypes);
-        if (method == null)
+        if (method == null || type != typeof(StageSO) && !typeof(Component).IsAssignableFrom(type))
         {
             Console.WriteLine("  No such call: " + call);
             return;

@@ -42,6 +42,7 @@ public static partial class Scenes
     static BaseUnlock Unlock(string key, string reward, params AchievmentCondition[] conditions)
     {
         var unlock = new BaseUnlock { unlockKey = key, onComplete = new UnityEvent() };
+        unlock.onComplete.AddListener(() => AchievementManager.Instance.UnlockAchievement(key));
         unlock.conditions.AddRange(conditions);
         unlock.achievmentReward.key = reward;
         return unlock;

@@ -41,7 +41,8 @@ public class LobbyPagesTests
     }
 
     // Job 8: up from a character reaches the upgrade button, which spends the upgrade cost and saves <Char>SP:
-    // the page and the next run use the character's upgraded skills; with too few coins nothing is spent.
+    // the page and the next run use the character's upgraded skills; with too few coins, or bought before,
+    // nothing is spent.
     [Fact]
     public void UpgradeSpendsCoinsOnlyWhenThereAreEnough()
     {
@@ -60,16 +61,23 @@ public class LobbyPagesTests
         Engine.Frame();
         navigate.Release();
         Assert.Same(page.buyUpgrade.gameObject, EventSystem.current.currentSelectedGameObject);
+
+        // Check: one coin short of the cost.
+        SaveManager.SaveInt("coins", cost - 1);
+        TestHost.Tap("UI/Submit");
+        Assert.Equal(cost - 1, DataCarrier.Instance.GetCoins());
+        Assert.False(SaveManager.LoadBool("BrautSP"));
+
+        SaveManager.SaveInt("coins", coins);
         TestHost.Tap("UI/Submit");
         Assert.Equal(coins - cost, DataCarrier.Instance.GetCoins());
         Assert.True(SaveManager.LoadBool("BrautSP"));
         Assert.Equal("BrautSP", page.skillsMenu[0].skillImage.sprite.name);
 
-        // Check: one coin short of the cost.
-        SaveManager.SaveInt("coins", cost - 1);
+        // Bought twice, charged once.
         Select(page.buyUpgrade.gameObject);
         TestHost.Tap("UI/Submit");
-        Assert.Equal(cost - 1, DataCarrier.Instance.GetCoins());
+        Assert.Equal(coins - cost, DataCarrier.Instance.GetCoins());
 
         TestHost.Tap("Menu/Confirm");
         UnityEngine.SceneManagement.SceneManager.LoadScene("Stage1");

@@ -108,7 +108,14 @@ public class NavigationTests
         Press(KeyCode.F);
         Assert.True(slots[1] == null);
         Assert.Same(slots[0].gameObject, system.currentSelectedGameObject);
+        // An arrow from it reaches the deleted slot's neighbour.
+        var navigate = Scenes.Controls.asset.FindAction("UI/Navigate");
+        navigate.Press(Vector2.right);
+        Engine.Frame();
+        navigate.Release();
+        Assert.Same(slots[2].gameObject, system.currentSelectedGameObject);
 
+        system.SetSelectedGameObject(slots[0].gameObject);
         Press(KeyCode.F);
         Assert.False(slots[0] == null);
         Assert.Same(slots[0].gameObject, system.currentSelectedGameObject);

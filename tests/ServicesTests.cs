@@ -107,7 +107,7 @@ public class ServicesTests
     }
 
     // Job 39: the lobby holds the achievement manager; without the Steam client its init fails and
-    // is only logged; with it, achievements are set.
+    // is only logged; with it, achievements are set, and an unlock a run earns sets its own.
     [Fact]
     public void FailedSteamInitIsOnlyLogged()
     {
@@ -134,6 +134,10 @@ public class ServicesTests
         Assert.True(steam.IsAchievementUnlocked("FIRST_WIN"));
         steam.ResetAll();
         Assert.False(steam.IsAchievementUnlocked("FIRST_WIN"));
+
+        TestHost.Run();
+        GameManager.Instance.FinishGame(true);                             // a won Stage 1 clears stage 0
+        Assert.True(Engine.RunUntil(() => AchievementManager.Instance.IsAchievementUnlocked("stage0_clear"), 5f));
     }
 
     // Job 40: a run's end posts its statistics (without Steam under "_no_steam"); the server keeps

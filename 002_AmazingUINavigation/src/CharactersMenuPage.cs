@@ -384,8 +384,8 @@ public class CharactersMenuPage : BaseMenuPage
     {
         var character = DataCarrier.Instance.characterInfo.characterList[selectedCharacterIndex];
 
-        // Nothing is charged or upgraded unless the cost can be paid.
-        if (!DataCarrier.Instance.characterInfo.upgradeCost.HasMoney()) return;
+        // Nothing is charged or upgraded unless the character can take the upgrade and the cost can be paid.
+        if (!CanUpgrade(character) || !DataCarrier.Instance.characterInfo.upgradeCost.HasMoney()) return;
 
         DataCarrier.Instance.characterInfo.upgradeCost.Buy();
         DataCarrier.Instance.UpgradeCharacter(selectedCharacterIndex);

@@ -79,7 +79,6 @@ namespace UnityEngine.Networking
             Interlocked.Increment(ref inFlight);
             Task.Run(Send).ContinueWith(_ =>
             {
-                Interlocked.Decrement(ref inFlight);
                 if (context != null)
                 {
                     context.Post(state => operation.Complete(), null);
@@ -88,6 +87,8 @@ namespace UnityEngine.Networking
                 {
                     operation.Complete();
                 }
+                // Lowered once the completion has run, or is queued for the frame loop's next frame.
+                Interlocked.Decrement(ref inFlight);
             });
             return operation;
         }

@@ -36,9 +36,11 @@ namespace WelroVik.AmazingUINavigation.Examples
                 // selectable.
                 if(EventSystem.current == null || EventSystem.current.currentSelectedGameObject == null || EventSystem.current.currentSelectedGameObject.CompareTag("test1")) return;
                 
-                // Destroy takes effect at frame end, so the refresh below may still see the
-                // destroyed object.
-                Destroy(EventSystem.current.currentSelectedGameObject);
+                // Destroy takes effect at frame end, so the slot is deactivated first: the refresh
+                // below leaves it out and links its neighbours to each other.
+                GameObject slot = EventSystem.current.currentSelectedGameObject;
+                slot.SetActive(false);
+                Destroy(slot);
                 amazingUINavigation.RefreshNavigation();
                 StartCoroutine(Cooldown());
             }
