@@ -116,7 +116,6 @@ public static partial class Scenes
         }
         Squad(info);
         StageMaps(info);
-        Events(info);
         // Each further stage's win opens the next, as the first stage's rewards do.
         var rewards = typeof(StageSO).GetField("stageRewards", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         for (int i = 1; i + 1 < info.stages.Count; i++)
@@ -136,13 +135,17 @@ public static partial class Scenes
     }
 
     // A stage: two waves of 45 s (a burst, then enemies at the wave's rate), then the movement
-    // wave; no difficulty change on "normal" (entries 0 hard, 1 easy).
+    // wave; no difficulty change on "normal", the enemies' HP and the coins doubled on hard (entry
+    // 0), halved on easy (entry 1).
     static void Stage(StageSO stage, int i)
     {
         stage.stageStatus = new StageStatus();
-        for (int d = 0; d < 2; d++)
+        foreach (float factor in new[] { 2f, 0.5f })
         {
-            stage.stageStatus.StageDifficultyParams.Add(new StageDifficultyParams { statusEnemy = new StatusUpgrade() });
+            var entry = new StageDifficultyParams { statusEnemy = new StatusUpgrade() };
+            entry.statusEnemy.Upgrades.Add(new UpgradeStatInfo { Status = StatusEnum.HP, value = factor, StackMode = StackMode.Multiplicative });
+            entry.stageStatusUpgrade.Add(new StageStatusUpgrade { Status = StageStatusEnum.REWARD_MULTIPLIER, value = factor, StackMode = StackMode.Multiplicative });
+            stage.stageStatus.StageDifficultyParams.Add(entry);
         }
         var map = Asset("Map" + (i + 1)).AddComponent<Map>();
         stage.map = map;
@@ -158,6 +161,6 @@ public static partial class Scenes
         stage.waves.Add(first);
         stage.waves.Add(second);
         Captures(stage, i);
-        MovementWave(stage);
+        MovementWave(stage, slime, bat);
     }
 }

@@ -11,8 +11,8 @@ public static partial class Scenes
     }
 
     // A stage's ground, trees and special points, and a third wave holding an enemy of each
-    // movement class, several with the enemies' skills.
-    static void MovementWave(StageSO stage)
+    // movement class, several with the enemies' skills (the spawners call the stage's slime and bat).
+    static void MovementWave(StageSO stage, PokemonScriptable slime, PokemonScriptable bat)
     {
         GameObject ground = Part("Ground", stage.map.transform);
         ground.tag = "chaoRay";
@@ -29,7 +29,7 @@ public static partial class Scenes
         }
 
         var wave = new Wave { spawnRate = 3 };
-        foreach (PokemonScriptable enemy in MovementEnemies())
+        foreach (PokemonScriptable enemy in MovementEnemies(slime, bat))
         {
             wave.burstInicialEnemies.Add(new WaveEnemy { enemy = enemy });
             wave.enemies.Add(new WaveEnemy { enemy = enemy, probability = 1f / 14 });
@@ -38,7 +38,7 @@ public static partial class Scenes
     }
 
     // One enemy for each LocomotionMode with a Moviment class but BASIC (the slimes' and bats').
-    public static List<PokemonScriptable> MovementEnemies()
+    public static List<PokemonScriptable> MovementEnemies(PokemonScriptable slime, PokemonScriptable bat)
     {
         var list = new List<PokemonScriptable>();
         PokemonScriptable Add(string id, LocomotionMode mode, Skill skill = null)
@@ -66,11 +66,11 @@ public static partial class Scenes
         wall.directionOptions = new List<Vector3>();
         Add("Percher", LocomotionMode.ON_TREE, NewSkill<ProjectileSkill>("PercherWall", c, wall, 5, 6, 3)).onTreeParams = new OnTreeParams();
         var spawn = Prefab<SpawnEnemyProjectile>("Blinker", false);
-        spawn.clones.Add(Enemy("Slime", 10, 1.5f, 5));
+        spawn.clones.Add(slime);
         spawn.distancia = 1;
         Add("Blinker", LocomotionMode.TELEPORT, NewSkill<ProjectileSkill>("BlinkerSpawn", c, spawn, 0, 8, 1)).teleportParams = new TeleportParams();
         var formation = Prefab<SpawnEnemyFormationProjectile>("Sentry", false);
-        formation.clones.Add(Enemy("Bat", 6, 2.5f, 3));
+        formation.clones.Add(bat);
         formation.quantity = 2;
         formation.distanceFromOrigin = 1;
         Add("Sentry", LocomotionMode.ON_SPECIAL_POINT, NewSkill<ProjectileSkill>("SentrySpawn", c, formation, 0, 8, 1));

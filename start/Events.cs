@@ -8,7 +8,7 @@ using WelroVik.AmazingUINavigation;
 
 public static partial class Scenes
 {
-    // The events stage, after the other stages: a wave a wave event (the rescue shard last, as its
+    // The events stage, after the Storm: a wave a wave event (the rescue shard last, as its
     // defeat ends the run), then the stage's own waves; and the event reward pool.
     static void Events(CharacterInfo info)
     {

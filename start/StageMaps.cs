@@ -9,11 +9,18 @@ public static partial class Scenes
 {
     // The stages of map props, weather, bosses and the final stage, appended after the others:
     // "Desert" (wind, the piggy bank, Liu's quest item, a boss wave), "Storm" (rain and lightning),
-    // "Final" (snow, XP plants, the final event, the transition and Melkar, Liu's last step).
+    // then the events stage and plain stages up to the game's last, index 7 (the one whose win
+    // beats the game, GameManager.CheckLastStageWin): "Final" (snow, XP plants, the final event,
+    // the transition and Melkar, Liu's last step).
     static void StageMaps(CharacterInfo info)
     {
         info.stages.Add(Desert(info.stages.Count));
         info.stages.Add(Storm(info.stages.Count));
+        Events(info);
+        while (info.stages.Count < 7)
+        {
+            info.stages.Add(NewStage(info.stages.Count, "Stage" + info.stages.Count));
+        }
         info.stages.Add(Final(info.stages.Count));
     }
 

@@ -241,7 +241,6 @@ public class RunTests
         Assert.True(Engine.RunUntil(() => game.defeatedEnemies > 0, 20f));
         float taken = Player.status.status.HP.Value - Player.status.currentHp + Player.healed;
         int coins = DataCarrier.Instance.GetCoins();
-        game.zerouOJogo = true;
         TestHost.Tap("Player/Start");
         Engine.Run(1f);
         Navigate(Vector2.down, 8);
@@ -262,6 +261,37 @@ public class RunTests
         Assert.Equal("+" + stats.coins, end.plusCoins.text);
         Assert.Equal(coins + stats.coins, DataCarrier.Instance.GetCoins());
         Assert.Equal(DataCarrier.Instance.GetCoins().ToString(), end.currentCoins.text);
-        Assert.False(end.restartButton.gameObject.activeSelf);
+
+        // The last stage (index 7, the Final stage) won beats the game: Restart hidden, Main menu
+        // plays the final cinematic.
+        TestHost.Run(() => SaveManager.SaveInt("stage", 7));
+        Assert.Equal("Final", Game.stage.name);
+        Input.SetKey(KeyCode.H, true);                                 // the final battle
+        Engine.Frame();
+        Input.SetKey(KeyCode.H, false);
+        Assert.True(Engine.RunUntil(() => Game.actualBoss.Count == 1 && !SettingsManager.Instance.isPaused, 6f));
+        Game.actualBoss[0].GetDamage(new DamageInfo { damage = 1000 });
+        Assert.True(Engine.RunUntil(() => UIManager.Instance.endgameStatsScreen.gameObject.activeSelf, 8f));
+        Assert.True(Game.zerouOJogo);
+        Assert.True(SaveManager.LoadBool("FinishedMainHistory"));
+        Engine.Run(5f);
+        Assert.False(UIManager.Instance.endgameStatsScreen.restartButton.gameObject.activeSelf);
+        TestHost.Tap("UI/Submit");
+        Assert.Equal("FinalCinematic", SceneManager.GetActiveScene().name);
+    }
+
+    // Job 22: the stage's difficulty entries: the enemies' HP and the coins doubled on hard, halved on easy.
+    [Fact]
+    public void HardAndEasyRunsScaleTheEnemiesHpAndTheCoinsAsTheDifficultyEntriesSay()
+    {
+        foreach (int difficulty in new[] { 2, 0 })
+        {
+            TestHost.Run(() => SaveManager.SaveInt("DifficultyLevelSt0", difficulty));
+            float factor = difficulty == 2 ? 2f : 0.5f;
+            Enemy slime = Game.enemies[0];
+            Assert.Equal(slime.actorInfo.status.status.HP.baseValue * factor, slime.status.status.HP.Value);
+            Assert.Equal(slime.status.status.HP.Value, slime.status.currentHp);
+            Assert.Equal(factor, Game.stage.stageStatus.RewardMultiplier.Value);
+        }
     }
 }

@@ -206,7 +206,7 @@ public class ServicesTests
         Scenes.EditorCall("DataCarrier.DeleteSave");
         Assert.False(SaveManager.LoadBool("Akari"));
 
-        data.SelectStage(5);                                               // the Events stage on the Stages page
+        data.SelectStage(4);                                               // the Events stage on the Stages page
         Scenes.EditorCall("StageSO.ExportEventsData");
         Assert.Contains("KillEnemiesEvent", GUIUtility.systemCopyBuffer);
     }

@@ -39,7 +39,7 @@ public class SkillsTests
             StartRun(CharacterEnum.Sid);
             var enemies = new List<Enemy>();
             var starts = new List<Vector3>();
-            foreach (PokemonScriptable info in Scenes.MovementEnemies())
+            foreach (PokemonScriptable info in Game.stage.waves[2].burstInicialEnemies.ConvertAll(e => e.enemy))
             {
                 starts.Add(Quaternion.Euler(0, 0, 25 * starts.Count) * Vector3.right * 5);
                 enemies.Add(Game.InstantiateEnemy(info, starts[starts.Count - 1]));

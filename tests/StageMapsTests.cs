@@ -41,7 +41,7 @@ public class StageMapsTests
 
         // Liu's quest, its Desert step saved: in the Final stage her last item shows from the second
         // wave (the first kill ends the first); charged, Liu Kong joins and a win saves him.
-        TestHost.Run(() => { SaveManager.SaveBool("LiuQuestStep", true); SaveManager.SaveInt("stage", 4); });
+        TestHost.Run(() => { SaveManager.SaveBool("LiuQuestStep", true); SaveManager.SaveInt("stage", 7); });
         var quest = Object.FindObjectOfType<LiuQuestFinal>();
         Assert.False(quest.item.activeSelf);
         Game.enemies[0].GetDamage(new DamageInfo { damage = 1000 });
