@@ -100,7 +100,11 @@ public static partial class Scenes
 
         UIManager ui = new GameObject("UIManager").AddComponent<UIManager>();
         ui.traitInfoMenu = Child("TraitInfo", canvas, 0, 0);
-        ui.restartEnd = NewButton("RestartEnd", canvas, 0, 0, ui.Restart);
+        // The legacy pieces nothing in a run opens (RestartEnd, the level-up and capture rerolls and cards):
+        // active (their texts are set at the start), under a group that keeps navigation and clicks off them.
+        var legacy = Child("Legacy", canvas, 0, 0).AddComponent<CanvasGroup>();
+        legacy.interactable = false;
+        ui.restartEnd = NewButton("RestartEnd", legacy.transform, 0, 0, ui.Restart);
         RunTutorial(canvas, ui);
         Set(ui, "victory", Child("Victory", canvas, 0, 0));
         Set(ui, "defeat", Child("Defeat", canvas, 0, 0));
@@ -109,12 +113,12 @@ public static partial class Scenes
         Set(ui, "eventsMenu", Menu<EventScreen>(canvas, "EventsMenu"));
         Set(ui, "captureMenu", CaptureMenu(canvas));
         Set(ui, "upgradesMenu", UpgradesMenu(canvas));
-        Set(ui, "rerollCapture", Reroll(canvas));
-        Set(ui, "rerollUpg", Reroll(canvas));
+        Set(ui, "rerollCapture", Reroll(legacy.transform));
+        Set(ui, "rerollUpg", Reroll(legacy.transform));
         var legacyCards = new List<UpgradePrefab>();
         for (int i = 0; i < 4; i++)
         {
-            var card = Child("UpgradePrefab" + i, canvas, 0, 0).AddComponent<UpgradePrefab>();
+            var card = Child("UpgradePrefab" + i, legacy.transform, 0, 0).AddComponent<UpgradePrefab>();
             card.upgradeButton = card.gameObject.AddComponent<Button>();
             legacyCards.Add(card);
         }

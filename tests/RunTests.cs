@@ -276,6 +276,10 @@ public class RunTests
         Assert.True(SaveManager.LoadBool("FinishedMainHistory"));
         Engine.Run(5f);
         Assert.False(UIManager.Instance.endgameStatsScreen.restartButton.gameObject.activeSelf);
+        foreach (Vector2 arrow in new[] { Vector2.right, Vector2.up, Vector2.left, Vector2.down })
+        {
+            Assert.Equal("MainMenu", Navigate(arrow));                 // the end screen's only button left
+        }
         TestHost.Tap("UI/Submit");
         Assert.Equal("FinalCinematic", SceneManager.GetActiveScene().name);
     }
