@@ -93,6 +93,14 @@ public class ClockTimerUI : MonoBehaviour
         }
         else
         {
+            if (runningOutOfTime)
+            {
+                if (pulseSequence != null)
+                    pulseSequence.Kill();
+
+                transform.localScale = Vector3.one;
+            }
+
             runningOutOfTime = false;
         }
     }
