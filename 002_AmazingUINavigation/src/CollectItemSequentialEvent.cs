@@ -58,11 +58,11 @@ public class CollectItemSequentialEvent : BaseEvent
 
 
 
-        // Items are despawned before the result; any despawn listener still attached fires sk and
-        // can spawn a new item.
+        // Items are despawned before the result; the despawn listener is removed first so sk
+        // does not spawn a new item.
         foreach (var item in items)
         {
-            if (item != null) { item.DespawnFunc(); }
+            if (item != null) { item.onDespawn.RemoveListener(onDespawnAction); item.DespawnFunc(); }
         }
 
         if (collectedItens < quantity)
