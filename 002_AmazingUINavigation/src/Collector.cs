@@ -73,6 +73,10 @@ public class Collector : Actor
                 StartCoroutine(CollectorCoroutine(Utils.RandomChance(0.4f) ? CollectorStates.FOLLOWPLAYER : CollectorStates.COLLECT));
             }
         }
+        else if (state == CollectorStates.COLLECT)
+        {
+            StartCoroutine(CollectorCoroutine(CollectorStates.FOLLOWPLAYER));
+        }
 
         // Base update runs last so it uses the movement direction set above.
         base.Update();
