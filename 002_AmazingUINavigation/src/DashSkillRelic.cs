@@ -17,7 +17,7 @@ public class DashSkillRelic : Relic
         var player = actor as Player;
 
         // Player 0 alone registers the listeners for every player, so there are no duplicates.
-        if (player.playerIndex == 1)
+        if (player.playerIndex != 0)
             return;
 
         foreach (Player play in Singleton<PlayersManager>.Instance.playerList)
