@@ -204,7 +204,11 @@ public class DesertStageMap : Singleton<DesertStageMap>
     public IEnumerator StartFinalBattleCorou()
     {
         // Checks before the transition so a wiped team ends the game and is not revived.
-        CheckAlivePlayers();
+        if (Singleton<PlayersManager>.Instance.ListAlivePlayers().Count == 0)
+        {
+            CheckAlivePlayers();
+            yield break;
+        }
         Singleton<SettingsManager>.Instance.PauseGame(true);
 
         Singleton<SettingsManager>.Instance.lockAllMenus = true;
