@@ -42,7 +42,7 @@ public class DiggerMoviment : Moviment
     public IEnumerator DigCoroutine()
     {
         actor.anim.SetTrigger("sumir");
-        visual.SetActive(true);
+        if (visual != null) visual.SetActive(true);
         yield return new WaitForSeconds(0.5f);
         
         // Collision is off while underground so the digger cannot be hit or touch players.
@@ -53,7 +53,7 @@ public class DiggerMoviment : Moviment
         
         // SetSpeedBased makes the second argument a speed, so travel time grows with distance.
         yield return transform.DOMove(waypoint, actor.status.GetSpeed()).SetSpeedBased().SetEase(Ease.Linear).WaitForCompletion();
-        visual.SetActive(false);
+        if (visual != null) visual.SetActive(false);
         actor.col.enabled = true;
 
         actor.anim.SetTrigger("aparecer");
