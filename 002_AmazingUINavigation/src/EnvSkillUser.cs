@@ -62,8 +62,9 @@ public class EnvSkillUser : MonoBehaviour
             yield return new WaitForSeconds(waitDuration);
         }
 
-        // Uses the marker's position, so this relies on location being set.
-        Projectile pro = SimplePool.Spawn(newSkill.skill.projectilePrefab.gameObject, locationInstance.transform.position, newSkill.skill.projectilePrefab.transform.rotation).GetComponent<Projectile>();
+        // Uses the marker's position, or the offset position when no marker was created.
+        Vector3 spawnPosition = locationInstance != null ? locationInstance.transform.position : transform.position + offset;
+        Projectile pro = SimplePool.Spawn(newSkill.skill.projectilePrefab.gameObject, spawnPosition, newSkill.skill.projectilePrefab.transform.rotation).GetComponent<Projectile>();
         pro.gameObject.SetActive(true);
         // No owning actor and zero direction; the projectile is placed by position alone.
         pro.Initialize(new SkillActivateInfo
