@@ -50,10 +50,7 @@ public class EventGiftBox : MonoBehaviour
             rewardSprite = rewardRenderer.sprite;
         }
 
-        if (!rightOption)
-        {
-            rewardRenderer.sprite = null;
-        }
+        rewardRenderer.sprite = rightOption ? rewardSprite : null;
     }
 
     public void SetInteraction(bool value)
