@@ -141,7 +141,8 @@ public class EventPointerArrowSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Arrows are destroyed on disable as well as on destroy. Re-enabling builds a new set only
+    /// Cloned arrows are destroyed on disable and the base arrow is hidden; all are destroyed on
+    /// destroy. Re-enabling builds a new set only
     /// when autoSetupParent is on.
     /// </summary>
     void OnDisable()
@@ -152,6 +153,11 @@ public class EventPointerArrowSpawner : MonoBehaviour
         foreach (var item in eventArrows)
         {
             if (item == null) continue;
+            if (item == eventArrowBase)
+            {
+                if (!item.transform.IsChildOf(transform)) item.gameObject.SetActive(false);
+                continue;
+            }
             Destroy(item.gameObject);
         }
     }
