@@ -28,7 +28,7 @@ public class FinalEvent : BaseEvent
         while (elapsedTime < eventTime)
         {
             // As with the other crystal events, the timer is frozen while anyone is charging.
-            if (e.playerList.Count > 0)
+            if (e.playerList.Count > 0 && !eventComplete)
             {
                 yield return null;
                 continue;
