@@ -13,7 +13,7 @@ public class FollowNearestPlayerOnEnable : MonoBehaviour
     private void OnEnable()
     {
         // A forced target overrides the automatic nearest-player pick on re-enable.
-        if (forcedTarget) return;
+        if (forcedTarget) { t = 0; return; }
         if (!Singleton<PlayersManager>.Instance) return; // safety
 
         Player playerInfo = Singleton<PlayersManager>.Instance.GetNearestPlayer(transform.position);
