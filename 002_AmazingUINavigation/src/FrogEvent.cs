@@ -108,6 +108,7 @@ public class FrogNPCBehaviour : MonoBehaviour
 
     float t = 0;
     List<Player> nearbyPlayers = new List<Player>();
+    List<Collider2D> nearbyColliders = new List<Collider2D>();
     bool completed = false;
     int distanceCount = 0;
     Vector2 previousPosition;
@@ -212,6 +213,8 @@ public class FrogNPCBehaviour : MonoBehaviour
             return;
         }
 
+        nearbyColliders.Add(collision);
+
         // Colliders on the same player raise duplicate enters, and the list holds each player only
         // once.
         if (nearbyPlayers.Contains(player))
@@ -228,6 +231,13 @@ public class FrogNPCBehaviour : MonoBehaviour
         Player player = collision.gameObject.GetComponentInParent<Player>();
 
         if (!player)
+        {
+            return;
+        }
+
+        nearbyColliders.Remove(collision);
+
+        if (nearbyColliders.Exists(c => c != null && c.gameObject.GetComponentInParent<Player>() == player))
         {
             return;
         }
