@@ -39,6 +39,7 @@ public class GiftItem : Item
             sequence1.AppendInterval(1);
             // Idle shake loops forever until Activate kills the tweens on the box.
             sequence1.SetLoops(-1, LoopType.Restart);
+            sequence1.SetTarget(presenteFull);
             sequence1.Play();
             col.enabled = true;
         });
