@@ -43,7 +43,7 @@ public class HealerMoviment : Moviment
             if (lowestHp != null && lowestHp.isActiveAndEnabled && !lowestHp.status.IsDead())
             {
                 dir = (lowestHp.transform.position - transform.position).normalized;
-                lowestHp.SetAimDir(dir);
+                actor.SetAimDir(dir);
                 actor.cantBeDespawn = false;
             }
             else
