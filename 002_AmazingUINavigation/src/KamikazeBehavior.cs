@@ -17,6 +17,8 @@ public class KamikazeBehavior : MonoBehaviour
 
     private void OnEnable()
     {
+        outerCircle.DOKill();
+        innerCircle.transform.DOKill();
         outerCircle.color = Color.clear;
         innerCircle.transform.localScale = Vector3.zero;
 
