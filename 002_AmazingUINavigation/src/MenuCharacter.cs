@@ -374,7 +374,8 @@ public class MenuCharacter : MonoBehaviour
     #region EVENTS
     private void OnDestroy()
 	{
-		
+		if (Singleton<DataCarrier>.Instance == null) return;
+		Singleton<DataCarrier>.Instance.onCharactersChange -= OnCharactersChange;
 	}
 	#endregion
 
