@@ -23,6 +23,7 @@ public class MoneyText : MonoBehaviour
 
     private void OnDestroy()
     {
-
+        if (DataCarrier.Instance == null) return;
+        DataCarrier.Instance.onCoinsChange -= UpdateCoins;
     }
 }
