@@ -38,9 +38,10 @@ public class MultiplayerUISelector : Singleton<MultiplayerUISelector>
 
         playerToControlIndex = index;
         inputSystemUIInputModule.actionsAsset = Inputs[playerToControlIndex].actions;
-        inputSystemUIInputModule.actionsAsset.Disable();
+        InputActionAsset disabledAsset = inputSystemUIInputModule.actionsAsset;
+        disabledAsset.Disable();
         yield return new WaitForSecondsRealtime(0.5f);
-        inputSystemUIInputModule.actionsAsset.Enable();
+        disabledAsset.Enable();
     }
     public void Clear()
     {
