@@ -318,6 +318,7 @@ public class PlayersManager : Singleton<PlayersManager>
 
     public void AddTrait(Trait trait)
     {
+        if (!myTraits.ContainsKey(trait)) myTraits[trait] = 0;
         if (myTraits.ContainsKey(trait))
         {
             // The stack count rises; a behaviour applies only on the tier whose quantity equals
@@ -343,7 +344,6 @@ public class PlayersManager : Singleton<PlayersManager>
                 }
             }
         }
-        else myTraits[trait] = 1;
         //Se nao existir, add, se existir soma mais um
         myTraits = myTraits.AsValueEnumerable().OrderByDescending(pair => pair.Value)
                         .ToDictionary(pair => pair.Key, pair => pair.Value);
