@@ -54,11 +54,10 @@ public class PoisonMarkerBehaviour : MarkerBehaviour
                     element = Element.GRASS,
                     damageType = DamageType.POISON,
                 });
-                // The saved total and the statistics record the per-stack base, not the multiplied
-                // damage.
-                SaveManager.AddInt("PoisonDamage", damage);
+                // The saved total and the statistics record the multiplied damage actually dealt.
+                SaveManager.AddInt("PoisonDamage", damage * currentStacks);
 
-                StatisticsManager.Instance.UpdateStatistic(character, characterEnum, damage, Element.GRASS, target.boss);
+                StatisticsManager.Instance.UpdateStatistic(character, characterEnum, damage * currentStacks, Element.GRASS, target.boss);
 
                 timeSinceLastTick = 0f;
             }
