@@ -29,7 +29,7 @@ public class ReflectorRelic : MonoBehaviour
     }
     void Update()
     {
-        if (Time.deltaTime < 1)
+        if (Time.deltaTime <= 0f)
         {
             return;
         }
@@ -42,6 +42,7 @@ public class ReflectorRelic : MonoBehaviour
         {
             var projData = projectilesData[i];
             projData.remainCD -= Time.deltaTime;
+            projectilesData[i] = projData;
             if (projData.remainCD < 0f)
             {
                 targetIndex = i;
