@@ -73,8 +73,8 @@ public class RotationProjectile : Projectile
 		if (allignWithAim)
 		{
 			Debug.DrawLine(base.transform.position, (Vector2)base.transform.position + activateInfo.own.aimDir, Color.yellow, 0.3f);
-			// SignedAngle returns degrees but it is added to radians, so alignment is approximate.
-			num = Vector2.SignedAngle(Vector2.up, activateInfo.own.aimDir);
+			// SignedAngle returns degrees, so it is converted to radians measured from the x axis.
+			num = Vector2.SignedAngle(Vector2.right, activateInfo.own.aimDir) * Mathf.Deg2Rad;
 		}
 		for (int i = 0; i < numberOfProjectiles; i++)
 		{
