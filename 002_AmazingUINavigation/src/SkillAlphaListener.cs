@@ -28,6 +28,12 @@ public class SkillAlphaListener : MonoBehaviour
         ChangeAlpha(Singleton<SettingsManager>.Instance.SkillsAlpha);
     }
 
+    void OnDestroy()
+    {
+        if (Singleton<SettingsManager>.Instance == null) return;
+        Singleton<SettingsManager>.Instance.onChangeSkillsAlpha.RemoveListener(ChangeAlpha);
+    }
+
     public void ChangeAlpha(float value)
     {
         foreach (SpriteRenderer spriteRenderer in spriteRenderers)
@@ -49,12 +55,15 @@ public class SkillAlphaListener : MonoBehaviour
             {
                 case ParticleSystemGradientMode.RandomColor:
                 {
-                    Gradient start = main.startColor.gradient;
+                    ParticleSystem.MinMaxGradient startColor = main.startColor;
+                    Gradient start = startColor.gradient;
                     start.alphaKeys = new []
                     {
                         new GradientAlphaKey(value, 0f),
                         new GradientAlphaKey(value, 1.0f)
                     };
+                    startColor.gradient = start;
+                    main.startColor = startColor;
                 }
                 break;
                 case ParticleSystemGradientMode.Color :
