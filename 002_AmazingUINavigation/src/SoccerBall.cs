@@ -150,6 +150,9 @@ public class SoccerBall : MonoBehaviour
 
     public void Despawn()
     {
+        if (currentPlayer != null)
+            currentPlayer.status.onGetDamage.RemoveListener(DropBall);
+
         transform.DOComplete();
         visual.transform.DOComplete();
         transform.DOKill();
