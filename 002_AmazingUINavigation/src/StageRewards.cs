@@ -14,6 +14,7 @@ public abstract class StageReward
     public abstract void CollectReward();
 }
 
+[Serializable]
 public class BoolStageReward : StageReward
 {
     public string key;
@@ -25,6 +26,7 @@ public class BoolStageReward : StageReward
     }
 }
 
+[Serializable]
 public class CoinStageReward : StageReward
 {
     public int coins;
@@ -35,6 +37,7 @@ public class CoinStageReward : StageReward
     }
 }
 
+[Serializable]
 public class RelicStageReward : StageReward
 {
     public int relicID;
@@ -47,6 +50,7 @@ public class RelicStageReward : StageReward
     }
 }
 
+[Serializable]
 public class CharacterStageReward : StageReward
 {
     public CharacterEnum CharacterToUnlock = CharacterEnum.Enemy;
@@ -59,6 +63,7 @@ public class CharacterStageReward : StageReward
     }
 }
 
+[Serializable]
 public class StageStageReward : StageReward
 {
     public int stageID;
