@@ -70,7 +70,7 @@ public class Status : System.ICloneable {
     public float jumpHeight = 0f;
     /// <summary>
     /// MemberwiseClone copies only references for the StatusValue fields, so each one is cloned
-    /// again by hand. ScaleMulti, CoinMultiplier-style fields not listed here stay shared with the
+    /// again by hand. StatusValue fields not listed here stay shared with the
     /// source; dashTrailColor and jumpHeight are value types and are copied anyway.
     /// </summary>
     public object Clone() {
@@ -120,6 +120,7 @@ public class Status : System.ICloneable {
         status.WaterDamageMultiplier = (StatusValue)WaterDamageMultiplier.Clone();
         status.GrassDamageMultiplier = (StatusValue)GrassDamageMultiplier.Clone();
         status.CrystalDamageMultiplier = (StatusValue)CrystalDamageMultiplier.Clone();
+        status.ScaleMulti = (StatusValue)ScaleMulti.Clone();
         return status;
     }
 
