@@ -72,9 +72,9 @@ public class SwampSmokeGenerator : Singleton<SwampSmokeGenerator>
 
         float sectionHeight = (spawnYRange.y - spawnYRange.x) / sectionsCount;
 
-        // Sections stack upward from minus half the range's span. With range 0..12 and 6 sections,
-        // section 2 covers y -2 to 0. The result ignores spawnYRange.x.
-        float y = sectionHeight * index - (spawnYRange.y - spawnYRange.x) / 2;
+        // Sections stack upward from spawnYRange.x. With range 0..12 and 6 sections,
+        // section 2 covers y 4 to 6.
+        float y = spawnYRange.x + sectionHeight * index;
         y += Random.Range(0, sectionHeight);
 
 
