@@ -686,6 +686,18 @@ public class ConfidentTraitBehaviour : TraitBehaviour
 		}
 		
 		buffs.Clear();
+		foreach (var item in buffsOLowHp)
+		{
+			if (item.Value.Active())
+				item.Value.Remove(item.Key);
+		}
+		buffsOLowHp.Clear();
+		for (int i = 0; i < visuals.Count; i++)
+		{
+			if (visuals[i] != null)
+				UnityEngine.Object.Destroy(visuals[i]);
+			visuals[i] = null;
+		}
 	}
 
 	public IEnumerator LowHpCorou()
