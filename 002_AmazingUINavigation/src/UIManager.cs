@@ -111,6 +111,7 @@ public class UIManager : Singleton<UIManager>
 
     public void CaptureSpecificCharacter(PokeballType pokeballType, CharacterEnum characterEnum)
     {
+        currentPokeball = pokeballType;
         // ULTRABALL maps to 1, MASTERBALL to 2, and every other ball to 0.
         int type = 0;
 
@@ -135,6 +136,7 @@ public class UIManager : Singleton<UIManager>
 
     public void InitializeSkillsUI(PokeballType pokeballType)
     {
+        currentPokeball = pokeballType;
         // Same mapping as CaptureSpecificCharacter: ULTRABALL 1, MASTERBALL 2, others 0.
         int type = 0;
 
@@ -323,6 +325,7 @@ public class UIManager : Singleton<UIManager>
         Singleton<MultiplayerUISelector>.Instance.PlayerToControl(player.playerIndex);
         Singleton<SettingsManager>.Instance.PauseGame(true);
         upgradesMenu.gameObject.SetActive(true);
+        currentPlayer = player;
         upgradesMenu.InitializeUpgrades(player);
     }
 
