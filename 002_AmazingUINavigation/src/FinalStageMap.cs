@@ -237,7 +237,12 @@ public class FinalStageMap : Singleton<FinalStageMap>
     /// <returns></returns>
     public IEnumerator StartFinalBattleCorou()
     {
-        CheckAlivePlayers();
+        // Checks before the transition so a wiped team ends the game and is not revived.
+        if (Singleton<PlayersManager>.Instance.ListAlivePlayers().Count == 0)
+        {
+            CheckAlivePlayers();
+            yield break;
+        }
         Singleton<SettingsManager>.Instance.PauseGame(true);
 
         Singleton<SettingsManager>.Instance.lockAllMenus = true;
