@@ -163,6 +163,7 @@ public class ChargeCollectProp : MonoBehaviour
     [SerializeField]
     private float maxIdleTimeBeforeDespawn = 10f;
     public List<Player> playerList = new List<Player>();
+    List<Collider2D> playerColliders = new List<Collider2D>();
     [SerializeReference]
     public List<ChargeCollectRewardBase> chargeCollectRewardBases = new List<ChargeCollectRewardBase>();
     public List<SpriteRenderer> chargeCircleSprites;
@@ -367,6 +368,7 @@ public class ChargeCollectProp : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
         Player p = collision.gameObject.GetComponent<Player>();
+        if (p != null) playerColliders.Add(collision);
         if (p != null && !playerList.Contains(p))
         {
             playerList.Add(p);
@@ -376,7 +378,8 @@ public class ChargeCollectProp : MonoBehaviour
     private void OnTriggerExit2D(Collider2D collision)
     {
         Player p = collision.gameObject.GetComponent<Player>();
-        if (p != null && playerList.Contains(p))
+        playerColliders.Remove(collision);
+        if (p != null && playerList.Contains(p) && !playerColliders.Exists(c => c != null && c.gameObject.GetComponent<Player>() == p))
         {
             playerList.Remove(p);
         }
