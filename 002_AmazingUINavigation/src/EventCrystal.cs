@@ -8,6 +8,7 @@ public class EventCrystal : MonoBehaviour
     public float timeToComplete = 10f;
     public ParticleSystem ParticleSystem;
     public List<Player> playerList = new List<Player>();
+    List<Collider2D> playerColliders = new List<Collider2D>();
     public SpriteRenderer cooldownImage;
     public float cd;
     public UnityEngine.Events.UnityEvent onFinish;
@@ -100,6 +101,7 @@ public class EventCrystal : MonoBehaviour
     void OnTriggerEnter2D(Collider2D collision)
     {
         var trigger = collision.gameObject.GetComponent<Player>();
+        if (trigger != null) playerColliders.Add(collision);
         // The list holds each player at most once however many colliders enter.
         if (trigger != null && !playerList.Contains(trigger))
         {
@@ -109,7 +111,8 @@ public class EventCrystal : MonoBehaviour
     void OnTriggerExit2D(Collider2D collision)
     {
         var trigger = collision.gameObject.GetComponent<Player>();
-        if (trigger != null && playerList.Contains(trigger))
+        playerColliders.Remove(collision);
+        if (trigger != null && playerList.Contains(trigger) && !playerColliders.Exists(c => c != null && c.gameObject.GetComponent<Player>() == trigger))
         {
             playerList.Remove(trigger);
         }
