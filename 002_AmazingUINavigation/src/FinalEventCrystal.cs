@@ -11,6 +11,7 @@ public class FinalEventCrystal : MonoBehaviour
 {
     public float cd;
     public List<Player> playerList = new List<Player>();
+    List<Collider2D> playerColliders = new List<Collider2D>();
     public float timeToComplete = 10f;
     public bool finish;
 
@@ -161,6 +162,7 @@ public class FinalEventCrystal : MonoBehaviour
         // GetComponentInParent lets any child collider of a player register that player. The
         // Contains check keeps it from being counted twice.
         Player a = collision.gameObject.GetComponentInParent<Player>();
+        if (a != null) playerColliders.Add(collision);
 
         if (a != null && !playerList.Contains(a))
         {
@@ -171,8 +173,9 @@ public class FinalEventCrystal : MonoBehaviour
     void OnTriggerExit2D(Collider2D collision)
     {
         Player a = collision.gameObject.GetComponentInParent<Player>();
+        playerColliders.Remove(collision);
 
-        if (a != null && playerList.Contains(a))
+        if (a != null && playerList.Contains(a) && !playerColliders.Exists(c => c != null && c.gameObject.GetComponentInParent<Player>() == a))
         {
             playerList.Remove(a);
         }
