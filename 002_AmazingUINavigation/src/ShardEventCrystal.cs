@@ -11,6 +11,7 @@ public class ShardEventCrystal : MonoBehaviour
     public float cd;
     public float timeToComplete = 10f;
     public List<Player> playerList = new List<Player>();
+    List<Collider2D> playerColliders = new List<Collider2D>();
     public bool finish;
     public SpriteRenderer cristalDeFora;
     public Transform cristal;
@@ -183,6 +184,7 @@ public class ShardEventCrystal : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
         Player player = collision.gameObject.GetComponentInParent<Player>();
+        if (player != null) playerColliders.Add(collision);
 
         // The check prevents adding a player twice when several of its colliders enter the
         // trigger.
@@ -196,8 +198,9 @@ public class ShardEventCrystal : MonoBehaviour
     private void OnTriggerExit2D(Collider2D collision)
     {
         Player player = collision.gameObject.GetComponentInParent<Player>();
+        playerColliders.Remove(collision);
 
-        if (player != null && playerList.Contains(player))
+        if (player != null && playerList.Contains(player) && !playerColliders.Exists(c => c != null && c.gameObject.GetComponentInParent<Player>() == player))
         {
             playerList.Remove(player);
         }
