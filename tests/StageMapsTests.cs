@@ -80,6 +80,21 @@ public class StageMapsTests
     }
 
     [Fact]
+    public void AWipedTeamIsNotRevivedByTheMapChangeOrTheFinalBattle()
+    {
+        foreach (string stage in new[] { "Desert", "Final" })
+        {
+            GameManager game = StartStage(stage);
+            Player.GetDamage(new DamageInfo { damage = 1000 });
+            Assert.True(Engine.RunUntil(() => game.gameFinished, 3f));
+            Press(KeyCode.H);
+            Engine.Run(5f);
+            Assert.True(Player.dead, stage);
+            Assert.False((stage == "Desert" ? DesertStageMap.Instance.map2 : FinalStageMap.Instance.map2).activeSelf, stage);
+        }
+    }
+
+    [Fact]
     public void AllDeadDuringTheFinalTransitionLoses()
     {
         GameManager game = StartStage("Final");
