@@ -73,18 +73,18 @@ public class RicochetProjectile : Projectile
 		col.enabled = true;
 		// Starting from infinity means the first enemy checked always wins, so target is set
 		// whenever the list is non-empty.
-		float num = float.PositiveInfinity;
+		float nearestDistance = float.PositiveInfinity;
 		// Reference point is range1/2 along the cast direction, e.g. 2.25 units ahead for range1
 		// 4.5, so the enemy closest to that point is preferred.
-		Vector2 vector = (Vector2)info.own.center.position + range1 / 2f * info.dir;
+		Vector2 aimPoint = (Vector2)info.own.center.position + range1 / 2f * info.dir;
 		foreach (Enemy item in nearestEnemies)
 		{
-			float num2 = Vector2.Distance(item.transform.position, vector);
-			if (num2 < num)
+			float distance = Vector2.Distance(item.transform.position, aimPoint);
+			if (distance < nearestDistance)
 			{
 				target = item;
 				lastTarget = target;
-				num = num2;
+				nearestDistance = distance;
 			}
 		}
 		targets.Add(target);
@@ -122,15 +122,15 @@ public class RicochetProjectile : Projectile
 			yield return null;
 		}
 		Actor actor = nearest[0];
-		float num = float.PositiveInfinity;
-		Vector2 vector = (Vector2)owner.center.position + range1 / 2f * owner.aimDir;
+		float nearestDistance = float.PositiveInfinity;
+		Vector2 aimPoint = (Vector2)owner.center.position + range1 / 2f * owner.aimDir;
 		foreach (Enemy item in nearest)
 		{
-			float num2 = Vector2.Distance(item.transform.position, vector);
-			if (num2 < num)
+			float distance = Vector2.Distance(item.transform.position, aimPoint);
+			if (distance < nearestDistance)
 			{
 				actor = item;
-				num = num2;
+				nearestDistance = distance;
 			}
 		}
 		// Whenever the player is not the last target, the player is chosen over the nearest enemy.

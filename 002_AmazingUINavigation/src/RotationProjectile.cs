@@ -61,7 +61,7 @@ public class RotationProjectile : Projectile
 
 	private void SpawnProjectiles(int numberOfProjectiles)
 	{
-		float num;
+		float startAngle;
 		foreach (Projectile projectile in projectiles)
 		{
 			UnityEngine.Object.Destroy(projectile.gameObject);
@@ -69,27 +69,27 @@ public class RotationProjectile : Projectile
 		projectiles = new List<Projectile>();
 		// This value is treated as radians in the loop below even though it is drawn from 0 to
 		// 360.
-		num = ((!randomInitialRotation) ? 0f : UnityEngine.Random.Range(0f, 360f));
+		startAngle = ((!randomInitialRotation) ? 0f : UnityEngine.Random.Range(0f, 360f));
 		if (allignWithAim)
 		{
 			Debug.DrawLine(base.transform.position, (Vector2)base.transform.position + activateInfo.own.aimDir, Color.yellow, 0.3f);
 			// SignedAngle returns degrees, so it is converted to radians measured from the x axis.
-			num = Vector2.SignedAngle(Vector2.right, activateInfo.own.aimDir) * Mathf.Deg2Rad;
+			startAngle = Vector2.SignedAngle(Vector2.right, activateInfo.own.aimDir) * Mathf.Deg2Rad;
 		}
 		for (int i = 0; i < numberOfProjectiles; i++)
 		{
 			// Even spacing: with 4 projectiles they sit at 0, π/2, π and 3π/2 radians.
-			float num2 = (float)i * (float)Math.PI * 2f / (float)numberOfProjectiles;
-			num2 += num;
-			Vector3 position = base.transform.position + new Vector3(Mathf.Cos(num2) * radius, Mathf.Sin(num2) * radius);
+			float angle = (float)i * (float)Math.PI * 2f / (float)numberOfProjectiles;
+			angle += startAngle;
+			Vector3 position = base.transform.position + new Vector3(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
 			Projectile item = SpawnProjectile(SkillZ, position);
 			projectiles.Add(item);
 			item.transform.parent = base.transform;
 			// Each child faces outward from the center, plus a local offset.
 			item.transform.localEulerAngles = Vector3.forward * (Vector2.SignedAngle(Vector2.up, item.transform.localPosition.normalized) + projectileLocalRotation);
-			SpriteRenderer component = item.GetComponent<SpriteRenderer>();
-			component.color = Color.clear;
-			component.DOColor(Color.white, 0.2f);
+			SpriteRenderer itemRenderer = item.GetComponent<SpriteRenderer>();
+			itemRenderer.color = Color.clear;
+			itemRenderer.DOColor(Color.white, 0.2f);
 		}
 	}
 

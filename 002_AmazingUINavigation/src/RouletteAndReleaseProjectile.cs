@@ -87,10 +87,10 @@ public class RouletteAndReleaseProjectile : Projectile
 		{
 			foreach (Projectile projectile in projectiles)
 			{
-				Rigidbody2D component2 = projectile.GetComponent<Rigidbody2D>();
-				if ((bool)component2)
+				Rigidbody2D body = projectile.GetComponent<Rigidbody2D>();
+				if ((bool)body)
 				{
-					component2.bodyType = RigidbodyType2D.Dynamic;
+					body.bodyType = RigidbodyType2D.Dynamic;
 				}
 			}
 			attachAnchor = null;
@@ -98,22 +98,22 @@ public class RouletteAndReleaseProjectile : Projectile
 		}
 		case State.Spin:
 		{
-			foreach (Projectile projectile2 in projectiles)
+			foreach (Projectile projectile in projectiles)
 			{
 				if (kinematicChildrenDuringSpin)
 				{
-					Rigidbody2D component3 = projectile2.GetComponent<Rigidbody2D>();
-					if ((bool)component3)
+					Rigidbody2D body = projectile.GetComponent<Rigidbody2D>();
+					if ((bool)body)
 					{
-						component3.bodyType = RigidbodyType2D.Kinematic;
+						body.bodyType = RigidbodyType2D.Kinematic;
 					}
 				}
 				if (deactivateCollidersUntilRelease)
 				{
-					Collider2D component4 = projectile2.GetComponent<Collider2D>();
-					if ((bool)component4)
+					Collider2D collider = projectile.GetComponent<Collider2D>();
+					if ((bool)collider)
 					{
-						component4.enabled = false;
+						collider.enabled = false;
 					}
 				}
 			}
@@ -122,21 +122,21 @@ public class RouletteAndReleaseProjectile : Projectile
 		}
 		case State.Release:
 		{
-			foreach (Projectile projectile3 in projectiles)
+			foreach (Projectile projectile in projectiles)
 			{
-				Rigidbody2D component = projectile3.GetComponent<Rigidbody2D>();
-				if ((bool)component)
+				Rigidbody2D body = projectile.GetComponent<Rigidbody2D>();
+				if ((bool)body)
 				{
-					component.bodyType = RigidbodyType2D.Dynamic;
+					body.bodyType = RigidbodyType2D.Dynamic;
 				}
 				if (deactivateCollidersUntilRelease)
 				{
-					Collider2D component5 = projectile3.GetComponent<Collider2D>();
-					if ((bool)component5)
+					Collider2D collider = projectile.GetComponent<Collider2D>();
+					if ((bool)collider)
 					{
 						// Colliders stay disabled through the release wait. They are only enabled
 						// in ReleaseLogic once velocity is applied.
-						component5.enabled = false;
+						collider.enabled = false;
 					}
 				}
 			}
@@ -203,7 +203,7 @@ public class RouletteAndReleaseProjectile : Projectile
 
 	private void SpawnProjectiles(int numberOfProjectiles)
 	{
-		float num;
+		float startAngle;
 		foreach (Projectile projectile in projectiles)
 		{
 			// Pooled entries may already be destroyed, so null entries are skipped.
@@ -213,7 +213,7 @@ public class RouletteAndReleaseProjectile : Projectile
 			}
 		}
 		projectiles = new List<Projectile>();
-		num = UnityEngine.Random.Range(0f, 360f);
+		startAngle = UnityEngine.Random.Range(0f, 360f);
 		if ((bool)attachAnchor)
 		{
 			base.transform.position = attachAnchor.position;
@@ -222,15 +222,15 @@ public class RouletteAndReleaseProjectile : Projectile
 		{
 			// This random offset is in degrees but is added to radians, so it only randomizes the
 			// starting phase.
-			float num2 = (float)i * (float)Math.PI * 2f / (float)numberOfProjectiles + num;
-			Vector3 position = base.transform.position + new Vector3(Mathf.Cos(num2) * radius, Mathf.Sin(num2) * radius);
+			float angle = (float)i * (float)Math.PI * 2f / (float)numberOfProjectiles + startAngle;
+			Vector3 position = base.transform.position + new Vector3(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
 			Projectile item = SpawnProjectile(SkillZ, position);
 			projectiles.Add(item);
 			item.transform.SetParent(base.transform);
 			item.transform.localEulerAngles = Vector3.forward * (Vector2.SignedAngle(Vector2.up, item.transform.localPosition.normalized) + projectileLocalRotation);
-			SpriteRenderer component = item.GetComponent<SpriteRenderer>();
-			component.color = Color.clear;
-			component.DOColor(Color.white, 0.2f);
+			SpriteRenderer itemRenderer = item.GetComponent<SpriteRenderer>();
+			itemRenderer.color = Color.clear;
+			itemRenderer.DOColor(Color.white, 0.2f);
 		}
 	}
 
@@ -259,8 +259,8 @@ public class RouletteAndReleaseProjectile : Projectile
 	{
 		t += Time.fixedDeltaTime;
 		// Curve input is normalized: at t=1 s with a 2 s duration the curve is sampled at 0.5.
-		float num = speedCurve.Evaluate(t / rotationDuration);
-		base.transform.Rotate(Vector3.forward * rotationSpeed * num * spinDirection * Time.deltaTime);
+		float speedFactor = speedCurve.Evaluate(t / rotationDuration);
+		base.transform.Rotate(Vector3.forward * rotationSpeed * speedFactor * spinDirection * Time.deltaTime);
 		if ((bool)attachAnchor && IsAttachedToOwner)
 		{
 			base.transform.position = Vector3.MoveTowards(base.transform.position, attachAnchor.position, 100f * Time.deltaTime);
@@ -277,8 +277,8 @@ public class RouletteAndReleaseProjectile : Projectile
 			{
 				// A positive speed pulls the projectiles toward the center and a negative one
 				// pushes them out.
-				Vector2 vector = (base.transform.position - projectile.transform.position).normalized;
-				projectile.transform.position += (Vector3)vector * rotationRadialSpeed * Time.fixedDeltaTime;
+				Vector2 toCenter = (base.transform.position - projectile.transform.position).normalized;
+				projectile.transform.position += (Vector3)toCenter * rotationRadialSpeed * Time.fixedDeltaTime;
 			}
 		}
 		if (t >= rotationDuration)
@@ -298,10 +298,10 @@ public class RouletteAndReleaseProjectile : Projectile
 				projectile.transform.GetComponent<Rigidbody2D>().linearVelocity = projectile.transform.up * skill.GetRandomSpeed(skillLevel) * releaseSpeedDirection;
 				if (deactivateCollidersUntilRelease)
 				{
-					Collider2D component = projectile.GetComponent<Collider2D>();
-					if ((bool)component)
+					Collider2D collider = projectile.GetComponent<Collider2D>();
+					if ((bool)collider)
 					{
-						component.enabled = true;
+						collider.enabled = true;
 					}
 				}
 			}
@@ -315,22 +315,22 @@ public class RouletteAndReleaseProjectile : Projectile
 		yield return new WaitForSeconds(skill.GetTime(skillLevel) - skill.fadeOutTime);
 		// A negative shrink time selects a 0.2 s colour fade. A positive one scales the
 		// projectiles to zero over that time. Zero also scales, over 0.2 s.
-		float num = ((shrinkTimeOnFadeOut > 0f) ? shrinkTimeOnFadeOut : 0.2f);
+		float fadeTime = ((shrinkTimeOnFadeOut > 0f) ? shrinkTimeOnFadeOut : 0.2f);
 		if (shrinkTimeOnFadeOut < 0f)
 		{
 			foreach (Projectile projectile in projectiles)
 			{
-				projectile.GetComponent<SpriteRenderer>().DOColor(Color.clear, num);
+				projectile.GetComponent<SpriteRenderer>().DOColor(Color.clear, fadeTime);
 			}
 		}
 		else
 		{
-			foreach (Projectile projectile2 in projectiles)
+			foreach (Projectile projectile in projectiles)
 			{
-				projectile2.transform.DOScale(0f, num).SetEase(Ease.Linear);
+				projectile.transform.DOScale(0f, fadeTime).SetEase(Ease.Linear);
 			}
 		}
-		yield return new WaitForSeconds(num);
+		yield return new WaitForSeconds(fadeTime);
 		SimplePool.Despawn(base.gameObject);
 	}
 

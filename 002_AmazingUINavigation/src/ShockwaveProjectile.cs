@@ -58,21 +58,21 @@ public class ShockwaveProjectile : Projectile
 		}));
 		// randomOffet is a full spread in degrees. The direction is rotated by a random angle
 		// within ±half of it.
-		float num = skill.randomOffet * ((float)Math.PI / 180f);
-		float f2 = UnityEngine.Random.Range(-num / 2f, num / 2f);
-		float num2 = Mathf.Cos(f2);
-		float num3 = Mathf.Sin(f2);
-		Vector2 vector = new Vector2(info.dir.x * num2 - info.dir.y * num3, info.dir.x * num3 + info.dir.y * num2) * skill.GetRandomSpeed(skillLevel);
-		rb.linearVelocity = vector;
+		float spreadRad = skill.randomOffet * ((float)Math.PI / 180f);
+		float randomAngle = UnityEngine.Random.Range(-spreadRad / 2f, spreadRad / 2f);
+		float cosA = Mathf.Cos(randomAngle);
+		float sinA = Mathf.Sin(randomAngle);
+		Vector2 velocity = new Vector2(info.dir.x * cosA - info.dir.y * sinA, info.dir.x * sinA + info.dir.y * cosA) * skill.GetRandomSpeed(skillLevel);
+		rb.linearVelocity = velocity;
 		// Particle start rotation is in radians and the sign is negated, so waves line up with the
 		// travel direction measured from left.
-		main.startRotationZ = (ParticleSystem.MinMaxCurve)((float)Math.PI / 180f * (0f - Vector2.SignedAngle(Vector2.left, vector)));
+		main.startRotationZ = (ParticleSystem.MinMaxCurve)((float)Math.PI / 180f * (0f - Vector2.SignedAngle(Vector2.left, velocity)));
 		if (skill.alignDirection)
 		{
 			// Atan2(x, y) gives the angle from up, clockwise positive, which is why it is negated
 			// for the Euler z.
-			float num4 = Mathf.Atan2(vector.x, vector.y) * (180f / MathF.PI);
-			Quaternion rotation = Quaternion.Euler(new Vector3(0f, 0f, 0f - num4 + skill.angle));
+			float angle = Mathf.Atan2(velocity.x, velocity.y) * (180f / MathF.PI);
+			Quaternion rotation = Quaternion.Euler(new Vector3(0f, 0f, 0f - angle + skill.angle));
 			base.transform.rotation = rotation;
 		}
 		StartCoroutine(LifeCoroutine());
