@@ -161,8 +161,8 @@ public class GameManager : Singleton<GameManager>
             if (finalHP > hpMaxValue)
                 finalHP = hpMaxValue;
 
-            float num = Mathf.Clamp01(finalHP / hpMaxValue);
-            float num3 = K * num;
+            float hpRatio = Mathf.Clamp01(finalHP / hpMaxValue);
+            float num3 = K * hpRatio;
             return num3;
         }
         return 0f;
@@ -177,11 +177,11 @@ public class GameManager : Singleton<GameManager>
     /// </summary>
     public int CoinReward(bool _victory, float _wavesCleared, float _stageTime, int _eventsCleared)
     {
-        float num = WavesReward(_wavesCleared);
-        float num2 = TimeReward(_victory, _stageTime);
-        float num3 = EventsReward(_eventsCleared);
-        float num4 = HPReward();
-        return Mathf.RoundToInt((num + num2 + num3 + num4 + (float)((_victory ? 1 : 0) * VICTORY_REWARD)) * stageRewardMultiplier);
+        float wavesReward = WavesReward(_wavesCleared);
+        float timeReward = TimeReward(_victory, _stageTime);
+        float eventsReward = EventsReward(_eventsCleared);
+        float hpReward = HPReward();
+        return Mathf.RoundToInt((wavesReward + timeReward + eventsReward + hpReward + (float)((_victory ? 1 : 0) * VICTORY_REWARD)) * stageRewardMultiplier);
     }
 
     /// <summary>
@@ -278,9 +278,9 @@ public class GameManager : Singleton<GameManager>
             {
                 // Victory times are worked out in minutes and converted below. Each later victory
                 // is a bit faster than the one before.
-                float num = (rewardMaxTime - rewardMinTime) / (float)(numberOfPlays * 3);
-                float num2 = num * UnityEngine.Random.Range(0.95f, 1.2f);
-                stageTime = (float)baseClearTimeInMinutes - ((float)(i + 1) * num2);
+                float timeStep = (rewardMaxTime - rewardMinTime) / (float)(numberOfPlays * 3);
+                float randomTimeStep = timeStep * UnityEngine.Random.Range(0.95f, 1.2f);
+                stageTime = (float)baseClearTimeInMinutes - ((float)(i + 1) * randomTimeStep);
                 stageTime *= 60f;
             }
             else
@@ -300,9 +300,9 @@ public class GameManager : Singleton<GameManager>
 
                 // The chance to clear an event grows with each play, closing part of the gap
                 // between eventClearChance and 1.
-                float num4 = ((1f - eventClearChance) * (float)(i + 1) * 0.7f) * (1f / (float)numberOfPlays);
-                float num5 = UnityEngine.Random.Range(0f, 1f);
-                if (num5 < eventClearChance + num4)
+                float chanceBonus = ((1f - eventClearChance) * (float)(i + 1) * 0.7f) * (1f / (float)numberOfPlays);
+                float roll = UnityEngine.Random.Range(0f, 1f);
+                if (roll < eventClearChance + chanceBonus)
                     eventsCleared++;
             }
 
@@ -311,12 +311,12 @@ public class GameManager : Singleton<GameManager>
             {
                 amountOfVictories++;
                 float randomHpMaxValueDifference = hpMaxValue - finalHP;
-                float num = improvementRatio * 0.25f * (randomHpMaxValueDifference / (float)numberOfPlays);
-                float num2 = UnityEngine.Random.Range(0.8f, 1.3f);
-                float num3 = num * num2;
+                float hpStep = improvementRatio * 0.25f * (randomHpMaxValueDifference / (float)numberOfPlays);
+                float randomFactor = UnityEngine.Random.Range(0.8f, 1.3f);
+                float hpPerVictory = hpStep * randomFactor;
                 // HP grows with the number of victories so far, starting from baseSurvivalHP. A
                 // loss ends at 0 HP.
-                finalHP = baseSurvivalHP + ((float)amountOfVictories * num3);
+                finalHP = baseSurvivalHP + ((float)amountOfVictories * hpPerVictory);
             }
             else
             {

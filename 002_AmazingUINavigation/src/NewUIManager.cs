@@ -110,9 +110,9 @@ public class NewUIManager : Singleton<NewUIManager>
         for (int i = 0; i < player.AdquiredSkills.Count; i++)
         {
             CharacterBottomUI characterBottomUI = CharacterBottomSkills[i + 1];
-            List<SkillStruct> list = new List<SkillStruct>();
-            list.Add(player.AdquiredSkills[i]);
-            characterBottomUI.Setup(list);
+            List<SkillStruct> skillList = new List<SkillStruct>();
+            skillList.Add(player.AdquiredSkills[i]);
+            characterBottomUI.Setup(skillList);
             CharacterBottomSkills[i + 1].gameObject.SetActive(value: true);
         }
         // The second player's slots are only filled in a two-player game.
@@ -124,10 +124,10 @@ public class NewUIManager : Singleton<NewUIManager>
         CharacterBottomSkills[3].gameObject.SetActive(value: true);
         for (int j = 0; j < Singleton<PlayersManager>.Instance.playerList[1].AdquiredSkills.Count; j++)
         {
-            CharacterBottomUI characterBottomUI2 = CharacterBottomSkills[j + 4];
-            List<SkillStruct> list2 = new List<SkillStruct>();
-            list2.Add(Singleton<PlayersManager>.Instance.playerList[1].AdquiredSkills[j]);
-            characterBottomUI2.Setup(list2);
+            CharacterBottomUI characterBottomUI = CharacterBottomSkills[j + 4];
+            List<SkillStruct> skillList = new List<SkillStruct>();
+            skillList.Add(Singleton<PlayersManager>.Instance.playerList[1].AdquiredSkills[j]);
+            characterBottomUI.Setup(skillList);
             CharacterBottomSkills[j + 4].gameObject.SetActive(value: true);
         }
     }

@@ -157,15 +157,15 @@ public class Player : Actor
     {
         // Each call toggles the mini arrow and the outline together. Player 0 is cyan and the
         // other player is magenta.
-        bool flag = !setaMini.gameObject.activeSelf;
-        setaMini.gameObject.SetActive(flag);
+        bool show = !setaMini.gameObject.activeSelf;
+        setaMini.gameObject.SetActive(show);
 
         Color color = (playerIndex == 0) ? Color.cyan : Color.magenta;
         setaMini.color = color;
 
-        spriteMaterial.SetFloat("_EnablePixelOutline", flag ? 1f : 0f);
+        spriteMaterial.SetFloat("_EnablePixelOutline", show ? 1f : 0f);
 
-        if (flag) spriteMaterial.SetColor("_PixelOutlineColor", color);
+        if (show) spriteMaterial.SetColor("_PixelOutlineColor", color);
 
     }
 

@@ -186,9 +186,9 @@ public class PlayerLifeBar : MonoBehaviour
         Skill skill = player.Skills[0].skill;
         for (int i = 0; i < levelIcons.Count; i++)
         {
-            bool flag = i < 10;
-            levelIcons[i].SetActive(flag);
-            if (flag)
+            bool shown = i < 10;
+            levelIcons[i].SetActive(shown);
+            if (shown)
             {
                 levelIcons[i].transform.GetChild(0).gameObject.SetActive(i < skillLevel);
             }

@@ -110,21 +110,21 @@ public class UpgradeSelectionCard : BaseSelectionCard
         }
         for (int i = 0; i < levelIcons.Count; i++)
         {
-            bool flag = i < maxLevel;
-            levelIcons[i].SetActive(flag);
-            if (flag)
+            bool shown = i < maxLevel;
+            levelIcons[i].SetActive(shown);
+            if (shown)
             {
                 levelIcons[i].transform.GetChild(0).gameObject.SetActive(i < currentLevel);
             }
         }
         // If no pip is filled, GetLastActiveChild returns null and the .transform access throws
         // before the null check. currentLevel must be at least 1 here.
-        GameObject gameObject = GetLastActiveChild().transform.GetChild(0).gameObject;
-        if (gameObject != null)
+        GameObject lastPip = GetLastActiveChild().transform.GetChild(0).gameObject;
+        if (lastPip != null)
         {
             // The loop runs forever as a yoyo on unscaled time, so the pulse keeps going while the
             // game is paused for the menu. The DOKill above is what stops it.
-            gameObject.GetComponent<Image>().DOFade(0.1f, 1f).SetLoops(-1, LoopType.Yoyo)
+            lastPip.GetComponent<Image>().DOFade(0.1f, 1f).SetLoops(-1, LoopType.Yoyo)
                 .SetUpdate(isIndependentUpdate: true);
         }
         cardBorder.color = Color.white;
@@ -142,18 +142,18 @@ public class UpgradeSelectionCard : BaseSelectionCard
         }
         for (int i = 0; i < levelIcons.Count; i++)
         {
-            bool flag = i < maxLevel;
-            levelIcons[i].SetActive(flag);
-            if (flag)
+            bool shown = i < maxLevel;
+            levelIcons[i].SetActive(shown);
+            if (shown)
             {
                 levelIcons[i].transform.GetChild(0).gameObject.SetActive(i < currentLevel);
             }
         }
-        GameObject gameObject = GetLastActiveChild().transform.GetChild(0).gameObject;
+        GameObject lastPip = GetLastActiveChild().transform.GetChild(0).gameObject;
         // A null upgradeSkill falls back to option 0 for both the border colour and the pip
         // sprite.
-        int num = ((upgradeSkill == null) ? 0 : upgradeSkill.selectedOption);
-        cardBorder.color = borderColors[num];
+        int option = ((upgradeSkill == null) ? 0 : upgradeSkill.selectedOption);
+        cardBorder.color = borderColors[option];
         if (upgradeSkill != null)
         {
             // Each upgrade already taken recolours its pip using its stored option index. The loop
@@ -165,14 +165,14 @@ public class UpgradeSelectionCard : BaseSelectionCard
                 levelIcons[j].transform.GetChild(0).GetComponent<Image>().sprite = levelIconsSprites[upgradeSkill.skill.upgradeIndexes[j]];
             }
         }
-        if (gameObject != null)
+        if (lastPip != null)
         {
             // The pulsing pip shows the option currently selected, replacing the sprite given to
             // it in the loop.
-            gameObject.GetComponent<Image>().sprite = levelIconsSprites[num];
-            gameObject.GetComponent<Image>().DOFade(0.1f, 0.5f).SetLoops(-1, LoopType.Yoyo)
+            lastPip.GetComponent<Image>().sprite = levelIconsSprites[option];
+            lastPip.GetComponent<Image>().DOFade(0.1f, 0.5f).SetLoops(-1, LoopType.Yoyo)
                 .SetUpdate(isIndependentUpdate: true);
-            gameObject.transform.parent.localScale = Vector3.one * 1.1f;
+            lastPip.transform.parent.localScale = Vector3.one * 1.1f;
         }
     }
 
@@ -182,11 +182,11 @@ public class UpgradeSelectionCard : BaseSelectionCard
     /// </summary>
     public GameObject GetLastActiveChild()
     {
-        for (int num = levelIcons.Count - 1; num >= 0; num--)
+        for (int i = levelIcons.Count - 1; i >= 0; i--)
         {
-            if (levelIcons[num].transform.GetChild(0).gameObject.activeSelf)
+            if (levelIcons[i].transform.GetChild(0).gameObject.activeSelf)
             {
-                return levelIcons[num];
+                return levelIcons[i];
             }
         }
         return null;
