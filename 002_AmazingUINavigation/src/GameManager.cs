@@ -99,8 +99,7 @@ public class GameManager : Singleton<GameManager>
         Debug.Log(string.Format("wavesCleared: {0}, maxWaves: {1}", _wavesCleared, maxWaves));
         if (maxWaves > 0f)
         {
-            float a = K * Mathf.Clamp01(_wavesCleared / maxWaves);
-            return a;
+            return K * Mathf.Clamp01(_wavesCleared / maxWaves);
         }
         return 0;
     }
@@ -145,8 +144,7 @@ public class GameManager : Singleton<GameManager>
         if (eventsTotal > 0)
         {
             //= (K) * (eventsCleared/eventsTotal)
-            float a = K * ((float)_eventsCleared / (float)eventsTotal);
-            return a;
+            return K * ((float)_eventsCleared / (float)eventsTotal);
         }
         return 0;
     }
@@ -162,8 +160,7 @@ public class GameManager : Singleton<GameManager>
                 finalHP = hpMaxValue;
 
             float hpRatio = Mathf.Clamp01(finalHP / hpMaxValue);
-            float num3 = K * hpRatio;
-            return num3;
+            return K * hpRatio;
         }
         return 0f;
     }
@@ -245,9 +242,7 @@ public class GameManager : Singleton<GameManager>
     }
     public void SimulateCoinReward()
     {
-        int num = CoinReward((wavesCleared >= maxWaves), wavesCleared, stageTime, eventsCleared);
-
-        this.simulatedCoinReward = num;
+        this.simulatedCoinReward = CoinReward((wavesCleared >= maxWaves), wavesCleared, stageTime, eventsCleared);
     }
 
     /// <summary>
