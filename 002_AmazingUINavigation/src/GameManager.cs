@@ -290,7 +290,7 @@ public class GameManager : Singleton<GameManager>
             {
                 // Event j can only be counted once the run has reached (j + 1) * 23% of the waves.
                 // For example, the third event needs 69%.
-                if ((float)dWavesCleared < (float)(j + 1) * 0.23f)
+                if (dWavesCleared < (float)(j + 1) * 0.23f)
                     break;
 
                 // The chance to clear an event grows with each play, closing part of the gap

@@ -88,7 +88,7 @@ public class RouletteAndReleaseProjectile : Projectile
 			foreach (Projectile projectile in projectiles)
 			{
 				Rigidbody2D body = projectile.GetComponent<Rigidbody2D>();
-				if ((bool)body)
+				if (body)
 				{
 					body.bodyType = RigidbodyType2D.Dynamic;
 				}
@@ -103,7 +103,7 @@ public class RouletteAndReleaseProjectile : Projectile
 				if (kinematicChildrenDuringSpin)
 				{
 					Rigidbody2D body = projectile.GetComponent<Rigidbody2D>();
-					if ((bool)body)
+					if (body)
 					{
 						body.bodyType = RigidbodyType2D.Kinematic;
 					}
@@ -111,7 +111,7 @@ public class RouletteAndReleaseProjectile : Projectile
 				if (deactivateCollidersUntilRelease)
 				{
 					Collider2D collider = projectile.GetComponent<Collider2D>();
-					if ((bool)collider)
+					if (collider)
 					{
 						collider.enabled = false;
 					}
@@ -125,14 +125,14 @@ public class RouletteAndReleaseProjectile : Projectile
 			foreach (Projectile projectile in projectiles)
 			{
 				Rigidbody2D body = projectile.GetComponent<Rigidbody2D>();
-				if ((bool)body)
+				if (body)
 				{
 					body.bodyType = RigidbodyType2D.Dynamic;
 				}
 				if (deactivateCollidersUntilRelease)
 				{
 					Collider2D collider = projectile.GetComponent<Collider2D>();
-					if ((bool)collider)
+					if (collider)
 					{
 						// Colliders stay disabled through the release wait. They are only enabled
 						// in ReleaseLogic once velocity is applied.
@@ -214,7 +214,7 @@ public class RouletteAndReleaseProjectile : Projectile
 		}
 		projectiles = new List<Projectile>();
 		startAngle = UnityEngine.Random.Range(0f, 360f);
-		if ((bool)attachAnchor)
+		if (attachAnchor)
 		{
 			base.transform.position = attachAnchor.position;
 		}
@@ -261,7 +261,7 @@ public class RouletteAndReleaseProjectile : Projectile
 		// Curve input is normalized: at t=1 s with a 2 s duration the curve is sampled at 0.5.
 		float speedFactor = speedCurve.Evaluate(t / rotationDuration);
 		base.transform.Rotate(Vector3.forward * rotationSpeed * speedFactor * spinDirection * Time.deltaTime);
-		if ((bool)attachAnchor && IsAttachedToOwner)
+		if (attachAnchor && IsAttachedToOwner)
 		{
 			base.transform.position = Vector3.MoveTowards(base.transform.position, attachAnchor.position, 100f * Time.deltaTime);
 			// An attached ring that falls more than 4 units behind its anchor, for example after a
@@ -299,7 +299,7 @@ public class RouletteAndReleaseProjectile : Projectile
 				if (deactivateCollidersUntilRelease)
 				{
 					Collider2D collider = projectile.GetComponent<Collider2D>();
-					if ((bool)collider)
+					if (collider)
 					{
 						collider.enabled = true;
 					}

@@ -66,7 +66,7 @@ public class ShockwaveProjectile : Projectile
 		rb.linearVelocity = velocity;
 		// Particle start rotation is in radians and the sign is negated, so waves line up with the
 		// travel direction measured from left.
-		main.startRotationZ = (ParticleSystem.MinMaxCurve)((float)Math.PI / 180f * (0f - Vector2.SignedAngle(Vector2.left, velocity)));
+		main.startRotationZ = (float)Math.PI / 180f * (0f - Vector2.SignedAngle(Vector2.left, velocity));
 		if (skill.alignDirection)
 		{
 			// Atan2(x, y) gives the angle from up, clockwise positive, which is why it is negated
@@ -90,7 +90,7 @@ public class ShockwaveProjectile : Projectile
 
 	public override IEnumerator Despawn(float time)
 	{
-		if ((bool)anim && destroyAnim)
+		if (anim && destroyAnim)
 		{
 			anim.SetTrigger("Deactivate");
 		}

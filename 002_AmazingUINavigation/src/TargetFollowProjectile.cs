@@ -74,7 +74,7 @@ public class TargetFollowProjectile : Projectile
             float k = speedCurve.Evaluate(timer / lifeTime);
             float currentSpeed = baseSpeed * k;
 
-            transform.position += (Vector3)(direction * currentSpeed * Time.deltaTime);
+            transform.position += direction * currentSpeed * Time.deltaTime;
 
             yield return null;
         }
