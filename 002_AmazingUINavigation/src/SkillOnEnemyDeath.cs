@@ -12,10 +12,10 @@ public class SkillOnEnemyDeath : Relic
     public override void ApplyRelic(Actor actor)
     {
         player = (actor as Player);
-        player.OnKill.AddListener(OnAfterCauseDamage);
+        player.OnKill.AddListener(OnKill);
     }
 
-    public void OnAfterCauseDamage(DamageInfo damageInfo, Actor actor)
+    public void OnKill(DamageInfo damageInfo, Actor actor)
     {
         // Kills without an owner or target cannot place the projectile, so they are ignored.
         if(damageInfo.damageOwner.GetOwner() == null)

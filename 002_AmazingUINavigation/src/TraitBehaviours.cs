@@ -25,10 +25,9 @@ public class FireTraitBehaviour : TraitBehaviour
 		base.ApplyBehaviour();
 		foreach (var actor in Singleton<PlayersManager>.Instance.playerList)
 		{
-			// The handler subscribed here is named OnAfterCauseDamage but is bound to
-			// OnBeforeCauseDamage, so it runs before the hit lands; RemoveBehaviour must detach it
-			// from the same event.
-			actor.OnBeforeCauseDamage.AddListener(OnAfterCauseDamage);
+			// The handler is bound to OnBeforeCauseDamage, so it runs before the hit lands;
+			// RemoveBehaviour must detach it from the same event.
+			actor.OnBeforeCauseDamage.AddListener(OnBeforeCauseDamage);
 		}
 		Singleton<GameManager>.Instance.onBeforeKilledEnemy.AddListener(OnKilledEnemy);
 		return this;
@@ -39,7 +38,7 @@ public class FireTraitBehaviour : TraitBehaviour
 		base.RemoveBehaviour();
 		foreach (var actor in Singleton<PlayersManager>.Instance.playerList)
 		{
-			actor.OnBeforeCauseDamage.RemoveListener(OnAfterCauseDamage);
+			actor.OnBeforeCauseDamage.RemoveListener(OnBeforeCauseDamage);
 		}
 		Singleton<GameManager>.Instance.onBeforeKilledEnemy.RemoveListener(OnKilledEnemy);
 	}
@@ -80,7 +79,7 @@ public class FireTraitBehaviour : TraitBehaviour
 		yield return null;
 	}
 
-	public void OnAfterCauseDamage(DamageInfo damageInfo, Projectile projectile)
+	public void OnBeforeCauseDamage(DamageInfo damageInfo, Projectile projectile)
 	{
 		if (damageInfo.target == null) return;
 		if (damageInfo.element != Element.FIRE) return;
@@ -985,7 +984,7 @@ public class CrystalTraitBehaviour : TraitBehaviour
 		base.ApplyBehaviour();
 		foreach (var actor in Singleton<PlayersManager>.Instance.playerList)
 		{
-			actor.OnKill.AddListener(OnAfterCauseDamage);
+			actor.OnKill.AddListener(OnKill);
 		}
 		return this;
 	}
@@ -995,11 +994,11 @@ public class CrystalTraitBehaviour : TraitBehaviour
 		base.RemoveBehaviour();
 		foreach (var actor in Singleton<PlayersManager>.Instance.playerList)
 		{
-			actor.OnKill.RemoveListener(OnAfterCauseDamage);
+			actor.OnKill.RemoveListener(OnKill);
 		}
 	}
 
-	public void OnAfterCauseDamage(DamageInfo damageInfo, Actor actor)
+	public void OnKill(DamageInfo damageInfo, Actor actor)
 	{
 		// Kills with no owner behind the damage source are skipped.
 		if (damageInfo.damageOwner.GetOwner() == null) return;
