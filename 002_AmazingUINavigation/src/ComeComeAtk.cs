@@ -13,18 +13,18 @@ public class ComeComeAtk : MonoBehaviour
         projectile.onKill += Projectile_onKill;
     }
 
-    private void Projectile_onKill(Actor arg1, Actor arg2)
+    private void Projectile_onKill(Actor killer, Actor victim)
     {
         // Counts only kills made by a ComeCome: 2 per kill, 10 for a boss. The skill level is
         // recalculated after each kill.
-        if (arg1 is ComeCome comeCome) 
+        if (killer is ComeCome comeCome) 
         {
             var value = 2;
             
             // A kill with no victim still counts as 2.
-            if (arg2 != null)
+            if (victim != null)
             {
-                if (arg2 is Enemy enemy && enemy.boss) value = 10;
+                if (victim is Enemy enemy && enemy.boss) value = 10;
             }
             
             comeCome.AddAvsorved(value);

@@ -44,17 +44,17 @@ public class FireTraitBehaviour : TraitBehaviour
 	}
 	
 
-	private void OnKilledEnemy(Actor arg0)
+	private void OnKilledEnemy(Actor enemy)
 	{
 		// Only enemies holding a BurnMarker at death can spawn the projectile; the roll against
 		// chance happens after this filter.
-		if (!arg0.HasTypeMarker(typeof(BurnMarker))) return;
+		if (!enemy.HasTypeMarker(typeof(BurnMarker))) return;
 
 		if (Utils.RandomChance(chance))
 		{
 			// The projectile is credited to a random player, not to whoever landed the kill.
 			var owner = Singleton<PlayersManager>.Instance.GetRandomCharacter();
-			owner.StartCoroutine(SkillCrystal(owner, arg0));
+			owner.StartCoroutine(SkillCrystal(owner, enemy));
 		}
 	}
 
