@@ -27,10 +27,10 @@ public class MultiplayerUISelector : Singleton<MultiplayerUISelector>
         playerToControlIndex = index;
         // The asset is assigned at once and again at end of frame.
         inputSystemUIInputModule.actionsAsset = Inputs[playerToControlIndex].actions;
-        StartCoroutine(testFix(index));
+        StartCoroutine(ReapplyActionsAtEndOfFrame(index));
     }
 
-    IEnumerator testFix(int index)
+    IEnumerator ReapplyActionsAtEndOfFrame(int index)
     {
         // After end of frame the actions are disabled for half a second of unscaled time so a
         // press made in the same moment does not carry into the new menu.
