@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 11-14: the lobby's relics, recipes, bestiary and story pages as the start's Menu scene
+// The lobby's relics, recipes, bestiary and story pages as the start's Menu scene
 // holds them, opened from their NPCs and driven with the UI's Submit.
 public class CollectionPagesTests
 {

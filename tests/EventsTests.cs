@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 29 and 30: the events stage's wave events, their reward cards and the rescue shard, in the
+// The events stage's wave events, their reward cards and the rescue shard, in the
 // Stage1 scene as the start joins them.
 public class EventsTests
 {

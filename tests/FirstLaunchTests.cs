@@ -3,7 +3,7 @@ using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 2: the first launch, through the scenes as the start joins them.
+// The first launch, through the scenes as the start joins them.
 public class FirstLaunchTests
 {
     static string Active => SceneManager.GetActiveScene().name;

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Job 21: the language pickers over the I2 languages, in the start's Examples scene.
+// The language pickers over the I2 languages, in the start's Examples scene.
 public class LanguageTests
 {
     static void Examples(string language = null)

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// Jobs 7–10: the characters and stage selection pages of the start's Menu scene, opened from their NPCs.
+// The characters and stage selection pages of the start's Menu scene, opened from their NPCs.
 public class LobbyPagesTests
 {
     static void Select(GameObject go)
@@ -12,7 +12,7 @@ public class LobbyPagesTests
         Engine.Frame();
     }
 
-    // Job 7: a character picked on the page is saved and the lobby player turns into it; a locked one is refused.
+    // A character picked on the page is saved and the lobby player turns into it; a locked one is refused.
     [Fact]
     public void CharacterSelectionSavesAndTurnsThePlayer()
     {
@@ -40,7 +40,7 @@ public class LobbyPagesTests
         Assert.Equal("HausSkin", player.anim.runtimeAnimatorController.name);
     }
 
-    // Job 8: up from a character reaches the upgrade button, which spends the upgrade cost and saves <Char>SP:
+    // Up from a character reaches the upgrade button, which spends the upgrade cost and saves <Char>SP:
     // the page and the next run use the character's upgraded skills; with too few coins, or bought before,
     // nothing is spent.
     [Fact]
@@ -94,7 +94,7 @@ public class LobbyPagesTests
         return page;
     }
 
-    // Job 9: paging, difficulty and Play on the first stage; the second is locked until the first is won. The
+    // Paging, difficulty and Play on the first stage; the second is locked until the first is won. The
     // run won, the page shows the medal of its difficulty lit and the winner's portrait.
     [Fact]
     public void StageSelectionPagesAndPlays()
@@ -139,7 +139,7 @@ public class LobbyPagesTests
         Assert.False(page.charactersPortraits[(int)CharacterEnum.Braut].gameObject.activeSelf);
     }
 
-    // Job 10: the ranking popup asks the server stand-in for the stage's ranking and shows the top 5 and
+    // The ranking popup asks the server stand-in for the stage's ranking and shows the top 5 and
     // the player's own row (6th); while it is open, paging is blocked.
     [Fact]
     public void RankingPopupShowsTopFiveAndOwnRow()

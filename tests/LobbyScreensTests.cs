@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 15, 16, 17 and 20: the credits, unlock, tutorial and settings pages of the lobby the start opens.
+// The credits, unlock, tutorial and settings pages of the lobby the start opens.
 public class LobbyScreensTests
 {
     static LobbyManager Lobby => LobbyManager.Instance;

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// Job 6 (lobby hub), job 18 (local co-op and devices) and job 19 (links and quit).
+// The lobby hub, local co-op and devices, links and quit.
 public class LobbyTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using WelroVik.AmazingUINavigation;
 using WelroVik.AmazingUINavigation.Examples;
 using Xunit;
 
-// Job 41: the gamepad-navigation library on a grid of buttons, driven by the engine's frame loop.
+// The gamepad-navigation library on a grid of buttons, driven by the engine's frame loop.
 public class NavigationTests
 {
     private static EventSystem Setup()

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// Job 28: each relic, equipped as the relics page equips it, applies to the player in a Stage1 run.
+// Each relic, equipped as the relics page equips it, applies to the player in a Stage1 run.
 public class RelicsTests
 {
     public static IEnumerable<object[]> Relics => Enumerable.Range(1, 32).Select(i => new object[] { i });

@@ -3,7 +3,7 @@ using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 22-25 and 34-36: a run in the Stage1 scene, entered from the lobby as the start joins them.
+// A run in the Stage1 scene, entered from the lobby as the start joins them.
 public class RunTests
 {
     static GameManager Game => GameManager.Instance;
@@ -284,7 +284,7 @@ public class RunTests
         Assert.Equal("FinalCinematic", SceneManager.GetActiveScene().name);
     }
 
-    // Job 22: the stage's difficulty entries: the enemies' HP and the coins doubled on hard, halved on easy.
+    // The stage's difficulty entries: the enemies' HP and the coins doubled on hard, halved on easy.
     [Fact]
     public void HardAndEasyRunsScaleTheEnemiesHpAndTheCoinsAsTheDifficultyEntriesSay()
     {

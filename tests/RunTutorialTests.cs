@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 17 in a run: the first stage's first-run tip, as the Stage1 scene holds it.
+// The tutorial in a run: the first stage's first-run tip, as the Stage1 scene holds it.
 public class RunTutorialTests
 {
     [Fact]

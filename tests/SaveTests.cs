@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 38 (save and load) and job 1 (boot).
+// Save and load, and the boot.
 public class SaveTests
 {
     [Fact]

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 5, 37, 39, 40 and 42: the legacy login, unlocks, Steam, statistics upload and ranking, designer tools.
+// The legacy login, unlocks, Steam, statistics upload and ranking, designer tools.
 public class ServicesTests
 {
     static List<string> Log(LogType type)
@@ -42,7 +42,7 @@ public class ServicesTests
         TestHost.Tap("UI/Submit");
     }
 
-    // Job 5: the legacy login in the start's Login scene.
+    // The legacy login in the start's Login scene.
     [Fact]
     public void LoginNeedsANameAndTheServersVersion()
     {
@@ -74,7 +74,7 @@ public class ServicesTests
         }
     }
 
-    // Job 37: a run's end grants what stage 0's unlocks earn once; the lobby queues it for the reveal.
+    // A run's end grants what stage 0's unlocks earn once; the lobby queues it for the reveal.
     [Fact]
     public void AnUnlockIsGrantedOnce()
     {
@@ -106,7 +106,7 @@ public class ServicesTests
         Assert.Empty(queue.unlocksList);
     }
 
-    // Job 39: the lobby holds the achievement manager; without the Steam client its init fails and
+    // The lobby holds the achievement manager; without the Steam client its init fails and
     // is only logged; with it, achievements are set, and an unlock a run earns sets its own.
     [Fact]
     public void FailedSteamInitIsOnlyLogged()
@@ -140,7 +140,7 @@ public class ServicesTests
         Assert.True(Engine.RunUntil(() => AchievementManager.Instance.IsAchievementUnlocked("stage0_clear"), 5f));
     }
 
-    // Job 40: a run's end posts its statistics (without Steam under "_no_steam"); the server keeps
+    // A run's end posts its statistics (without Steam under "_no_steam"); the server keeps
     // them and the legacy ranking lists them.
     [Fact]
     public void StatisticsReachTheServerWithoutSteam()
@@ -191,7 +191,7 @@ public class ServicesTests
         Assert.Equal(new[] { "1", "_no_steam", posted.end_time_text }, new[] { row.posicao.text, row.nome.text, row.textoTempo.text });
     }
 
-    // Job 42: the designer's tools as the start's inspector key calls them in the lobby; a
+    // The designer's tools as the start's inspector key calls them in the lobby; a
     // simulation with no stage is refused.
     [Fact]
     public void SimulationWithNoStageIsLogged()

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Job 24: every character's skills and every enemy's movement, run in the Stage1 scene.
+// Every character's skills and every enemy's movement, run in the Stage1 scene.
 public class SkillsTests
 {
     static GameManager Game => GameManager.Instance;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 26 and 27: capturing a squad member and the traits it brings, in the Stage1 scene.
+// Capturing a squad member and the traits it brings, in the Stage1 scene.
 public class SquadTests
 {
     static PlayersManager Players => PlayersManager.Instance;

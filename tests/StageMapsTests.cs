@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 31-33: the Desert and Final stages the start appends, played in the Stage1 scene.
+// The Desert and Final stages the start appends, played in the Stage1 scene.
 public class StageMapsTests
 {
     static GameManager Game => GameManager.Instance;

@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 3 (title screen) and job 4 (cutscene with hold-to-skip).
+// The title screen and the cutscene with hold-to-skip.
 public class TitleAndCutsceneTests
 {
     static List<string> RegisterScenes(params string[] names)
