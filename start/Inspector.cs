@@ -22,7 +22,7 @@ public static partial class Scenes
             return;
         }
         object target = type == typeof(StageSO) ? DataCarrier.Instance.GetStage()
-            : (object)Array.Find(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true), type.IsInstanceOfType);
+            : Array.Find(UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true), type.IsInstanceOfType);
         if (target == null)
         {
             var go = new GameObject(type.Name);
