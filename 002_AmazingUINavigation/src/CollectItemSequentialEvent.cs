@@ -30,17 +30,17 @@ public class CollectItemSequentialEvent : BaseEvent
         {
             collectedItens++;
             if (collectedItens < quantity)
-            { sk(); }
+            { SpawnItem(); }
 
         });
 
         // An item that despawns uncollected is replaced, so the chain never runs dry.
         onDespawnAction = new UnityEngine.Events.UnityAction(() =>
         {
-            sk();
+            SpawnItem();
         });
 
-        sk();
+        SpawnItem();
 
         while (elapsedTime < eventTime)
         {
@@ -58,7 +58,7 @@ public class CollectItemSequentialEvent : BaseEvent
 
 
 
-        // Items are despawned before the result; the despawn listener is removed first so sk
+        // Items are despawned before the result; the despawn listener is removed first so SpawnItem
         // does not spawn a new item.
         foreach (var item in items)
         {
@@ -89,7 +89,7 @@ public class CollectItemSequentialEvent : BaseEvent
     }
 
 
-    private void sk()
+    private void SpawnItem()
     {
         // Items spawn within radius of the first player in the list.
         var item = GameObject.Instantiate(questItem, GameManager.Instance.GetRandomGroundPosition(PlayersManager.Instance.playerList[0].center.position, radius, true), Quaternion.identity);
