@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 31-33: the Desert and Final stages the start appends, played in the Stage1 scene.
+// The Desert and Final stages the start appends, played in the Stage1 scene.
 public class StageMapsTests
 {
     static GameManager Game => GameManager.Instance;
@@ -77,6 +77,21 @@ public class StageMapsTests
         Assert.True(Engine.RunUntil(() => game.gameFinished, 8f));
         Assert.Equal(1, SaveManager.LoadInt("BossesKilled"));
         Assert.Equal(1, SaveManager.LoadInt("Wins"));
+    }
+
+    [Fact]
+    public void AWipedTeamIsNotRevivedByTheMapChangeOrTheFinalBattle()
+    {
+        foreach (string stage in new[] { "Desert", "Final" })
+        {
+            GameManager game = StartStage(stage);
+            Player.GetDamage(new DamageInfo { damage = 1000 });
+            Assert.True(Engine.RunUntil(() => game.gameFinished, 3f));
+            Press(KeyCode.H);
+            Engine.Run(5f);
+            Assert.True(Player.dead, stage);
+            Assert.False((stage == "Desert" ? DesertStageMap.Instance.map2 : FinalStageMap.Instance.map2).activeSelf, stage);
+        }
     }
 
     [Fact]

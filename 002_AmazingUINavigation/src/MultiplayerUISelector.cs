@@ -27,10 +27,10 @@ public class MultiplayerUISelector : Singleton<MultiplayerUISelector>
         playerToControlIndex = index;
         // The asset is assigned at once and again at end of frame.
         inputSystemUIInputModule.actionsAsset = Inputs[playerToControlIndex].actions;
-        StartCoroutine(testFix(index));
+        StartCoroutine(ReapplyActionsAtEndOfFrame(index));
     }
 
-    IEnumerator testFix(int index)
+    IEnumerator ReapplyActionsAtEndOfFrame(int index)
     {
         // After end of frame the actions are disabled for half a second of unscaled time so a
         // press made in the same moment does not carry into the new menu.
@@ -38,9 +38,10 @@ public class MultiplayerUISelector : Singleton<MultiplayerUISelector>
 
         playerToControlIndex = index;
         inputSystemUIInputModule.actionsAsset = Inputs[playerToControlIndex].actions;
-        inputSystemUIInputModule.actionsAsset.Disable();
+        InputActionAsset disabledAsset = inputSystemUIInputModule.actionsAsset;
+        disabledAsset.Disable();
         yield return new WaitForSecondsRealtime(0.5f);
-        inputSystemUIInputModule.actionsAsset.Enable();
+        disabledAsset.Enable();
     }
     public void Clear()
     {
