@@ -29,15 +29,17 @@ public class LobbyPagesTests
         Assert.Equal("HausSkin", player.anim.runtimeAnimatorController.name);
         Assert.False(page.gameObject.activeSelf);
 
-        // Check: Braut is still locked.
+        // Check: Braut is still locked; neither Confirm nor Start takes him or closes the page.
         Engine.Run(0.5f);
         TestHost.Talk("Characters");
         Assert.True(TestHost.Wait(() => page.gameObject.activeSelf));
         Engine.Run(0.6f);
         Select(page.personagemUIList[(int)CharacterEnum.Braut].gameObject);
         TestHost.Tap("Menu/Confirm");
+        TestHost.Tap("Menu/Start");
         Assert.Equal((int)CharacterEnum.Haus, SaveManager.LoadInt("SelectedCharacter0"));
         Assert.Equal("HausSkin", player.anim.runtimeAnimatorController.name);
+        Assert.True(page.gameObject.activeSelf);
     }
 
     // Up from a character reaches the upgrade button, which spends the upgrade cost and saves <Char>SP:

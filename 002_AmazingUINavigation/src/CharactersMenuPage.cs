@@ -424,14 +424,12 @@ public class CharactersMenuPage : BaseMenuPage
         // not also pick.
         if (initialDelay) return;
         ConfirmSelection();
-        ClosePage();
     }
 
     public override void OnStartAction()
     {
         if (initialDelay) return;
         ConfirmSelection();
-        ClosePage();
     }
 
     public override void OnLeftButtonAction()

@@ -33,9 +33,6 @@ public class Marker
         target = _target;
 
         level = skillLevel;
-        // This adds to the field itself, so each call on the same instance grows markerTime again;
-        // with 3 s and 0.5 s per level, level 2 gives 4 s.
-        markerTime += markerTimePerLevel * level;
 
         if (ApplyMarkerActions.Count > 0)
         {

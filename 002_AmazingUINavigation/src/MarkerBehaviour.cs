@@ -23,6 +23,9 @@ public class MarkerBehaviour
     {
         target = _target;
         marker = _marker;
+        // The level's extra time goes on this behaviour's own clone, never on the shared marker;
+        // with 3 s and 0.5 s per level, level 2 gives 4 s.
+        marker.markerTime = marker.GetMarkerTime(marker.level);
         owner = _owner;
         this.damageInfo = damageInfo;
         // owner must be non-null here, since its actorInfo and character are read; subclasses that

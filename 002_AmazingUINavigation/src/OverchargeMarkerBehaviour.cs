@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Gives each entry in statusUpgrades a duration equal to markerTime, then removes the marker after
-/// that wait.
+/// Gives the target the stat buffs in statusUpgrades while the marker lasts, markerTime seconds,
+/// then removes both.
 /// </summary>
 [System.Serializable]
 public class OverchargeMarkerBehaviour : MarkerBehaviour
 {
     public List<string> keys = new();
+    public UpgradeStatData upgradeStatData;
 
     public override void ApplyMarker(Actor owner, Actor target, Marker marker, DamageInfo damageInfo = null)
     {
@@ -26,16 +27,15 @@ public class OverchargeMarkerBehaviour : MarkerBehaviour
             yield break;
 
 
-        foreach (var item in m.statusUpgrades)
-        {
-            // This writes onto list items shared with the source marker through the shallow clone.
-            item.time = marker.markerTime;
-            target.StatusBuff(item);
-        }
+        // The buffs last until RemoveMarker takes them off with this handle.
+        upgradeStatData = target.StatusBuff(m.statusUpgrades);
 
-        // Because this waits a fixed time, a later extension of markerTime does not delay this
-        // removal.
-        yield return new WaitForSeconds(marker.markerTime);
+        // markerTime is read every frame, so extensions from OverchargeMarker lengthen this loop.
+        while (elapsedTime < marker.markerTime)
+        {
+            elapsedTime += Time.deltaTime;
+            yield return null;
+        }
 
         RemoveMarker(target);
     }
@@ -43,5 +43,9 @@ public class OverchargeMarkerBehaviour : MarkerBehaviour
     public override void RemoveMarker(Actor target)
     {
         base.RemoveMarker(target);
+        if (upgradeStatData != null)
+        {
+            upgradeStatData.Remove();
+        }
     }
 }

@@ -184,12 +184,20 @@ public class RouletteAndReleaseProjectile : Projectile
 		{
 			GetComponent<Rigidbody2D>().linearVelocity = owner.aimDir.normalized * skill.GetRandomSpeed(skillLevel) * selfLaunchMultiplier;
 		}
-		// A repositioning owner cancels an attached ring. The handler is unsubscribed at the start
-		// of DestroyCorouX, which runs right after this.
+		// A repositioning owner cancels an attached ring; the handler is unsubscribed when the ring
+		// is despawned, in OnDisable.
 		owner.onRepositioning += OnRepositioning;
 		SpawnProjectiles(skill.GetHitsToDestroy(skillLevel));
 		StartCoroutine(DestroyCorouX());
 		SetState(State.Spin);
+	}
+
+	private void OnDisable()
+	{
+		if (owner != null)
+		{
+			owner.onRepositioning -= OnRepositioning;
+		}
 	}
 
 	public void OnRepositioning()
@@ -311,7 +319,6 @@ public class RouletteAndReleaseProjectile : Projectile
 
 	protected IEnumerator DestroyCorouX()
 	{
-		owner.onRepositioning -= OnRepositioning;
 		yield return new WaitForSeconds(skill.GetTime(skillLevel) - skill.fadeOutTime);
 		// A negative shrink time selects a 0.2 s colour fade. A positive one scales the
 		// projectiles to zero over that time. Zero also scales, over 0.2 s.
